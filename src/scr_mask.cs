@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class scr_mask : MonoBehaviour {
+
+    public Characters mask;
+
+}
