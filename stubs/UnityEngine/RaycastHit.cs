@@ -1,0 +1,15 @@
+// Stand-in for Unity's RaycastHit: what a ray or cast hit (collider, point, distance).
+namespace UnityEngine
+{
+	public struct RaycastHit
+	{
+		internal Collider m_Collider;
+		internal Vector3 m_Point;
+		internal float m_Distance;
+
+		public Collider collider { get { return m_Collider; } }
+		public Vector3 point { get { return m_Point; } set { m_Point = value; } }
+		public float distance { get { return m_Distance; } set { m_Distance = value; } }
+		public Transform transform { get { return (object)m_Collider == null ? null : m_Collider.transform; } }
+	}
+}
