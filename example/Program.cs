@@ -20,7 +20,7 @@ public static class Program
         // With no more input the game plays on by itself until it quits, for a bounded time.
         for (int frame = 0; frame < 60 * 60 && !EngineLoop.quitRequested; frame++)
         {
-            EngineLoop.Frame();
+            Commands.Frame();
         }
         return 0;
     }

@@ -98,7 +98,7 @@ public class scr_controller : MonoBehaviour
         aimRenderer = aimObject.GetComponentInChildren<MeshRenderer>();
         if (aimRenderer != null)
         {
-            aimRenderer.sortingLayerID = SortingLayer.NameToID("Aim");
+            aimRenderer.sortingLayerID = UnityEngine.SortingLayer.NameToID("Aim");
         }
 
         //Setup callbacks

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using Cyrobex.Multiplayer;
-using Cyrobex.Snd;
 using UnityEngine;
 using UnityEngine.Networking;
 

@@ -39,6 +39,7 @@ public class scr_inventoryPanel : scr_baseInventoryPanel {
     public bool alwaysOpen;
 
     Transform transform;
+    Vector3 startPosition;
     scr_controlHandler controllers;
 
     SpriteRenderer spriteRenderer;

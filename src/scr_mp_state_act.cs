@@ -2,16 +2,9 @@ using System;
 using Cyrobex.Multiplayer;
 using UnityEngine;
 using System.Collections.Generic;
-using Cyrobex.Audio;
 using System.Collections;
-using Cyrobex.Data;
-using Cyrobex.DataStuff;
-using QuatCompress;
 using UnityEngine.Networking;
-using scr_models;
-using GameControllerInput;
 using UnityEngine.SceneManagement;
-using UnityEngine.SocialPlatforms;
 
 public class scr_mp_state_act : scr_multiplayerState
 {

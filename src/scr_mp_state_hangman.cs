@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Cyrobex.Snd;
 using UnityEngine;
 using UnityEngine.Networking;
 

@@ -202,7 +202,7 @@ public partial class scr_mp_state_pickWord : scr_multiplayerState {
         isTransitioning = true;
 
         if(multiplayer.GetNumberOfWordsActed() == 0 && multiplayer.GetCurrentTurn() != 0) {
-            if(!multiplayer.IsDedicatedPuppetMaster() || (multiplayer.IsDedicatedPuppetMaster() && multiplayer.GetPreviousTurnType() == TurnType.ACTING)) {
+            if(!multiplayer.IsDedicatedPuppetMaster() || (multiplayer.IsDedicatedPuppetMaster() && multiplayer.GetPreviousTurnType() == TurnTypes.PLAYER_ONE)) {
                 multiplayer.GetPlayerHandler().GetPuppetMaster().ChangeMaskStage();
 
                 havePickedGoldCard = false;
@@ -623,7 +623,7 @@ public partial class scr_mp_state_pickWord : scr_multiplayerState {
 
     public override int CheckTransitions() {
         if(isFinished && ! waitForNetworkResponse) {
-            return (int) MultiplayerState.StateID.REVEAL;
+            return (int) scr_multiplayer.MultiplayerStates.ACTING;
         }
 
         return base.CheckTransitions();

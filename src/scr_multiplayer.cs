@@ -729,7 +729,7 @@ public class scr_multiplayer : MonoBehaviour
         if (isNetwork)
         {
             scr_puppetFeverNetwork.Instance.StopBroadcasting();
-            NetworkServer.SendToAll((short)MsgTypes.ReturningToMenu, new MsgEmpty());
+            NetworkServer.SendToAll((short)MsgTypes.CLIENT_DISCONNECT, new MsgEmpty());
 
             foreach (var conn in NetworkServer.connections)
             {
@@ -752,7 +752,7 @@ public class scr_multiplayer : MonoBehaviour
         returningToMenu = true;
         if (isNetwork)
         {
-            NetworkServer.SendToAll((short)MsgTypes.ReturningToMenu, new MsgEmpty());
+            NetworkServer.SendToAll((short)MsgTypes.CLIENT_DISCONNECT, new MsgEmpty());
 
             foreach (var conn in NetworkServer.connections)
             {

@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.Networking;
 
-using emotitron.Network;
-using emotitron.Network.NonAlloc;
 using emotitron.NST;
 
 public class scr_networkRigSynch_nst : NSTComponent, INstStart

@@ -9,6 +9,7 @@ public class scr_quickInventoryPanel : scr_baseInventoryPanel {
     public Transform positionThree;
 
     public GroupOrientation panelOrientation;
+    public Vector3 colliderSize = Vector3.one;
 
     public scr_panelItemIcon baseIcon;
 

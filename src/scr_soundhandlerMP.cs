@@ -160,7 +160,7 @@ public class scr_soundhandlerMP : MonoBehaviour {
 		StartCoroutine( EnterLobby( 0.2f ) );
 	}
 
-	public void NewRound( float musicDelay ) {
+	public void NewRound( float musicDelay = 0f ) {
 		sndCurtainUp.Play ();
 	}
 
@@ -229,7 +229,7 @@ public class scr_soundhandlerMP : MonoBehaviour {
 		sndPlayerBuzzer.Play();
 	}
 
-	public void Correct(float scoreDelay, float curtainTime, float applauseDelay) {
+	public void Correct(float scoreDelay, float curtainTime, float applauseDelay = 0f) {
 		sndAnswerCorrect.Play();
 		sndPlayerApplauseLong.PlayDelayed(applauseDelay);
 		snapNoMusic.TransitionTo( 0.5f );

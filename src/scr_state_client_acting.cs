@@ -84,18 +84,18 @@ public class scr_state_client_acting : scr_clientState
     {
         if (timesOut && hostIsReady)
         {
-            return (int)MultiplayerState.TIMES_OUT;
+            return (int)ClientMultiplayerStates.TIME_OUT;
         }
 
         if (finishedScoreSequence && hostIsReady)
         {
             if (goToIntermission)
             {
-                return (int)MultiplayerState.INTERMISSION;
+                return (int)ClientMultiplayerStates.SWITCH_STATE;
             }
             else if (goToPickWord)
             {
-                return (int)MultiplayerState.PICKING_PUPPETMASTER;
+                return (int)ClientMultiplayerStates.PICK_WORD;
             }
         }
 
@@ -386,6 +386,6 @@ public class scr_state_client_acting : scr_clientState
         }
 
         finishedScoreSequence = true;
-        NetworkManager.singleton.client.Send((short)MultiplayerMessageType.SCORE_SEQUENCE_END, new MsgEmpty());
+        NetworkManager.singleton.client.Send((short)MsgTypes.ACT_DONE, new MsgEmpty());
     }
 }

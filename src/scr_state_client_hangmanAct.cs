@@ -161,11 +161,11 @@ public class scr_state_client_hangmanAct : scr_clientState
 	{
 		if(goToTimeOut)
 		{
-			return (int)ClientStates.HANGMAN_TIME_OUT;
+			return (int)ClientMultiplayerStates.HANGMAN_VICTORY;
 		}
 		else if(goToWord)
 		{
-			return (int)ClientStates.HANGMAN_WORD;
+			return (int)ClientMultiplayerStates.HANGMAN_WORD;
 		}
  
 		return base.CheckTransitions();

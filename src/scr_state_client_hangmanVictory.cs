@@ -66,7 +66,7 @@ public class scr_state_client_hangmanVictory : scr_clientState
 	{
 		if(fadedOut)
 		{
-			return (int)ClientStates.REUNION;
+			return (int)ClientMultiplayerStates.GALLERY;
 		}
 		return base.CheckTransitions();
 	}

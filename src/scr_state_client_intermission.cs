@@ -83,10 +83,10 @@ public class scr_state_client_intermission : scr_clientState
         {
             if (gameIsOver)
             {
-                return (int) ClientState.RESULTS;
+                return (int) ClientMultiplayerStates.GAME_OVER;
             }
 
-            return (int) ClientState.WORD;
+            return (int) ClientMultiplayerStates.SWITCH_STATE;
         }
 
         return base.CheckTransitions();
@@ -435,7 +435,7 @@ public class scr_state_client_intermission : scr_clientState
         yield return new WaitForSeconds(3f);
 
         clientIsReady = true;
-        NetworkManager.singleton.client.Send(Constants.QuiplashMSG.CLIENTINTERMISSIONREADY, new MsgEmpty());
+        NetworkManager.singleton.client.Send((short)MsgTypes.INTERMISSION_SHOW_SCREEN_CLIENT, new MsgEmpty());
 
         if (hostIsReady)
         {

@@ -1,5 +1,4 @@
 using Cyrobex.Multiplayer;
-using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

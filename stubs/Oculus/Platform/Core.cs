@@ -18,7 +18,7 @@ namespace Oculus.Platform
 		public static Request<PlatformInitialize> AsyncInitialize(string appId = null)
 		{
 			isInitialized = true;
-			return new Request<PlatformInitialize>(new Message<PlatformInitialize>(new PlatformInitialize(PlatformInitializeResult.Success), null));
+			return new Request<PlatformInitialize>(new Message<PlatformInitialize>(new PlatformInitialize(PlatformInitializeResult.Success), null), true);
 		}
 
 		// Like the SDK's calls: without initialisation a request is an error in the log and no request at all.

@@ -1,4 +1,4 @@
-// Stand-in for Oculus Platform's Request and Request<T> (Oculus.Platform): the answer is already known, but it reaches the OnComplete callback on a later frame, as the platform service's would.
+// Stand-in for Oculus Platform's Request and Request<T> (Oculus.Platform): the answer is already known, but it reaches the OnComplete callback on a later frame, as the platform service's would: a second of game time later for what asks the service, the next frame for what is local (Core).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -9,11 +9,16 @@ namespace Oculus.Platform
 		internal readonly Message message;
 		Message.Callback callback;
 
-		internal Request(Message message)
+		internal float due;
+
+		internal Request(Message message, bool local = false)
 		{
 			this.message = message;
+			due = Time.unscaledTime + (local ? 0f : ServiceRoundTrip);
 			RequestQueue.Enqueue(this);
 		}
+
+		const float ServiceRoundTrip = 1f;
 
 		public Request OnComplete(Message.Callback callback)
 		{
@@ -32,7 +37,7 @@ namespace Oculus.Platform
 	{
 		Message<T>.Callback callback;
 
-		internal Request(Message<T> message) : base(message) { }
+		internal Request(Message<T> message, bool local = false) : base(message, local) { }
 
 		public Request<T> OnComplete(Message<T>.Callback callback)
 		{
@@ -47,7 +52,7 @@ namespace Oculus.Platform
 		}
 	}
 
-	// Answers wait here until the start of the next frame.
+	// Answers wait here until the start of the frame they are due.
 	internal static class RequestQueue
 	{
 		static readonly List<Request> pending = new List<Request>();
@@ -67,10 +72,10 @@ namespace Oculus.Platform
 		{
 			if (pending.Count == 0)
 				return;
-			// requests made by these callbacks answer on the frame after
-			Request[] ready = pending.ToArray();
-			pending.Clear();
-			for (int i = 0; i < ready.Length; i++)
+			// requests made by these callbacks answer on a frame after
+			List<Request> ready = pending.FindAll(r => r.due <= Time.unscaledTime);
+			pending.RemoveAll(r => r.due <= Time.unscaledTime);
+			for (int i = 0; i < ready.Count; i++)
 				ready[i].Deliver();
 		}
 	}

@@ -1,0 +1,9 @@
+//The bots, by mask index.
+public enum BotCharacter
+{
+	WIZARD,
+	WITCH,
+	BIRD,
+	TIGER,
+	SKELETON
+}

@@ -1,0 +1,10 @@
+public enum ClientCameras
+{
+    LOBBY,
+    STAGE,
+    ACTION,
+    SWITCH_TURNS,
+    INTERMSSION,
+    VICTORY,
+    GALLERY
+}

@@ -1,0 +1,6 @@
+// Which way a held puppet's scale changes.
+public enum Direction
+{
+	INCREASE,
+	DECREASE
+}

@@ -1,0 +1,6 @@
+// The side of the stage an inventory panel hangs on.
+public enum GroupOrientation
+{
+	LEFT,
+	RIGHT
+}

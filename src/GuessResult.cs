@@ -1,0 +1,5 @@
+public enum GuessResult
+{
+	CORRECT,
+	WRONG
+}

@@ -1,0 +1,6 @@
+using UnityEngine.Networking;
+
+public class MSgStartTimer : MessageBase
+{
+	public byte time;
+}

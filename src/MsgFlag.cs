@@ -1,0 +1,6 @@
+using UnityEngine.Networking;
+
+public class MsgFlag : MessageBase
+{
+	public bool flag;
+}

@@ -1,0 +1,6 @@
+using UnityEngine.Networking;
+
+public class MsgHangmanGuess : MessageBase
+{
+	public char[] guess;
+}

@@ -1,0 +1,6 @@
+using UnityEngine.Networking;
+
+public class MsgIndex : MessageBase
+{
+	public byte index;
+}

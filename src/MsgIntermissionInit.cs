@@ -1,0 +1,6 @@
+using UnityEngine.Networking;
+
+public class MsgIntermissionInit : MessageBase
+{
+	public PlayerScorePackage[] scores;
+}

@@ -1,0 +1,7 @@
+using UnityEngine.Networking;
+
+public class MsgWord : MessageBase
+{
+	public int categoryID;
+	public int wordID;
+}

@@ -1,0 +1,8 @@
+public enum PlayerIndex
+{
+	ONE,
+	TWO,
+	THREE,
+	FOUR,
+	FIVE
+}

@@ -1,0 +1,6 @@
+// What a held item does when used, sent to the phones with a puppet use event.
+public enum SpecialUseType
+{
+	NONE,
+	SWING
+}

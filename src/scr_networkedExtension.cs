@@ -1,0 +1,40 @@
+using UnityEngine;
+using UnityEngine.Networking;
+
+// The stick of a controller for the phones: on the host it follows the controller's extension, its length included;
+// NetworkTransform sends where it is, and its size goes along.
+public class scr_networkedExtension : NetworkTransform
+{
+	private Transform follow;
+
+	public void SetUp(Transform target)
+	{
+		follow = target;
+	}
+
+	private void LateUpdate()
+	{
+		if (follow == null)
+			return;
+
+		transform.position = follow.position;
+		transform.rotation = follow.rotation;
+		transform.localScale = follow.lossyScale;
+	}
+
+	public override bool OnSerialize(NetworkWriter writer, bool initialState)
+	{
+		base.OnSerialize(writer, initialState);
+		writer.Write(transform.localScale);
+		return true;
+	}
+
+	public override void OnDeserialize(NetworkReader reader, bool initialState)
+	{
+		base.OnDeserialize(reader, initialState);
+		Vector3 scale = reader.ReadVector3();
+
+		if (!isServer)
+			transform.localScale = scale;
+	}
+}

@@ -1,0 +1,23 @@
+using UnityEngine;
+using UnityEngine.Networking;
+
+// A part of the puppet master's rig for the phones: on the host it follows its part of the rig,
+// and NetworkTransform sends where it is.
+public class scr_networkedFollow : NetworkTransform
+{
+	private Transform follow;
+
+	public void SetUp(Transform target)
+	{
+		follow = target;
+	}
+
+	private void LateUpdate()
+	{
+		if (follow == null)
+			return;
+
+		transform.position = follow.position;
+		transform.rotation = follow.rotation;
+	}
+}
