@@ -10,6 +10,10 @@ public static class SceneTable
     public static void Register()
     {
         SceneManager.RegisterScene(START, BuildStart);
+        SceneManager.RegisterScene(MenuScene.NAME, MenuScene.Build);
+        SceneManager.RegisterScene(HostScene.NAME, HostScene.Build);
+        SceneManager.RegisterScene(PuppetTestScene.NAME, PuppetTestScene.Build);
+        SceneManager.RegisterScene(CompanionScene.NAME, CompanionScene.Build);
     }
 
     // The start scene: the XR set-up with its splash and the two logos.
@@ -21,7 +25,7 @@ public static class SceneTable
         new GameObject("XRSetUp").AddComponent<scr_xrSetUp>().splash = splash;
     }
 
-    static GameObject Inactive(string name)
+    public static GameObject Inactive(string name)
     {
         GameObject go = new GameObject(name);
         go.SetActive(false);

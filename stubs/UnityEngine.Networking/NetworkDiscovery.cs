@@ -12,7 +12,7 @@ namespace UnityEngine.Networking
 {
 	public class NetworkDiscovery : MonoBehaviour
 	{
-		public int broadcastPort = 47777;
+		public int broadcastPort = NetworkSettings.Port("PUPPETFEVER_DISCOVERY_PORT", 47777);
 		public int broadcastKey = 2222;
 		public int broadcastInterval = 1000;
 		public string broadcastData = "HELLO";

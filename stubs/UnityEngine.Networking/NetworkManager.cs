@@ -11,7 +11,7 @@ namespace UnityEngine.Networking
 		public static NetworkManager singleton;
 
 		public string networkAddress = "127.0.0.1";
-		public int networkPort = 7777;
+		public int networkPort = NetworkSettings.Port("PUPPETFEVER_PORT", 7777);
 		public GameObject playerPrefab;
 		// Prefabs a client may have to make when the server spawns an object (matched by name).
 		public List<GameObject> spawnPrefabs = new List<GameObject>();

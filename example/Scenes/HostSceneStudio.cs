@@ -1,0 +1,9 @@
+using UnityEngine;
+
+// What the game scene holds for the Studio.
+public static class HostSceneStudio
+{
+    public static void Build()
+    {
+    }
+}
