@@ -1,0 +1,99 @@
+using I2.Loc;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class MenuTests
+{
+    static readonly string[] OpenMenu = { "wait 1", "click WelcomeOk", "wait 1.5" };
+
+    static string Menu(params string[] commands)
+    {
+        Game.Run(MenuScene.NAME, OpenMenu);
+        return Game.Continue(commands);
+    }
+
+    // Job 2: the first time, the welcome panel comes up alone; once it is closed the main buttons switch the panels.
+    [Fact]
+    public void WelcomeFirstThenTheMainButtonsSwitchPanels()
+    {
+        string welcome = Game.Run(MenuScene.NAME, "wait 1", "show");
+        Assert.Contains("  WelcomeOk", welcome);
+        Assert.DoesNotContain("  MainMenu", welcome);
+
+        scr_menu menu = Object.FindObjectOfType<scr_menu>();
+        Game.Continue("click WelcomeOk", "wait 1.5", "click Options", "wait 0.5");
+        Assert.Equal(1, PlayerPrefs.GetInt("PuppetFever-WelcomePrompt", 0));
+        Assert.True(menu.panelOptions.IsActive() && !menu.panelPlay.IsActive());
+        Game.Continue("click Store", "wait 0.5");
+        Assert.True(menu.panelStore.IsActive() && !menu.panelOptions.IsActive());
+        Game.Continue("click Credits", "wait 0.5", "click Play", "wait 0.5");
+        Assert.True(menu.panelPlay.IsActive() && !menu.panelCredits.IsActive());
+    }
+
+    // Job 3: the Puppet Fever set-up is saved and the menu loads the game scene through the loading sphere.
+    [Fact]
+    public void PuppetFeverSetUpIsSavedAndTheGameSceneLoaded()
+    {
+        Menu("click PuppetFever", "wait 0.5", "click TurnsMore", "click RoundsLess", "click TimeMore", "click DedicatedMaster", "click SkipIntermission", "click Start", "wait 2.5");
+
+        Assert.Equal(HostScene.NAME, SceneManager.GetActiveScene().name);
+        Assert.Equal(0, PlayerPrefs.GetInt("PuppetFever-mode", -1));
+        Assert.Equal(3, PlayerPrefs.GetInt("PuppetFever-turns", 0));
+        Assert.Equal(1, PlayerPrefs.GetInt("PuppetFever-rounds", 0));
+        Assert.Equal(120f, PlayerPrefs.GetFloat("PuppetFever-time", 0f));
+        Assert.Equal(1, PlayerPrefs.GetInt("PuppetFever-dedicatedMaster", 0));
+        Assert.Equal(1, PlayerPrefs.GetInt("PuppetFever-skipIntermission", 0));
+    }
+
+    // Job 3, the other modes: Time Attack and Studio save their mode the same way.
+    [Theory]
+    [InlineData("TimeAttack", "Start", 1)]
+    [InlineData("Studio", "WithAudience", 2)]
+    public void OtherModesSaveTheirModeAndLoadTheGameScene(string mode, string start, int expected)
+    {
+        Menu("click " + mode, "wait 0.5", "click " + start, "wait 2.5");
+
+        Assert.Equal(HostScene.NAME, SceneManager.GetActiveScene().name);
+        Assert.Equal(expected, PlayerPrefs.GetInt("PuppetFever-mode", -1));
+    }
+
+    // Job 4: volumes, the explicit words and the language are saved and applied (mixers, localisation).
+    [Fact]
+    public void OptionsAreSavedAndApplied()
+    {
+        try
+        {
+            Menu("click Options", "wait 0.5", "click MusicLess", "click MusicLess", "click Sound4", "click Explicit", "click Swedish");
+
+            scr_panelOptions options = Object.FindObjectOfType<scr_panelOptions>();
+            float music, sound;
+            Assert.True(options.musicMixer.GetFloat("masterMusic", out music));
+            Assert.True(options.soundMixer.GetFloat("masterSound", out sound));
+            Assert.Equal(scr_soundSettings.MusicVolume[8], music);
+            Assert.Equal(scr_soundSettings.SfxVolume[4], sound);
+            Assert.Equal(8, PlayerPrefs.GetInt("PuppetFever-Music", -1));
+            Assert.Equal(4, PlayerPrefs.GetInt("PuppetFever-Sound", -1));
+            Assert.Equal(0, PlayerPrefs.GetInt("PuppetFever-Explicit", -1));
+            Assert.Equal("Swedish", PlayerPrefs.GetString("PuppetFever-Language", ""));
+            Assert.Equal("Swedish", LocalizationManager.CurrentLanguage);
+        }
+        finally
+        {
+            LocalizationManager.CurrentLanguage = "English";
+        }
+    }
+
+    // Job 5: the store lists the products of the SKUs; buying is refused (unpaid) and every pack stays locked.
+    [Fact]
+    public void StoreListsThePacksAndRefusesTheUnpaidPurchase()
+    {
+        string log = Game.Run(MenuScene.NAME, OpenMenu) + Game.Continue("click Store", "wait 1", "click pack_everything-item(Clone)", "wait 0.5", "click pack_everything-panel(Clone)", "wait 1.5");
+
+        Assert.Contains("SKU: pack_internetCulture", log);
+        Assert.Contains("Failed to make purchase with error:", log);
+        Assert.DoesNotContain("Bought:", log);
+        scr_IAPManager iap = Object.FindObjectOfType<scr_IAPManager>();
+        Assert.All(scr_IAPManager.ProductSkus, sku => Assert.False(iap.OwnsItems(sku)));
+    }
+}
