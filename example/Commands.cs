@@ -32,9 +32,11 @@ public static class Commands
                 Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true));
                 break;
             case "type":
-                foreach (char letter in rest)
+                // the keyboard's ENTER, BACK or CANCEL key, else a key a letter
+                string[] keys = rest == "ENTER" || rest == "BACK" || rest == "CANCEL" ? new[] { rest } : Array.ConvertAll(rest.ToCharArray(), c => c.ToString());
+                foreach (string key in keys)
                 {
-                    Weelco.VRKeyboard.VRKeyboardBase.PressKey(letter.ToString());
+                    Weelco.VRKeyboard.VRKeyboardBase.PressKey(key);
                     Frame();
                 }
                 return;
@@ -93,10 +95,24 @@ public static class Commands
     {
         foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<GameObject>())
         {
-            if (go.name == name && go.activeInHierarchy)
+            SuperTextMesh label = go.GetComponent<SuperTextMesh>();
+            if ((go.name == name || label != null && label.text == name) && go.activeInHierarchy)
             {
                 return go;
             }
+        }
+        // a puppet is named by its puppet data; the newest one of that name
+        GameObject puppet = null;
+        foreach (scr_puppet p in UnityEngine.Object.FindObjectsOfType<scr_puppet>())
+        {
+            if (p.GetPuppetData().puppetName == name)
+            {
+                puppet = p.gameObject;
+            }
+        }
+        if (puppet != null)
+        {
+            return puppet;
         }
         Console.WriteLine("No active object named " + name);
         return null;

@@ -61,7 +61,7 @@ public class scr_ctrl_state_puppet : scr_controllerState
         float distance = 0f;
         Vector2 grabOffset = Vector2.zero;
         scr_puppet grabbedPuppet = null;
-        scr_puppetGroup grabbedGroup = inventory.GetPuppetAimedAt(this.controller.GetRay(), 150f);
+        scr_puppetGroup grabbedGroup = inventory.GetRaycastPuppet(this.controller.GetRay(), 150f, out grabbedPuppet, out grabOffset, out distance);
         if (grabbedGroup != null)
         {
             this.controller.SetAimActive(false);

@@ -518,6 +518,34 @@ public class scr_inventory : MonoBehaviour
 		return null;
 	}
 	
+	// What the controller's ray grabs: a puppet taken from an inventory icon, else the puppet on stage that is aimed at.
+	public scr_puppetGroup GetRaycastPuppet(Ray ray, float maxDistance, out scr_puppet puppet, out Vector2 offset, out float distance)
+	{
+		puppet = null;
+		offset = Vector2.zero;
+		distance = 0f;
+		RaycastHit hit;
+		if(!Physics.Raycast(ray, out hit, maxDistance, ~LayerMask.GetMask("Puppet Plane")))
+		{
+			return null;
+		}
+		distance = hit.distance;
+		for(int i = 0; i < inventoryPuppets.Count; i++)
+		{
+			if(inventoryPuppets[i].IsActive() && hit.collider == inventoryPuppets[i].GetCollider())
+			{
+				return CreatePuppetFromInventory(i, inventoryPuppets[i].GetPuppetID());
+			}
+		}
+		scr_puppetGroup group = GetPuppetAimedAt(ray, maxDistance);
+		if(group != null)
+		{
+			puppet = group.GetBasePuppet();
+			offset = group.transform.position - hit.point;
+		}
+		return group;
+	}
+	
 	public void DestroyPuppet(scr_puppetGroup puppet)
 	{
 		if(activePuppets == null || activePuppets.Count == 0)

@@ -64,6 +64,14 @@ namespace UnityEngine
 			{
 				string text = File.ReadAllText(file);
 				Type target = type;
+				// a prefab of one script: the class its "$type" names (or the asked one), with the fields the file gives
+				if (typeof(Component).IsAssignableFrom(type))
+				{
+					Type named = JsonData.NamedType(text);
+					Object prefab = Placeholder(name, named != null && type.IsAssignableFrom(named) ? named : type);
+					if ((object)prefab != null) JsonData.Overwrite(text, prefab);
+					return prefab;
+				}
 				if (type == typeof(Object) || type == typeof(ScriptableObject))
 				{
 					target = JsonData.NamedType(text);

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Animator: no animation; keeps the controller, the state last played, the parameters set (bools, triggers, floats) and this animator's own StateMachineBehaviour instances.
+// Stand-in for Unity's Animator: no animation; keeps the controller, the state last played, the parameters set (bools, triggers, floats) and this animator's own StateMachineBehaviour instances; a state played raises its clip's animation events.
 using System;
 using System.Collections.Generic;
 
@@ -52,6 +52,9 @@ namespace UnityEngine
 				behaviour.OnStateExit(this, left, Math.Max(layer, 0));
 				behaviour.OnStateEnter(this, entered, Math.Max(layer, 0));
 			}
+			string function;
+			if (controller != null && controller.events.TryGetValue(stateName, out function))
+				gameObject.SendMessage(function, SendMessageOptions.DontRequireReceiver);
 		}
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(stateName); }
@@ -75,6 +78,10 @@ namespace UnityEngine
 
 	public class RuntimeAnimatorController : Object
 	{
+		internal readonly Dictionary<string, string> events = new Dictionary<string, string>();
+
+		// Stand-in only: the animation event of a state's clip (the function it calls on the animator's object when played).
+		public void SetEvent(string stateName, string functionName) { events[stateName] = functionName; }
 	}
 
 	public abstract class StateMachineBehaviour : ScriptableObject
