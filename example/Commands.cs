@@ -188,7 +188,8 @@ public static class Commands
         foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<GameObject>())
         {
             Text text = go.GetComponent<Text>();
-            Console.WriteLine("  " + go.name + (text != null ? ": " + text.text : ""));
+            SuperTextMesh label = go.GetComponent<SuperTextMesh>();
+            Console.WriteLine("  " + go.name + (text != null ? ": " + text.text : label != null ? ": " + label.text : ""));
         }
     }
 }

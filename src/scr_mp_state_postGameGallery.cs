@@ -84,6 +84,8 @@ public class scr_mp_state_postGameGallery : scr_multiplayerState
 		buttonPreviousPage.gameObject.SetActive(false);
 		buttonBack = base.multiplayer.galleryButtonBack;
 		buttonBack.onPressed += OnBackPressed;
+		base.multiplayer.galleryButtonSave.onPressed += OnZoomSavePressed;
+		base.multiplayer.galleryButtonShare.onPressed += ZoomSharePressed;
 		buttonMenu = base.multiplayer.galleryButtonMenu;
 		buttonMenu.onPressed += OnMenuPressed;
 		buttonMenu.gameObject.SetActive(true);

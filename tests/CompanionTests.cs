@@ -1,0 +1,190 @@
+using System.Diagnostics;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.Networking;
+using Xunit;
+
+public class CompanionTests
+{
+    // The VR game's commands: the puppet master seats John and starts (and, in Puppet Fever, gives him the next mask
+    // first), hands the headset over (holding the trigger to take the stage), puts a word card into the machine and,
+    // a little later, hands the card to the first bot.
+    static readonly string[] SeatJohn = { "aim right John", "press trigger", "wait 0.5", "hold trigger", "wait 0.2", "aim right Seat1", "wait 0.2", "release trigger", "wait 0.5" };
+    static readonly string[] ChangeMaskAndStart = { "aim right Character0(Clone)", "press trigger", "wait 0.5", "click StartGame", "wait 2" };
+    static readonly string[] PlayAWord = { "headset off", "wait 1", "headset on", "wait 0.5", "hold trigger", "wait 1.5", "release trigger", "wait 8",
+        "aim right WordCard(Clone)", "wait 0.2", "hold trigger", "wait 0.3", "aim right CardMachineAnchor", "wait 0.5", "release trigger", "wait 6",
+        "aim right CardMachine", "wait 0.2", "hold trigger", "wait 0.5", "aim right Bot0(Clone)", "wait 0.5", "release trigger" };
+
+    // Job 18, failure: a room is still announced but no game takes the phone's connection; the phone lists it,
+    // tries it, and shows the server list again with its help, whose pop-up says what to check.
+    [Fact]
+    public void JoiningARoomThatRefusesShowsTheListAndItsHelpAgain()
+    {
+        Game.Start(CompanionScene.NAME);
+        NetworkDiscovery staleRoom = new GameObject("StaleRoom").AddComponent<NetworkDiscovery>();
+        staleRoom.broadcastInterval = 100;
+        staleRoom.broadcastData = "021Gone Room,0,Old Quest";
+        staleRoom.StartAsServer();
+
+        string log = Game.Continue("wait 1", "click ButtonContinue", "wait 3", "show", "click Room(Clone)", "wait 1", "click ButtonConnect", "wait 2");
+        staleRoom.StopBroadcast();
+        Assert.Null(GameObject.Find("ConnectingPrompt"));
+        log += Game.Continue("click ButtonHelp", "wait 1", "show");
+
+        Assert.Contains("RoomName: Gone Room", log);
+        Assert.Contains("Client disconnected", log);
+        Assert.Equal(1, PlayerPrefs.GetInt("PuppetFever-server-error", 0));
+        Assert.Contains("HelpText: Can't find the game?", log);
+    }
+
+    // Job 18: the VR game hosts in another process; the phone hears its room, lists it, selects it and joins its
+    // lobby. Then the host is gone without a word: the phone goes back to its menu with the lost-connection pop-up.
+    [Fact]
+    public void PhoneJoinsTheHostsRoomAndShowsThePopUpWhenTheHostIsLost()
+    {
+        Game.Start(CompanionScene.NAME);
+        Process host = Game.StartProgram(HostScene.NAME, "wait 300");
+        host.OutputDataReceived += delegate { };
+        host.BeginOutputReadLine();
+        try
+        {
+            string log = Game.Continue("wait 1", "click ButtonContinue");
+            log += RunUntil(_ => GameObject.Find("Room(Clone)") != null);
+            log += Game.Continue("show", "click Room(Clone)", "wait 0.5", "click ButtonConnect");
+            scr_multiplayerClient client = Object.FindObjectOfType<scr_multiplayerClient>();
+            log += RunUntil(joining => joining.Contains("Joined the lobby"));
+            Assert.Contains("RoomName: Puppet Fever", log);
+            Assert.Contains("Joined the lobby with 0 players seated", log);
+            Assert.Equal(ClientMultiplayerStates.LOBBY, client.GetCurrentGameStateAsEnum());
+            Assert.Null(GameObject.Find("ClientMenu"));
+
+            host.Kill();
+            host.WaitForExit();
+            log += RunUntil(_ => GameObject.Find("ServerErrorPrompt") != null);
+            log += Game.Continue("show", "click ButtonServerErrorOK", "wait 1");
+
+            Assert.Contains("ServerErrorPromptText: The connection to the game was lost.", log);
+            Assert.Equal(1, PlayerPrefs.GetInt("PuppetFever-server-error", 0));
+            Assert.NotNull(GameObject.Find("ServerMenu"));
+            Assert.Null(GameObject.Find("ServerErrorPrompt"));
+        }
+        finally
+        {
+            if (!host.HasExited)
+            {
+                host.Kill();
+            }
+        }
+    }
+
+    // Job 19: the VR game, in another process, sets up the shortest Puppet Fever in its menu; the phone joins, then
+    // follows the host: John and the bots take their seats, the puppet master's word comes, a bot guesses it (the
+    // phone shows the word and who got it), the intermission hands out the points, the victory shows the winners,
+    // and the gallery the photo of the word.
+    [Fact]
+    public void PhoneFollowsAPuppetFeverGameFromLobbyToGallery()
+    {
+        Game.Start(CompanionScene.NAME);
+        Process host = StartHost(new[] { "click PuppetFever", "wait 0.5", "click TurnsLess", "click RoundsLess", "click TimeLess", "click Start", "wait 3", "wait 20" }
+            .Concat(SeatJohn).Concat(ChangeMaskAndStart).Concat(PlayAWord).Concat(new[] { "wait 120" }).ToArray());
+        try
+        {
+            scr_multiplayerClient client = JoinTheRoom();
+            RunUntil(_ => client.GetCurrentGameStateAsEnum() == ClientMultiplayerStates.SWITCH_STATE);
+            scr_networkPlayer[] seats = client.GetPlayers().OrderBy(player => player.GetPlayerIndex()).ToArray();
+            Assert.Equal(new[] { "John", "WIZARD", "WITCH", "BIRD" }, seats.Select(player => player.GetName()));
+            Assert.Equal(new[] { false, true, true, true }, seats.Select(player => player.IsBot()));
+            Assert.Equal(new[] { 1, 0, 1, 2 }, seats.Select(player => player.GetMaskIndex()));
+            Assert.Equal("PlayerWitch(Clone)", seats[0].GetAvatar().name);
+            Assert.Equal(GameObject.Find("PlayerPosition 1").transform, seats[0].transform.parent);
+
+            string log = RunUntil(_ => client.GetCurrentGameStateAsEnum() == ClientMultiplayerStates.ACTING);
+            string word = client.GetCurrentWord().GetWords()[0];
+            log += RunUntil(_ => client.GetCurrentGameStateAsEnum() == ClientMultiplayerStates.INTERMISSION);
+            scr_multiplayerUI ui = Object.FindObjectOfType<scr_multiplayerUI>();
+            Assert.Contains("Current word is: " + word, log);
+            Assert.Equal(word, ui.textCorrectWords.text);
+            Assert.Equal("WIZARD", ui.textPlayerName.text);
+
+            RunUntil(_ => client.GetCurrentGameStateAsEnum() == ClientMultiplayerStates.GAME_OVER);
+            Assert.Equal(new[] { 1, 1, 0, 0 }, seats.Select(player => player.GetTotalPoints()));
+            Assert.NotNull(GameObject.Find("winners"));
+
+            RunUntil(_ => client.GetCurrentGameStateAsEnum() == ClientMultiplayerStates.GALLERY);
+            scr_screenshotHandler.Photo photo = Assert.Single(Object.FindObjectOfType<scr_screenshotHandler>().GetAllPhotos());
+            Assert.Equal(word, photo.word);
+            Assert.Equal(2, photo.guesser);
+        }
+        finally
+        {
+            host.Kill();
+        }
+    }
+
+    // Job 20: the VR game, in another process, starts Time Attack with the phones' keyboards from its menu and seats
+    // John; the phone types the word it is given on its touch keyboard, the host takes it and hands the next word.
+    [Fact]
+    public void PhoneTypesTheTimeAttackWordOnItsKeyboard()
+    {
+        Game.Start(CompanionScene.NAME);
+        Process host = StartHost(new[] { "click TimeAttack", "wait 0.5", "click Keyboard", "click Start", "wait 3", "wait 20" }
+            .Concat(SeatJohn).Concat(new[] { "click StartGame", "wait 300" }).ToArray());
+        try
+        {
+            scr_multiplayerClient client = JoinTheRoom();
+            string log = RunUntil(_ => client.GetCurrentGameStateAsEnum() == ClientMultiplayerStates.HANGMAN_ACT);
+            string word = client.GetCurrentWord().GetFirstSynonym();
+            Assert.Equal(client.GetCategory(), Object.FindObjectOfType<scr_multiplayerUI>().textCategory.text);
+            int points = client.GetCurrentWord().GetDifficulty() > 1 ? 3 : 1;
+            foreach (char letter in word.ToUpper())
+            {
+                log += Game.Continue("click " + letter);
+            }
+            log += RunUntil(_ => client.GetCurrentGameStateAsEnum() == ClientMultiplayerStates.HANGMAN_WORD);
+            log += RunUntil(_ => client.GetCurrentGameStateAsEnum() == ClientMultiplayerStates.HANGMAN_ACT);
+
+            scr_hangmanUI hangman = Object.FindObjectOfType<scr_hangmanUI>();
+            Assert.Contains("Current word is: " + word, log);
+            Assert.Equal(2, log.Split("Current word is: ").Length - 1);
+            Assert.Equal(hangman.numberSprites[points], hangman.scoreNumberOne.sprite);
+        }
+        finally
+        {
+            host.Kill();
+        }
+    }
+
+    // The VR game in another process, from its menu (its output is read as it comes, and dropped).
+    static Process StartHost(string[] commands)
+    {
+        Process host = Game.StartProgram(MenuScene.NAME, new[] { "wait 1", "click WelcomeOk", "wait 1.5" }.Concat(commands).ToArray());
+        host.OutputDataReceived += delegate { };
+        host.BeginOutputReadLine();
+        return host;
+    }
+
+    // The phone's player finds the host's room in the list and joins it.
+    static scr_multiplayerClient JoinTheRoom()
+    {
+        Game.Continue("wait 1", "click ButtonContinue");
+        RunUntil(_ => GameObject.Find("Room(Clone)") != null);
+        Game.Continue("click Room(Clone)", "wait 0.5", "click ButtonConnect");
+        scr_multiplayerClient client = Object.FindObjectOfType<scr_multiplayerClient>();
+        RunUntil(_ => client.GetCurrentGameStateAsEnum() != ClientMultiplayerStates.START);
+        return client;
+    }
+
+    // The program in this process runs on until the condition holds (of the game or of what it logs meanwhile), for
+    // at most half a minute of real time.
+    static string RunUntil(System.Func<string, bool> condition)
+    {
+        string log = string.Empty;
+        Stopwatch time = Stopwatch.StartNew();
+        while (!condition(log))
+        {
+            Assert.True(time.Elapsed.TotalSeconds < 30, "Timed out; the phone logged:\n" + log);
+            log += Game.Continue("wait 0.1");
+        }
+        return log;
+    }
+}
