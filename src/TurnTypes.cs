@@ -6,6 +6,5 @@ public enum TurnTypes
 	PLAYER_THREE,
 	PLAYER_FOUR,
 	INTERMISSION,
-	END,
-	PLAYING
+	END
 }

@@ -268,7 +268,7 @@ public class scr_recenter : MonoBehaviour
         dressingLocker.HideBody();
 
         var type = multiplayer.GetCurrentTurnType();
-        if (type == TurnTypes.PLAYING || type == TurnTypes.END)
+        if (type == TurnTypes.INTERMISSION || type == TurnTypes.END)
             StartIntermission();
         else
             StartRemoveHeadset();

@@ -7,12 +7,13 @@ using Xunit;
 public class CompanionTests
 {
     // The VR game's commands: the puppet master seats John and starts (and, in Puppet Fever, gives him the next mask
-    // first), hands the headset over (holding the trigger to take the stage), puts a word card into the machine and,
-    // a little later, hands the card to the first bot.
+    // first), hands the headset over (holding the trigger to take the stage), puts a word card into the machine, lets
+    // the word's first puppet go on the stage (the acting time starts) and, a little later, hands the card to the first bot.
     static readonly string[] SeatJohn = { "aim right John", "press trigger", "wait 0.5", "hold trigger", "wait 0.2", "aim right Seat1", "wait 0.2", "release trigger", "wait 0.5" };
     static readonly string[] ChangeMaskAndStart = { "aim right Character0(Clone)", "press trigger", "wait 0.5", "click StartGame", "wait 2" };
     static readonly string[] PlayAWord = { "headset off", "wait 1", "headset on", "wait 0.5", "hold trigger", "wait 1.5", "release trigger", "wait 8",
-        "aim right WordCard(Clone)", "wait 0.2", "hold trigger", "wait 0.3", "aim right CardMachineAnchor", "wait 0.5", "release trigger", "wait 6",
+        "aim right WordCard(Clone)", "wait 0.2", "hold trigger", "wait 0.3", "aim right CardMachineAnchor", "wait 0.5", "release trigger", "wait 4",
+        "aim right Icon(Clone)", "hold trigger", "wait 0.3", "aim right BackdropPinForest", "wait 0.3", "release trigger", "wait 16",
         "aim right CardMachine", "wait 0.2", "hold trigger", "wait 0.5", "aim right Bot0(Clone)", "wait 0.5", "release trigger" };
 
     // Job 18, failure: a room is still announced but no game takes the phone's connection; the phone lists it,
@@ -78,9 +79,9 @@ public class CompanionTests
     }
 
     // Job 19: the VR game, in another process, sets up the shortest Puppet Fever in its menu; the phone joins, then
-    // follows the host: John and the bots take their seats, the puppet master's word comes, a bot guesses it (the
-    // phone shows the word and who got it), the intermission hands out the points, the victory shows the winners,
-    // and the gallery the photo of the word.
+    // follows the host: John and the bots take their seats, the puppet master's word comes, a bot's guess and the
+    // word's category show up as the puppet master acts, a bot gets the word (the phone shows the word and who got
+    // it), the intermission hands out the points, the victory shows the winners, and the gallery the photo of the word.
     [Fact]
     public void PhoneFollowsAPuppetFeverGameFromLobbyToGallery()
     {
@@ -100,8 +101,16 @@ public class CompanionTests
 
             string log = RunUntil(_ => client.GetCurrentGameStateAsEnum() == ClientMultiplayerStates.ACTING);
             string word = client.GetCurrentWord().GetWords()[0];
-            log += RunUntil(_ => client.GetCurrentGameStateAsEnum() == ClientMultiplayerStates.INTERMISSION);
             scr_multiplayerUI ui = Object.FindObjectOfType<scr_multiplayerUI>();
+            RunUntil(_ => ui.guessBubble.activeSelf);
+            string guess = ui.textGuess.text;
+            RunUntil(_ => ui.textCategory.text != string.Empty);
+            Game.Continue("wait 0.5");
+            Assert.NotEqual(string.Empty, guess);
+            Assert.NotEqual(word, guess);
+            Assert.Equal(client.GetCategory(), ui.textCategory.text);
+            Assert.Equal(ui.categoryInY, ui.categoryBanner.anchoredPosition.y);
+            log += RunUntil(_ => client.GetCurrentGameStateAsEnum() == ClientMultiplayerStates.INTERMISSION);
             Assert.Contains("Current word is: " + word, log);
             Assert.Equal(word, ui.textCorrectWords.text);
             Assert.Equal("WIZARD", ui.textPlayerName.text);

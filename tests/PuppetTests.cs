@@ -1,5 +1,7 @@
+using System.Diagnostics;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.Networking;
 using Xunit;
 
 public class PuppetTests
@@ -58,5 +60,44 @@ public class PuppetTests
 
         Game.Continue("click BackdropSea", "wait 0.3");
         Assert.Equal("Sea", GameObject.Find("Backdrop").GetComponent<MeshRenderer>().sharedMaterial.mainTexture.name);
+    }
+
+    // Job 8 in the game scene (issue 11): during John's acting turn (the phone in the game) he takes the knight, the
+    // crown and the anvil from the word's quick slots: the knight held is stamped; the crown dropped on a knight sits
+    // on its hat; the anvil let go in the air falls to the ground (its drop effect).
+    [Fact]
+    public void ActingWithPuppetsInTheGameSceneStampsAttachesAndFiresEffects()
+    {
+        Game.Start(HostScene.NAME);
+        PlayerPrefs.SetFloat("PuppetFever-time", 60f);
+        Process phone = Game.StartProgram(CompanionScene.NAME, "wait 1", "click ButtonContinue", "wait 8", "click Room(Clone)", "wait 1", "click ButtonConnect", "wait 600", "quit");
+        try
+        {
+            Until(() => NetworkServer.connections.Count > 1);
+            Game.Continue("wait 1", "aim right John", "press trigger", "wait 0.5", "hold trigger", "wait 0.2", "aim right Seat1", "wait 0.2", "release trigger", "wait 0.5",
+                "click StartGame", "wait 2", "headset off", "wait 1", "headset on", "wait 0.5", "hold trigger", "wait 1.5", "release trigger");
+            Until(() => Object.FindObjectOfType<scr_multiplayer>().GetCurrentState() == scr_multiplayer.MultiplayerStates.PICK_WORD);
+            Game.Continue("wait 3", "aim right WordCard(Clone)", "wait 0.2", "hold trigger", "wait 0.3", "aim right CardMachineAnchor", "wait 0.5", "release trigger");
+            Until(() => Object.FindObjectOfType<scr_multiplayer>().GetCurrentState() == scr_multiplayer.MultiplayerStates.ACTING);
+
+            Game.Continue("aim right QuickSlot1", "hold trigger", "wait 0.3", "aim right BackdropPinForest", "wait 0.3", "press Two right", "wait 0.3", "release trigger", "wait 0.3",
+                "aim right QuickSlot2", "hold trigger", "wait 0.3", "aim right Knight", "wait 0.3", "release trigger", "wait 0.3");
+            Assert.Equal(2, Puppets("Knight").Length);
+            Assert.Equal(1, CrownedKnights());
+            Game.Continue("aim right QuickSlot3", "hold trigger", "wait 0.3", "aim right BackdropPinCastle", "wait 0.3", "release trigger", "wait 0.3");
+            Assert.Equal(-0.89f, Puppets("Anvil").Single().transform.position.y, 3);
+        }
+        finally
+        {
+            phone.Kill();
+        }
+    }
+
+    static void Until(System.Func<bool> condition)
+    {
+        for (Stopwatch time = Stopwatch.StartNew(); !condition(); Game.Continue("wait 0.1"))
+        {
+            Assert.True(time.Elapsed.TotalSeconds < 60, "Timed out");
+        }
     }
 }

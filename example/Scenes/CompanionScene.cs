@@ -16,7 +16,8 @@ public static class CompanionScene
         network.puppetManager = Resources.Load<scr_networkPuppetManager>("NetworkPuppetManager");
         network.theaterBackground = Resources.Load<scr_theaterBackground>("TheaterBackground");
         // What the host spawns is made from the same prefabs on the phone.
-        network.spawnPrefabs.AddRange(new GameObject[] { network.puppet.gameObject, network.puppetManager.gameObject, network.theaterBackground.gameObject });
+        network.spawnPrefabs.AddRange(new GameObject[] { network.puppet.gameObject, network.puppetManager.gameObject, network.theaterBackground.gameObject,
+            Resources.Load<GameObject>("WordCardNetwork_NST") });
         Game();
         scr_clientCompanionUI companion = CompanionUI();
         Menu(companion);
@@ -59,11 +60,6 @@ public static class CompanionScene
                 prefab.gameObject.AddComponent<scr_botPlayer>();
             }
         }
-
-        // Time Attack's final score (prefab): its digits are UI images, with their sprites.
-        scr_hangmanFinalScore finalScore = Resources.Load<scr_hangmanFinalScore>("Hangman Score");
-        finalScore.numbers = new Sprite[10];
-        finalScore.scoreOne.gameObject.AddComponent<RectTransform>();
 
         GameObject sofa = new GameObject("Sofa");
         Transform[] positions = new Transform[4];
@@ -123,6 +119,10 @@ public static class CompanionScene
         {
             hangman.numberSprites[i] = new Sprite();
         }
+        // Time Attack's final score (prefab): its digits are UI images with the same sprites.
+        scr_hangmanFinalScore finalScore = Resources.Load<scr_hangmanFinalScore>("Hangman Score");
+        finalScore.numbers = hangman.numberSprites;
+        finalScore.scoreOne.gameObject.AddComponent<RectTransform>();
         hangman.skipButton = Child("ButtonSkip", hangman.transform, typeof(Button)).GetComponent<Button>();
         GameObject tile = Child("LetterTile", prefabs, typeof(Image), typeof(scr_tweenCanvasElement), typeof(scr_hangmanLetterTile));
         Label("Letter", tile.transform, "");

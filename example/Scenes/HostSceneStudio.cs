@@ -21,7 +21,7 @@ public static class HostSceneStudio
 
         studio.btnMenu = Button("StudioMenu", -0.6f, -0.4f, 0.8f);
         scr_button curtains = Button("Curtains", -0.3f, -0.4f, 0.8f);
-        scr_button clear = Button("Clear", 0f, -0.4f, 0.8f);
+        scr_button clear = Button("StudioClear", 0f, -0.4f, 0.8f);
         scr_button photo = Button("Photo", 0.3f, -0.4f, 0.8f);
         scr_button record = Button("Record", 0.6f, -0.4f, 0.8f);
         scr_button stop = Button("StopRecording", 0.9f, -0.4f, 0.8f);

@@ -26,8 +26,6 @@ public static class HostSceneTimeAttack
         Part<Text>(tile);
         Part<scr_tweenCanvasElement>(tile);
 
-        // The quick inventory's icons are a hand wide (left at 1 m, they would cover the correct button below the stage).
-        Object.FindObjectOfType<scr_quickInventoryPanel>().colliderSize = new Vector3(0.1f, 0.1f, 0.01f);
         Button("Hangman-Reroll/Reroll", Resources.Load<GameObject>("Hangman-Reroll"));
         Button("HangmanCorrectButton/Correct", Resources.Load<GameObject>("HangmanCorrectButton"));
         Button("HangmanExitButton", null);

@@ -50,6 +50,10 @@ public static class Stage
         scr_inventoryGroup right = Side(stage, "Right", 1.5f, GroupOrientation.RIGHT, icon, "Sword", "Cape", "Anvil", "Castle");
         scr_quickInventoryPanel quick = Child("QuickInventory", stage, new Vector3(0f, -1.3f, -0.3f)).AddComponent<scr_quickInventoryPanel>();
         quick.baseIcon = icon;
+        quick.colliderSize = new Vector3(0.1f, 0.1f, 0.01f);   // an icon a hand wide, clear of the buttons below the stage
+        quick.positionOne = Child("QuickSlot1", quick.transform, new Vector3(-0.2f, 0f, 0f)).transform;
+        quick.positionTwo = Child("QuickSlot2", quick.transform, Vector3.zero).transform;
+        quick.positionThree = Child("QuickSlot3", quick.transform, new Vector3(0.2f, 0f, 0f)).transform;
         scr_inventory inventory = new GameObject("Inventory", typeof(scr_combinationHandler)).AddComponent<scr_inventory>();
         inventory.puppetBase = puppet;
         inventory.puppetBaseCharacters = character;
