@@ -63,11 +63,5 @@ namespace Rewired
 		{
 			pulse[actionName] = 1f;
 		}
-
-		// Stand-in only: set an axis action (-1..1) from the next frame on; below zero it is the negative button.
-		public void SetAxis(string actionName, float value)
-		{
-			held[actionName] = Mathf.Clamp(value, -1f, 1f);
-		}
 	}
 }

@@ -90,12 +90,6 @@ namespace UnityEngine
 		}
 
 		// Runs as many frames as the given seconds of unscaled game time take (stops early on quit).
-		public static void RunSeconds(float s)
-		{
-			int frames = (int)Math.Ceiling(s / Time.FrameStep - 0.0001f);
-			for (int i = 0; i < frames && !quitRequested; i++) Frame();
-		}
-
 		// Destroys every object, forgets the scene table, time back to 0 (for tests).
 		public static void Reset()
 		{

@@ -38,7 +38,7 @@ public static class OVRInput
 	static Dictionary<Controller, Button> current = new Dictionary<Controller, Button>();
 	static Dictionary<Controller, Button> previous = new Dictionary<Controller, Button>();
 	// the headset's two Touch controllers are there; an Oculus Go remote is not
-	static Controller connected = Controller.LTouch | Controller.RTouch;
+	static readonly Controller connected = Controller.LTouch | Controller.RTouch;
 
 	static OVRInput()
 	{
@@ -112,11 +112,5 @@ public static class OVRInput
 		foreach (Controller c in devices)
 			if ((c & controller) != 0)
 				pulse[c] = State(pulse, c) | button;
-	}
-
-	// Stand-in only: plug a controller in or out.
-	public static void SetControllerConnected(Controller controller, bool isConnected)
-	{
-		connected = isConnected ? (connected | controller) : (connected & ~controller);
 	}
 }

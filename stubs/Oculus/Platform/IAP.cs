@@ -1,4 +1,4 @@
-// Stand-in for Oculus Platform's IAP (Oculus.Platform): products are made from the SKUs asked, nothing is bought (checkout answers an error), and purchases exist only if a test adds them.
+// Stand-in for Oculus Platform's IAP (Oculus.Platform): products are made from the SKUs asked, nothing is bought (checkout answers an error) and the viewer has no purchases.
 using System.Collections.Generic;
 using Oculus.Platform.Models;
 
@@ -6,8 +6,6 @@ namespace Oculus.Platform
 {
 	public static class IAP
 	{
-		static readonly List<string> purchasedSkus = new List<string>();
-
 		public static Request<ProductList> GetProductsBySKU(string[] skus)
 		{
 			if (!Core.CheckInitialized())
@@ -25,10 +23,7 @@ namespace Oculus.Platform
 		{
 			if (!Core.CheckInitialized())
 				return null;
-			PurchaseList list = new PurchaseList();
-			foreach (string sku in purchasedSkus)
-				list.Add(new Purchase(sku));
-			return new Request<PurchaseList>(new Message<PurchaseList>(list, null));
+			return new Request<PurchaseList>(new Message<PurchaseList>(new PurchaseList(), null));
 		}
 
 		public static Request<Purchase> LaunchCheckoutFlow(string sku)
@@ -36,12 +31,6 @@ namespace Oculus.Platform
 			if (!Core.CheckInitialized())
 				return null;
 			return new Request<Purchase>(new Message<Purchase>(null, new Error("Checkout of " + sku + " failed: no Oculus store is reachable, nothing was paid.")));
-		}
-
-		// Stand-in only, for tests alone: record a purchase of the SKU, which later GetViewerPurchases answers include.
-		public static void AddPurchaseForTest(string sku)
-		{
-			purchasedSkus.Add(sku);
 		}
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's image encoding (ImageConversion): writes real PNG (zlib + CRC-32) and baseline JPEG files, reads 8-bit RGB/RGBA PNGs.
+// Stand-in for Unity's image encoding (ImageConversion): writes real PNG (zlib + CRC-32) and baseline JPEG files.
 using System;
 using System.IO;
 using System.IO.Compression;
@@ -76,77 +76,6 @@ namespace UnityEngine
 			WriteChunk(file, "IDAT", packed.ToArray());
 			WriteChunk(file, "IEND", new byte[0]);
 			return file.ToArray();
-		}
-
-		private static int ReadBigEndian(byte[] d, int at) { return (d[at] << 24) | (d[at + 1] << 16) | (d[at + 2] << 8) | d[at + 3]; }
-
-		// Reads an 8-bit RGB or RGBA, non-interlaced PNG; false for anything else.
-		public static bool DecodePng(byte[] data, out Color[] pixels, out int width, out int height)
-		{
-			pixels = null; width = height = 0;
-			if (data == null || data.Length < 8 || data[0] != 137 || data[1] != 80 || data[2] != 78 || data[3] != 71)
-				return false;
-			int colorType = -1, channels = 0;
-			MemoryStream idat = new MemoryStream();
-			for (int at = 8; at + 8 <= data.Length;)
-			{
-				int length = ReadBigEndian(data, at);
-				string type = Encoding.ASCII.GetString(data, at + 4, 4);
-				if (type == "IHDR")
-				{
-					width = ReadBigEndian(data, at + 8);
-					height = ReadBigEndian(data, at + 12);
-					colorType = data[at + 17];
-					if (data[at + 16] != 8 || data[at + 20] != 0 || (colorType != 2 && colorType != 6))
-						return false;
-					channels = colorType == 6 ? 4 : 3;
-				}
-				else if (type == "IDAT")
-					idat.Write(data, at + 8, length);
-				else if (type == "IEND")
-					break;
-				at += 12 + length;
-			}
-			if (channels == 0)
-				return false;
-			int stride = width * channels;
-			byte[] raw = new byte[height * (stride + 1)];
-			idat.Position = 0;
-			using (ZLibStream z = new ZLibStream(idat, CompressionMode.Decompress))
-			{
-				int got = 0, n;
-				while (got < raw.Length && (n = z.Read(raw, got, raw.Length - got)) > 0)
-					got += n;
-				if (got < raw.Length)
-					return false;
-			}
-			byte[] prev = new byte[stride], cur = new byte[stride];
-			pixels = new Color[width * height];
-			for (int y = 0; y < height; y++)
-			{
-				int filter = raw[y * (stride + 1)];
-				for (int i = 0; i < stride; i++)
-				{
-					int a = i >= channels ? cur[i - channels] : 0, b = prev[i], c = i >= channels ? prev[i - channels] : 0;
-					int x = raw[y * (stride + 1) + 1 + i];
-					switch (filter)
-					{
-						case 1: x += a; break;
-						case 2: x += b; break;
-						case 3: x += (a + b) / 2; break;
-						case 4:
-							int p = a + b - c, pa = Math.Abs(p - a), pb = Math.Abs(p - b), pc = Math.Abs(p - c);
-							x += pa <= pb && pa <= pc ? a : pb <= pc ? b : c;
-							break;
-					}
-					cur[i] = (byte)x;
-				}
-				for (int x = 0; x < width; x++)
-					pixels[(height - 1 - y) * width + x] = new Color(cur[x * channels] / 255f, cur[x * channels + 1] / 255f,
-						cur[x * channels + 2] / 255f, channels == 4 ? cur[x * channels + 3] / 255f : 1f);
-				byte[] t = prev; prev = cur; cur = t;
-			}
-			return true;
 		}
 
 		// ---- baseline JPEG (YCbCr 4:4:4, the standard tables of the JPEG specification, annex K) ----

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Texture, Texture2D and RenderTexture: pixels in memory (row 0 at the bottom); Texture2D reads the active RenderTexture or the screen, encodes real PNG/JPEG files, loads PNGs.
+// Stand-in for Unity's Texture, Texture2D and RenderTexture: pixels in memory (row 0 at the bottom); Texture2D encodes real JPEG files.
 using System;
 
 namespace UnityEngine
@@ -53,8 +53,6 @@ namespace UnityEngine
 			Resize(width, height);
 		}
 
-		public Color GetPixel(int x, int y) { return Pixel(x, y); }
-
 		public void SetPixel(int x, int y, Color color)
 		{
 			if (x >= 0 && y >= 0 && x < w && y < h)
@@ -70,33 +68,10 @@ namespace UnityEngine
 			Array.Copy(colors, pixels, pixels.Length);
 		}
 
-		// Copies the rectangle of the active RenderTexture (or of the screen when none is active) to (destX, destY).
-		public void ReadPixels(Rect source, int destX, int destY)
-		{
-			Texture from = (object)RenderTexture.active != null ? (Texture)RenderTexture.active : ScreenCapture.Screenshot(1);
-			for (int y = 0; y < (int)source.height; y++)
-				for (int x = 0; x < (int)source.width; x++)
-					SetPixel(destX + x, destY + y, from.Pixel((int)source.x + x, (int)source.y + y));
-		}
-
 		public void Apply() { }
 
-		public byte[] EncodeToPNG() { return ImageCodecs.EncodePng(pixels, w, h); }
 		public byte[] EncodeToJPG() { return EncodeToJPG(75); }
 		public byte[] EncodeToJPG(int quality) { return ImageCodecs.EncodeJpg(pixels, w, h, quality); }
-
-		// Reads a PNG (as EncodeToPNG writes them) into this texture, taking its size.
-		public bool LoadImage(byte[] data)
-		{
-			Color[] read;
-			int width, height;
-			if (!ImageCodecs.DecodePng(data, out read, out width, out height))
-				return false;
-			w = width;
-			h = height;
-			pixels = read;
-			return true;
-		}
 	}
 
 	public class RenderTexture : Texture
@@ -114,6 +89,5 @@ namespace UnityEngine
 		}
 
 		public bool Create() { return true; }
-		public void Release() { }
 	}
 }

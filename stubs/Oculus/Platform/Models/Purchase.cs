@@ -1,13 +1,8 @@
-// Stand-in for Oculus Platform's Models.Purchase: a bought SKU.
+// Stand-in for Oculus Platform's Models.Purchase: a bought SKU (the stand-in store never answers one).
 namespace Oculus.Platform.Models
 {
 	public class Purchase
 	{
-		public readonly string Sku;
-
-		public Purchase(string sku)
-		{
-			Sku = sku;
-		}
+		public string Sku;
 	}
 }
