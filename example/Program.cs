@@ -22,6 +22,9 @@ public static class Program
         {
             Commands.Frame();
         }
+        // The player quits as Unity's does: what was set is saved, and every object is unloaded (OnDisable, OnDestroy).
+        PlayerPrefs.Save();
+        EngineLoop.Reset();
         return 0;
     }
 }
