@@ -164,6 +164,25 @@ public class CompanionTests
     }
 
     // The VR game in another process, from its menu (its output is read as it comes, and dropped).
+    // The Studio with an audience: the phone that joins watches the puppet master's show (its studio state).
+    [Fact]
+    public void PhoneWatchesTheStudio()
+    {
+        Game.Start(CompanionScene.NAME);
+        Process host = StartHost(new[] { "click Studio", "wait 0.5", "click WithAudience", "wait 60" });
+        try
+        {
+            scr_multiplayerClient client = JoinTheRoom();
+
+            Assert.True(client.IsStudio());
+            Assert.Equal(ClientMultiplayerStates.STUDIO, client.GetCurrentGameStateAsEnum());
+        }
+        finally
+        {
+            host.Kill();
+        }
+    }
+
     static Process StartHost(string[] commands)
     {
         Process host = Game.StartProgram(MenuScene.NAME, new[] { "wait 1", "click WelcomeOk", "wait 1.5" }.Concat(commands).ToArray());
