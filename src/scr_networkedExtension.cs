@@ -3,23 +3,14 @@ using UnityEngine.Networking;
 
 // The stick of a controller for the phones: on the host it follows the controller's extension, its length included;
 // NetworkTransform sends where it is, and its size goes along.
-public class scr_networkedExtension : NetworkTransform
+public class scr_networkedExtension : scr_networkedFollow
 {
-	private Transform follow;
-
-	public void SetUp(Transform target)
+	protected override void LateUpdate()
 	{
-		follow = target;
-	}
+		base.LateUpdate();
 
-	private void LateUpdate()
-	{
-		if (follow == null)
-			return;
-
-		transform.position = follow.position;
-		transform.rotation = follow.rotation;
-		transform.localScale = follow.lossyScale;
+		if (follow != null)
+			transform.localScale = follow.lossyScale;
 	}
 
 	public override bool OnSerialize(NetworkWriter writer, bool initialState)

@@ -5,14 +5,14 @@ using UnityEngine.Networking;
 // and NetworkTransform sends where it is.
 public class scr_networkedFollow : NetworkTransform
 {
-	private Transform follow;
+	protected Transform follow;
 
 	public void SetUp(Transform target)
 	{
 		follow = target;
 	}
 
-	private void LateUpdate()
+	protected virtual void LateUpdate()
 	{
 		if (follow == null)
 			return;
