@@ -1,11 +1,10 @@
-using System.IO;
 using UnityEngine;
 
-//Where saved photos go: the game's data folder. It ends with a separator, so what the callers add after it stays inside the folder.
+//Where saved photos go: the game's data folder.
 public static class SaveGameLocation
 {
 	public static string getSaveGameDirectory()
 	{
-		return Application.persistentDataPath + Path.DirectorySeparatorChar;
+		return Application.persistentDataPath;
 	}
 }

@@ -619,7 +619,7 @@ public class scr_mp_state_postGameGallery : scr_multiplayerState
 	{
 		try
 		{
-			string text = SaveGameLocation.getSaveGameDirectory() + "\\Puppet Fever\\Screenshots\\";
+			string text = SaveGameLocation.getSaveGameDirectory() + "/Puppet Fever/Screenshots/";
 			Texture2D savePhoto = shareScreenshot.GetSavePhoto(photos[index].GetWord(), photos[index].GetTexture(), photos[index].IsCorrect(), photos[index].IsDifficult());
 			string path = photos[index].GetWord() + " " + DateTime.Now.ToString("yyyy-dd-M--HH-mm-ss");
 			if (!System.IO.Directory.Exists(text))

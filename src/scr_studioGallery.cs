@@ -330,7 +330,7 @@ public class scr_studioGallery : MonoBehaviour
                 photoName = "Puppet Fever";
             }
             
-            var saveLocation = SaveGameLocation.getSaveGameDirectory() + "\\Puppet Fever\\Screenshots\\";
+            var saveLocation = SaveGameLocation.getSaveGameDirectory() + "/Puppet Fever/Screenshots/";
             Texture2D writePhoto = shareCamera.GetSavePhoto(photoName, photoTexture, true, false);
             string fileName = photoName + " " + System.DateTime.Now.ToString("yyyy-dd-M--HH-mm-ss");
             fileName = scr_cbUtility.MakeStringFilenameSafe(fileName);

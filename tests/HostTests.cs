@@ -132,7 +132,7 @@ public class HostTests
             log += Game.Continue("wait 2", "click GalleryPhoto(Clone)", "wait 1.5", "click GallerySave", "wait 0.5");
             Assert.True(GameObjectActive("NotificationImageSaved"), log);
             string word = Multiplayer.screenshotHandler.GetAllPhotos()[0].word;
-            Assert.Single(System.IO.Directory.GetFiles(Application.persistentDataPath, "*" + word + " *.jpg"));
+            Assert.Single(System.IO.Directory.GetFiles(Application.persistentDataPath, "*" + word + " *.jpg", System.IO.SearchOption.AllDirectories));
             log += Game.Continue("wait 2", "click GalleryShare", "wait 0.5");
             Assert.True(GameObjectActive("NotificationFailure"));
             log += Game.Continue("wait 3");
