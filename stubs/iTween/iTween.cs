@@ -65,9 +65,7 @@ public class iTween : MonoBehaviour
 			Debug.LogError("iTween Error: ValueTo() requires an 'onupdate' callback function and a 'from' and 'to' property.");
 			return;
 		}
-		args["type"] = "value";
-		args["method"] = "float";
-		Launch(target, args);
+		Launch(target, args, "value", "float");
 	}
 
 	public static void ScaleTo(GameObject target, Vector3 scale, float time)
@@ -77,10 +75,7 @@ public class iTween : MonoBehaviour
 
 	public static void ScaleTo(GameObject target, Hashtable args)
 	{
-		args = CleanArgs(args);
-		args["type"] = "scale";
-		args["method"] = "to";
-		Launch(target, args);
+		Launch(target, args, "scale", "to");
 	}
 
 	public static void ScaleFrom(GameObject target, Vector3 scale, float time)
@@ -99,17 +94,12 @@ public class iTween : MonoBehaviour
 			fromScale = ReadXYZ(args, fromScale);
 		target.transform.localScale = fromScale;
 		args["scale"] = tempScale;
-		args["type"] = "scale";
-		args["method"] = "to";
-		Launch(target, args);
+		Launch(target, args, "scale", "to");
 	}
 
 	public static void MoveTo(GameObject target, Hashtable args)
 	{
-		args = CleanArgs(args);
-		args["type"] = "move";
-		args["method"] = "to";
-		Launch(target, args);
+		Launch(target, args, "move", "to");
 	}
 
 	public static void MoveFrom(GameObject target, Hashtable args)
@@ -127,25 +117,17 @@ public class iTween : MonoBehaviour
 		else
 			target.transform.position = fromPosition;
 		args["position"] = tempPosition;
-		args["type"] = "move";
-		args["method"] = "to";
-		Launch(target, args);
+		Launch(target, args, "move", "to");
 	}
 
 	public static void MoveBy(GameObject target, Hashtable args)
 	{
-		args = CleanArgs(args);
-		args["type"] = "move";
-		args["method"] = "by";
-		Launch(target, args);
+		Launch(target, args, "move", "by");
 	}
 
 	public static void RotateTo(GameObject target, Hashtable args)
 	{
-		args = CleanArgs(args);
-		args["type"] = "rotate";
-		args["method"] = "to";
-		Launch(target, args);
+		Launch(target, args, "rotate", "to");
 	}
 
 	public static void RotateFrom(GameObject target, Hashtable args)
@@ -163,45 +145,35 @@ public class iTween : MonoBehaviour
 		else
 			target.transform.eulerAngles = fromRotation;
 		args["rotation"] = tempRotation;
-		args["type"] = "rotate";
-		args["method"] = "to";
-		Launch(target, args);
+		Launch(target, args, "rotate", "to");
 	}
 
 	public static void RotateBy(GameObject target, Hashtable args)
 	{
-		args = CleanArgs(args);
-		args["type"] = "rotate";
-		args["method"] = "by";
-		Launch(target, args);
+		Launch(target, args, "rotate", "by");
 	}
 
 	public static void ShakePosition(GameObject target, Hashtable args)
 	{
-		args = CleanArgs(args);
-		args["type"] = "shake";
-		args["method"] = "position";
-		Launch(target, args);
+		Launch(target, args, "shake", "position");
 	}
 
 	public static void ShakeRotation(GameObject target, Hashtable args)
 	{
-		args = CleanArgs(args);
-		args["type"] = "shake";
-		args["method"] = "rotation";
-		Launch(target, args);
+		Launch(target, args, "shake", "rotation");
 	}
 
 	public static void ShakeScale(GameObject target, Vector3 amount, float time)
 	{
 		Hashtable args = CleanArgs(Hash("amount", amount, "time", time));
-		args["type"] = "shake";
-		args["method"] = "scale";
-		Launch(target, args);
+		Launch(target, args, "shake", "scale");
 	}
 
-	static void Launch(GameObject target, Hashtable args)
+	static void Launch(GameObject target, Hashtable args, string type, string method)
 	{
+		args = CleanArgs(args);
+		args["type"] = type;
+		args["method"] = method;
 		iTween tween = target.AddComponent<iTween>();
 		tween.tweenArguments = args;
 		tween.RetrieveArgs();
