@@ -51,6 +51,9 @@ public static class Commands
             case "headset":
                 UnityEngine.XR.XRDevice.SetUserPresence(rest == "off" ? UnityEngine.XR.UserPresenceState.NotPresent : UnityEngine.XR.UserPresenceState.Present);
                 break;
+            case "focus":
+                EngineLoop.ApplicationFocus(rest == "on");
+                break;
             case "scene":
                 SceneManager.LoadScene(rest);
                 break;

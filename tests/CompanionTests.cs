@@ -39,12 +39,13 @@ public class CompanionTests
     }
 
     // Job 18: the VR game hosts in another process; the phone hears its room, lists it, selects it and joins its
-    // lobby. Then the host is gone without a word: the phone goes back to its menu with the lost-connection pop-up.
+    // lobby. The puppet master opens the headset's dashboard: the phone's game pauses until the game has focus again.
+    // Then the host is gone without a word: the phone goes back to its menu with the lost-connection pop-up.
     [Fact]
-    public void PhoneJoinsTheHostsRoomAndShowsThePopUpWhenTheHostIsLost()
+    public void PhoneJoinsTheHostsRoomPausesWithItAndShowsThePopUpWhenTheHostIsLost()
     {
         Game.Start(CompanionScene.NAME);
-        Process host = Game.StartProgram(HostScene.NAME, "wait 300");
+        Process host = Game.StartProgram(HostScene.NAME, "wait 60", "focus off", "wait 5", "focus on", "wait 300");
         host.OutputDataReceived += delegate { };
         host.BeginOutputReadLine();
         try
@@ -58,6 +59,8 @@ public class CompanionTests
             Assert.Contains("Joined the lobby with 0 players seated", log);
             Assert.Equal(ClientMultiplayerStates.LOBBY, client.GetCurrentGameStateAsEnum());
             Assert.Null(GameObject.Find("ClientMenu"));
+            RunUntil(_ => client.GameIsPaused());
+            RunUntil(_ => !client.GameIsPaused());
 
             host.Kill();
             host.WaitForExit();

@@ -163,17 +163,28 @@ public class HostTests
         Assert.False(NetworkServer.active);
     }
 
-    // Job 16: the previous game lost its connection: the game says so and goes back to the menu.
+    // Job 16: the phone in the lobby stops answering (its program is held) without closing its connection: the alive
+    // ping goes unanswered, so within the ping time the game says it lost the connection and goes back to the menu.
     [Fact]
-    public void ServerErrorGoesBackToTheMenu()
+    public void ASilentPhoneIsAServerErrorThatGoesBackToTheMenu()
     {
         Game.Start(HostScene.NAME);
-        PlayerPrefs.SetInt("PuppetFever-server-error", 1);
-        string log = Game.Continue("wait 1");
-        Assert.Equal(States.SERVER_ERROR, Multiplayer.GetCurrentState());
-        Assert.Contains("Puppet Fever lost the connection to the game", log);
-        Game.Continue("wait 9");
-        Assert.Equal(MenuScene.NAME, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Process phone = Game.StartProgram(CompanionScene.NAME, "wait 1", "click ButtonContinue", "wait 8", "click Room(Clone)", "wait 1", "click ButtonConnect", "wait 600", "quit");
+        try
+        {
+            Until(() => NetworkServer.connections.Count > 1, 60);
+            Process.Start("kill", "-STOP " + phone.Id).WaitForExit();
+            // at most a ping's interval and the wait for its answer (10 s and 15 s)
+            string log = Game.Continue("wait 26");
+            Assert.Contains("Game is dead", log);
+            Assert.Contains("Puppet Fever lost the connection to the game", log);
+            Game.Continue("wait 9");
+            Assert.Equal(MenuScene.NAME, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        }
+        finally
+        {
+            phone.Kill();
+        }
     }
 
     // Job 16: hosting fails when another program holds the game's port: the server error follows.

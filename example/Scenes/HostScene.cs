@@ -44,6 +44,9 @@ public static class HostScene
         mp.isNetwork = true;
         mp.guessInput = GuessInputType.NO_INPUT;
         mp.multiplayerHost = mp.gameObject.AddComponent<scr_multiplayerHost>();
+        // The alive pings to the phones, and the headset's dashboard detection that tells them when the game loses or gets back focus.
+        new GameObject("LifePings").AddComponent<scr_hostLifePings>();
+        new GameObject("DashboardDetection").AddComponent<scr_gameDashboardDetection>();
         scr_fever_effect fever = new GameObject("FeverEffect").AddComponent<scr_fever_effect>();
         fever.firstStepSmoke = fever.secondStepSmoke = fever.cardBurnUpParticles = new ParticleSystem[0];
         scr_lightFrameMobile lights = new GameObject("LightFrame").AddComponent<scr_lightFrameMobile>();

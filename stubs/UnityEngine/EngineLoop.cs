@@ -1,4 +1,4 @@
-// Stand-in for Unity's player loop (stand-in-only API): runs frames (Awake/OnEnable/Start/FixedUpdate/Update/coroutines/Invoke/LateUpdate/end of frame/destroys) without real waiting.
+// Stand-in for Unity's player loop (stand-in-only API): runs frames (Awake/OnEnable/Start/FixedUpdate/Update/coroutines/Invoke/LateUpdate/end of frame/destroys) without real waiting, and the focus messages.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -136,13 +136,28 @@ namespace UnityEngine
 			}
 		}
 
-		static void CallAll(string message)
+		// The player loses or gets back focus (the headset's dashboard opens or closes): OnApplicationFocus and OnApplicationPause on the scripts that have them.
+		public static void ApplicationFocus(bool hasFocus)
+		{
+			if (hasFocus)
+			{
+				CallAll("OnApplicationPause", false);
+				CallAll("OnApplicationFocus", true);
+			}
+			else
+			{
+				CallAll("OnApplicationFocus", false);
+				CallAll("OnApplicationPause", true);
+			}
+		}
+
+		static void CallAll(string message, object arg = null)
 		{
 			foreach (MonoBehaviour mb in s_Behaviours.ToArray())
 			{
 				if (!mb.m_Started || !mb.m_EnableSent || mb.m_Destroyed) continue;
-				MethodInfo m = FindMethod(mb.GetType(), message, 0);
-				if (m != null) Call(mb, m, null);
+				MethodInfo m = FindMethod(mb.GetType(), message, arg == null ? 0 : 1);
+				if (m != null) Call(mb, m, arg == null ? null : new object[] { arg });
 			}
 		}
 
