@@ -2,6 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 //Takes a photo of the stage at the end of each word: the intermission shows the photos of the round, the gallery all of them.
+//The photo is what its camera sees.
+[RequireComponent(typeof(Camera))]
 public class scr_screenshotHandler : MonoBehaviour
 {
 	public class Photo
@@ -24,7 +26,7 @@ public class scr_screenshotHandler : MonoBehaviour
 	{
 		Photo photo = new Photo();
 		photo.word = word;
-		photo.texture = new Texture2D(photoWidth, photoHeight);
+		photo.texture = RenderPhoto();
 		photo.wasCorrect = correct;
 		photo.wasDifficult = difficult;
 		photo.master = masterIndex;
@@ -32,6 +34,26 @@ public class scr_screenshotHandler : MonoBehaviour
 
 		allPhotos.Add(photo);
 		intermissionPhotos.Add(photo);
+	}
+
+	//Renders the camera into a render texture and reads it back.
+	Texture2D RenderPhoto()
+	{
+		Camera photoCamera = GetComponent<Camera>();
+		RenderTexture renderTexture = new RenderTexture(photoWidth, photoHeight, 24);
+		photoCamera.targetTexture = renderTexture;
+		photoCamera.Render();
+
+		RenderTexture.active = renderTexture;
+		Texture2D texture = new Texture2D(photoWidth, photoHeight, TextureFormat.RGB24, false);
+		texture.ReadPixels(new Rect(0, 0, photoWidth, photoHeight), 0, 0);
+		texture.Apply();
+
+		photoCamera.targetTexture = null;
+		RenderTexture.active = null;
+		Destroy(renderTexture);
+
+		return texture;
 	}
 
 	public Photo[] GetAllPhotos()

@@ -2,6 +2,7 @@ using UnityEngine;
 
 //The camera that makes the pictures to share: a picture of what it sees, and a photo framed as a polaroid
 //(white for a word guessed, gold for a gold word, grey for a word not guessed) to save or tweet.
+[RequireComponent(typeof(Camera))]
 public class scr_shareScreenshotHandler : MonoBehaviour
 {
 	public Color frameEasy = Color.white;
@@ -12,9 +13,24 @@ public class scr_shareScreenshotHandler : MonoBehaviour
 	public float border = 0.06f;
 	public float borderBottom = 0.25f;
 
+	//Renders the camera into a render texture and reads it back.
 	public Texture2D GetPhoto(int width, int height)
 	{
-		return new Texture2D(width, height);
+		Camera photoCamera = GetComponent<Camera>();
+		RenderTexture renderTexture = new RenderTexture(width, height, 24);
+		photoCamera.targetTexture = renderTexture;
+		photoCamera.Render();
+
+		RenderTexture.active = renderTexture;
+		Texture2D photo = new Texture2D(width, height, TextureFormat.RGB24, false);
+		photo.ReadPixels(new Rect(0, 0, width, height), 0, 0);
+		photo.Apply();
+
+		photoCamera.targetTexture = null;
+		RenderTexture.active = null;
+		Destroy(renderTexture);
+
+		return photo;
 	}
 
 	public Texture2D GetSavePhoto(string word, Texture2D photo, bool correct, bool difficult)

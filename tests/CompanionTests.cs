@@ -84,7 +84,8 @@ public class CompanionTests
     // Job 19: the VR game, in another process, sets up the shortest Puppet Fever in its menu; the phone joins, then
     // follows the host: John and the bots take their seats, the puppet master's word comes, a bot's guess and the
     // word's category show up as the puppet master acts, a bot gets the word (the phone shows the word and who got
-    // it), the intermission hands out the points, the victory shows the winners, and the gallery the photo of the word.
+    // it), the intermission hands out the points, the victory shows the winners, and the gallery the photo of the word
+    // (taken through the phone's camera).
     [Fact]
     public void PhoneFollowsAPuppetFeverGameFromLobbyToGallery()
     {
@@ -123,9 +124,11 @@ public class CompanionTests
             Assert.NotNull(GameObject.Find("winners"));
 
             RunUntil(_ => client.GetCurrentGameStateAsEnum() == ClientMultiplayerStates.GALLERY);
-            scr_screenshotHandler.Photo photo = Assert.Single(Object.FindObjectOfType<scr_screenshotHandler>().GetAllPhotos());
+            scr_screenshotHandler photos = Object.FindObjectOfType<scr_screenshotHandler>();
+            scr_screenshotHandler.Photo photo = Assert.Single(photos.GetAllPhotos());
             Assert.Equal(word, photo.word);
             Assert.Equal(2, photo.guesser);
+            Assert.Equal(photos.GetComponent<Camera>().backgroundColor, photo.texture.GetPixels()[0]);
         }
         finally
         {

@@ -67,7 +67,7 @@ public class HostTests
     }
 
     // Job 9: a bot calls out the word; the puppet master takes the card out of the machine and hands it to that bot:
-    // the guesser and the puppet master each get a point, and the photo of the word is taken.
+    // the guesser and the puppet master each get a point, and the photo of the word is taken through its camera.
     [Fact]
     public void HandingTheCardToTheGuesserScoresForBoth()
     {
@@ -82,6 +82,7 @@ public class HostTests
             Assert.Equal(1, seats[1].Score);
             Assert.Equal(0, seats[2].Score);
             Assert.Single(Multiplayer.screenshotHandler.GetAllPhotos(), photo => photo.wasCorrect && photo.guesser == 2);
+            Assert.Equal(Multiplayer.screenshotHandler.GetComponent<Camera>().backgroundColor, Multiplayer.screenshotHandler.GetAllPhotos()[0].texture.GetPixels()[0]);
         }
         finally
         {

@@ -63,8 +63,8 @@ public class ModesTests
         }
     }
 
-    // Job 15: the Studio on your own; the puppet master records a show, then takes a photo of the stage, which the
-    // studio gallery shows; he titles it on the VR keyboard, saves it and goes back to the stage.
+    // Job 15: the Studio on your own; the puppet master records a show, then takes a photo of the stage (through the
+    // stage camera), which the studio gallery shows; he titles it on the VR keyboard, saves it and goes back to the stage.
     [Fact]
     public void StudioRecordsAShowAndTheGalleryTitlesAndSavesItsPhoto()
     {
@@ -74,7 +74,9 @@ public class ModesTests
         scr_recorder recorder = Object.FindObjectOfType<scr_recorder>();
         Assert.Contains("There are 1 recorded", log);
         Assert.InRange(recorder.GetScene(0).Length, 110, 130);
-        Assert.Equal("My Show", Object.FindObjectOfType<scr_studio>().studioGallery.canvasText.text);
+        scr_studio studio = Object.FindObjectOfType<scr_studio>();
+        Assert.Equal("My Show", studio.studioGallery.canvasText.text);
+        Assert.Equal(studio.stageScreenshotCamera.GetComponent<Camera>().backgroundColor, studio.studioGallery.photo.GetTexture().GetPixels()[0]);
         Assert.Single(Directory.GetFiles(Application.persistentDataPath, "*My Show*.jpg", SearchOption.AllDirectories));
         Assert.False(GameObject.Find("StudioGallery") != null);
         Assert.Equal(scr_multiplayer.MultiplayerStates.STUDIO, Multiplayer.GetCurrentState());

@@ -70,6 +70,16 @@ namespace UnityEngine
 
 		public void Apply() { }
 
+		// Copies the rectangle of the active render texture (RenderTexture.active) into this picture at destX, destY.
+		public void ReadPixels(Rect source, int destX, int destY)
+		{
+			Texture from = RenderTexture.active;
+			if ((object)from == null) return;
+			for (int y = 0; y < (int)source.height; y++)
+				for (int x = 0; x < (int)source.width; x++)
+					SetPixel(destX + x, destY + y, from.Pixel((int)source.x + x, (int)source.y + y));
+		}
+
 		public byte[] EncodeToJPG() { return EncodeToJPG(75); }
 		public byte[] EncodeToJPG(int quality) { return ImageCodecs.EncodeJpg(pixels, w, h, quality); }
 	}
