@@ -26,7 +26,7 @@ public class scr_screenshotHandler : MonoBehaviour
 	{
 		Photo photo = new Photo();
 		photo.word = word;
-		photo.texture = RenderPhoto();
+		photo.texture = scr_shareScreenshotHandler.Render(GetComponent<Camera>(), photoWidth, photoHeight);
 		photo.wasCorrect = correct;
 		photo.wasDifficult = difficult;
 		photo.master = masterIndex;
@@ -34,26 +34,6 @@ public class scr_screenshotHandler : MonoBehaviour
 
 		allPhotos.Add(photo);
 		intermissionPhotos.Add(photo);
-	}
-
-	//Renders the camera into a render texture and reads it back.
-	Texture2D RenderPhoto()
-	{
-		Camera photoCamera = GetComponent<Camera>();
-		RenderTexture renderTexture = new RenderTexture(photoWidth, photoHeight, 24);
-		photoCamera.targetTexture = renderTexture;
-		photoCamera.Render();
-
-		RenderTexture.active = renderTexture;
-		Texture2D texture = new Texture2D(photoWidth, photoHeight, TextureFormat.RGB24, false);
-		texture.ReadPixels(new Rect(0, 0, photoWidth, photoHeight), 0, 0);
-		texture.Apply();
-
-		photoCamera.targetTexture = null;
-		RenderTexture.active = null;
-		Destroy(renderTexture);
-
-		return texture;
 	}
 
 	public Photo[] GetAllPhotos()

@@ -13,10 +13,14 @@ public class scr_shareScreenshotHandler : MonoBehaviour
 	public float border = 0.06f;
 	public float borderBottom = 0.25f;
 
-	//Renders the camera into a render texture and reads it back.
 	public Texture2D GetPhoto(int width, int height)
 	{
-		Camera photoCamera = GetComponent<Camera>();
+		return Render(GetComponent<Camera>(), width, height);
+	}
+
+	//Renders the camera into a render texture and reads it back.
+	public static Texture2D Render(Camera photoCamera, int width, int height)
+	{
 		RenderTexture renderTexture = new RenderTexture(width, height, 24);
 		photoCamera.targetTexture = renderTexture;
 		photoCamera.Render();
