@@ -310,6 +310,12 @@ public class scr_mp_state_lobby : scr_multiplayerState
     }
 
     //Enough to play: one person to act; bots take the empty seats when nobody else is there to guess.
+    //Time Attack waits for a phone's reply to each word, so it needs a phone in the lobby.
+    private bool HaveEnoughPlayers()
+    {
+        return CountPlayers(true) > 0 && (!multiplayer.IsHangman() || !multiplayer.isNetwork || NetworkServer.connections.Count >= 2);
+    }
+
     private int CountPlayers(bool humansOnly)
     {
         int count = 0;
@@ -327,7 +333,7 @@ public class scr_mp_state_lobby : scr_multiplayerState
 
     private void UpdateStartButton()
     {
-        if (CountPlayers(true) > 0)
+        if (HaveEnoughPlayers())
         {
             multiplayer.lobbyStartButton.MarkEnoughPlayers();
         }
@@ -341,7 +347,7 @@ public class scr_mp_state_lobby : scr_multiplayerState
     #region START
     private void OnStartPressed()
     {
-        if (gameStarted || CountPlayers(true) == 0)
+        if (gameStarted || !HaveEnoughPlayers())
         {
             return;
         }
@@ -384,8 +390,7 @@ public class scr_mp_state_lobby : scr_multiplayerState
 
             BotNameCard botCharacter = nameCardHandler.botCharacters[bot++];
             scr_nameCard botCard = Instantiate(nameCardHandler.nameCardObjectBot, seats[i].transform.position, seats[i].transform.rotation);
-            string botName = string.IsNullOrEmpty(botCharacter.name) ? botCharacter.character.ToString() : botCharacter.name;
-            botCard.SetUpAsBot(botName, (int)botCharacter.character, -1);
+            botCard.SetUpAsBot(botCharacter.name, (int)botCharacter.character, -1);
 
             SeatPlayer(i, botCard);
         }
@@ -449,6 +454,7 @@ public class scr_mp_state_lobby : scr_multiplayerState
         }
 
         NetworkServer.SendToClient(msg.conn.connectionId, MSG_OK, new MsgEmpty());
+        UpdateStartButton();
     }
 
     private void SendToPhones(short msgType, scr_audiencePlayer player)

@@ -105,6 +105,7 @@ public class scr_nameCardHandler : MonoBehaviour
                 case BotCharacter.WITCH: botName = I2.Loc.LocalizationManager.GetTermTranslation("aiWitch"); break;
                 case BotCharacter.WIZARD: botName = I2.Loc.LocalizationManager.GetTermTranslation("aiMage"); break;
             }
+            botCharacters[i].name = botName;
 
             botCard.SetUpAsBot(
                 botName,

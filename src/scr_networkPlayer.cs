@@ -78,6 +78,7 @@ public class scr_networkPlayer : MonoBehaviour
     {
         if (avatar != null)
             Destroy(avatar.gameObject);
+        currentNameCard = null;
 
         scr_animatedAvatar avatarObject = LoadCharacter(maskIndex);
 

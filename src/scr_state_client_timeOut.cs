@@ -34,6 +34,11 @@ public class scr_state_client_timeOut : scr_clientState
             curtains.Close();
         }
 
+        //The same photo as the host's: the word, not guessed.
+        Word word = multiplayerClient.GetCurrentWord();
+        ServiceProvider.Instance.GetService<scr_screenshotHandler>().TakePhoto(word.GetWords()[0],
+            multiplayerClient.GetCurrentPuppetMasterIndex(), -1, false, word.GetDifficulty() >= 2);
+
         NetworkManager.singleton.client.Send((short)scr_puppetFeverMsgTypes.MsgTypes.TIME_OUT_SHOW_SCREEN, new MsgEmpty());
 
         base.Enter();

@@ -11,10 +11,10 @@ public class CompanionTests
     // the word's first puppet go on the stage (the acting time starts) and, a little later, hands the card to the first bot.
     static readonly string[] SeatJohn = { "aim right John", "press trigger", "wait 0.5", "hold trigger", "wait 0.2", "aim right Seat1", "wait 0.2", "release trigger", "wait 0.5" };
     static readonly string[] ChangeMaskAndStart = { "aim right Character0(Clone)", "press trigger", "wait 0.5", "click StartGame", "wait 2" };
-    static readonly string[] PlayAWord = { "headset off", "wait 1", "headset on", "wait 0.5", "hold trigger", "wait 1.5", "release trigger", "wait 8",
+    static readonly string[] ActAWord = { "headset off", "wait 1", "headset on", "wait 0.5", "hold trigger", "wait 1.5", "release trigger", "wait 8",
         "aim right WordCard(Clone)", "wait 0.2", "hold trigger", "wait 0.3", "aim right CardMachineAnchor", "wait 0.5", "release trigger", "wait 4",
-        "aim right Icon(Clone)", "hold trigger", "wait 0.3", "aim right BackdropPinForest", "wait 0.3", "release trigger", "wait 16",
-        "aim right CardMachine", "wait 0.2", "hold trigger", "wait 0.5", "aim right Bot0(Clone)", "wait 0.5", "release trigger" };
+        "aim right Icon(Clone)", "hold trigger", "wait 0.3", "aim right BackdropPinForest", "wait 0.3", "release trigger", "wait 16" };
+    static readonly string[] PlayAWord = ActAWord.Concat(new[] { "aim right CardMachine", "wait 0.2", "hold trigger", "wait 0.5", "aim right Bot0(Clone)", "wait 0.5", "release trigger" }).ToArray();
 
     // Job 18, failure: a room is still announced but no game takes the phone's connection; the phone lists it,
     // tries it, and shows the server list again with its help, whose pop-up says what to check.
@@ -79,9 +79,10 @@ public class CompanionTests
     }
 
     // Job 19: the VR game, in another process, sets up the shortest Puppet Fever in its menu; the phone joins, then
-    // follows the host: John and the bots take their seats, the puppet master's word comes, a bot's guess and the
-    // word's category show up as the puppet master acts, a bot gets the word (the phone shows the word and who got
-    // it), the intermission hands out the points, the victory shows the winners, and the gallery the photo of the word.
+    // follows the host: John (his name sign kept after his mask change) and the bots (with the bot pile's names) take
+    // their seats, the puppet master's word comes, a bot's guess and the word's category show up as the puppet master
+    // acts, a bot gets the word (the phone shows the word and who got it), the intermission hands out the points, the
+    // victory shows the winners, and the gallery the photo of the word.
     [Fact]
     public void PhoneFollowsAPuppetFeverGameFromLobbyToGallery()
     {
@@ -93,10 +94,11 @@ public class CompanionTests
             scr_multiplayerClient client = JoinTheRoom();
             RunUntil(_ => client.GetCurrentGameStateAsEnum() == ClientMultiplayerStates.SWITCH_STATE);
             scr_networkPlayer[] seats = client.GetPlayers().OrderBy(player => player.GetPlayerIndex()).ToArray();
-            Assert.Equal(new[] { "John", "WIZARD", "WITCH", "BIRD" }, seats.Select(player => player.GetName()));
+            Assert.Equal(new[] { "John", "aiMage", "aiWitch", "aiBird" }, seats.Select(player => player.GetName()));
             Assert.Equal(new[] { false, true, true, true }, seats.Select(player => player.IsBot()));
             Assert.Equal(new[] { 1, 0, 1, 2 }, seats.Select(player => player.GetMaskIndex()));
             Assert.Equal("PlayerWitch(Clone)", seats[0].GetAvatar().name);
+            Assert.Equal("John", Assert.Single(seats[0].GetAvatar().nameSign.GetComponentsInChildren<scr_nameCard>()).GetPlayerName());
             Assert.Equal(GameObject.Find("PlayerPosition 1").transform, seats[0].transform.parent);
 
             string log = RunUntil(_ => client.GetCurrentGameStateAsEnum() == ClientMultiplayerStates.ACTING);
@@ -113,7 +115,7 @@ public class CompanionTests
             log += RunUntil(_ => client.GetCurrentGameStateAsEnum() == ClientMultiplayerStates.INTERMISSION);
             Assert.Contains("Current word is: " + word, log);
             Assert.Equal(word, ui.textCorrectWords.text);
-            Assert.Equal("WIZARD", ui.textPlayerName.text);
+            Assert.Equal("aiMage", ui.textPlayerName.text);
 
             RunUntil(_ => client.GetCurrentGameStateAsEnum() == ClientMultiplayerStates.GAME_OVER);
             Assert.Equal(new[] { 1, 1, 0, 0 }, seats.Select(player => player.GetTotalPoints()));
@@ -123,6 +125,33 @@ public class CompanionTests
             scr_screenshotHandler.Photo photo = Assert.Single(Object.FindObjectOfType<scr_screenshotHandler>().GetAllPhotos());
             Assert.Equal(word, photo.word);
             Assert.Equal(2, photo.guesser);
+        }
+        finally
+        {
+            host.Kill();
+        }
+    }
+
+    // Job 12, time-out: the shortest Puppet Fever, in another process; nobody guesses John's word before the time is
+    // up. The phone takes the same photo of it as the host (not guessed, no guesser) for its gallery.
+    [Fact]
+    public void PhoneGalleryKeepsTheWordNobodyGuessed()
+    {
+        Game.Start(CompanionScene.NAME);
+        Process host = StartHost(new[] { "click PuppetFever", "wait 0.5", "click TurnsLess", "click RoundsLess", "click TimeLess", "click Start", "wait 3", "wait 20" }
+            .Concat(SeatJohn).Concat(new[] { "click StartGame", "wait 2" }).Concat(ActAWord).Concat(new[] { "wait 200" }).ToArray());
+        try
+        {
+            scr_multiplayerClient client = JoinTheRoom();
+            RunUntil(_ => client.GetCurrentGameStateAsEnum() == ClientMultiplayerStates.ACTING);
+            string word = client.GetCurrentWord().GetWords()[0];
+            RunUntil(_ => client.GetCurrentGameStateAsEnum() == ClientMultiplayerStates.TIME_OUT, 90);
+            RunUntil(_ => client.GetCurrentGameStateAsEnum() == ClientMultiplayerStates.GALLERY);
+
+            scr_screenshotHandler.Photo photo = Assert.Single(Object.FindObjectOfType<scr_screenshotHandler>().GetAllPhotos());
+            Assert.Equal(word, photo.word);
+            Assert.False(photo.wasCorrect);
+            Assert.Equal(-1, photo.guesser);
         }
         finally
         {
@@ -203,14 +232,14 @@ public class CompanionTests
     }
 
     // The program in this process runs on until the condition holds (of the game or of what it logs meanwhile), for
-    // at most half a minute of real time.
-    static string RunUntil(System.Func<string, bool> condition)
+    // at most half a minute of real time, or the given seconds.
+    static string RunUntil(System.Func<string, bool> condition, float seconds = 30)
     {
         string log = string.Empty;
         Stopwatch time = Stopwatch.StartNew();
         while (!condition(log))
         {
-            Assert.True(time.Elapsed.TotalSeconds < 30, "Timed out; the phone logged:\n" + log);
+            Assert.True(time.Elapsed.TotalSeconds < seconds, "Timed out; the phone logged:\n" + log);
             log += Game.Continue("wait 0.1");
         }
         return log;

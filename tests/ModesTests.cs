@@ -2,7 +2,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.Networking;
 using Xunit;
 
 public class ModesTests
@@ -23,18 +22,22 @@ public class ModesTests
         return log;
     }
 
-    // Job 14: Time Attack for three minutes with the audience's voices; a phone joins and John is seated. The puppet
-    // master presses "correct" on the first word, then skips word after word, each skip costing 30 seconds, until the
-    // time is up: the victory shows the score and the word's time.
+    // Job 14: Time Attack for three minutes with the audience's voices; John is seated, but without a phone the start
+    // button shows that there are not enough players; a phone joins and the game starts. The puppet master presses
+    // "correct" on the first word, then skips word after word, each skip costing 30 seconds, until the time is up: the
+    // victory shows the score and the word's time.
     [Fact]
     public void TimeAttackScoresTheWordsAndSkipsCostTimeUntilTheVictory()
     {
         Game.Run(MenuScene.NAME, OpenMenu.Concat(new[] { "click TimeAttack", "wait 0.5", "click TimeLess", "click Voice", "click Start", "wait 3" }).ToArray());
+        Game.Continue("wait 1", "aim right John", "press trigger", "wait 0.5", "hold trigger", "wait 0.2", "aim right Seat1", "wait 0.2", "release trigger", "wait 0.5", "click StartGame", "wait 1");
+        Assert.False(Multiplayer.lobbyStartButton.IsMarkedForEnoughPlayers());
+        Assert.Equal(scr_multiplayer.MultiplayerStates.LOBBY, Multiplayer.GetCurrentState());
         Process phone = Game.StartProgram(CompanionScene.NAME, "wait 1", "click ButtonContinue", "wait 10", "click Room(Clone)", "wait 0.5", "click ButtonConnect", "wait 300");
         try
         {
-            RunUntil(() => NetworkServer.connections.Count(c => c != null) > 1);
-            Game.Continue("wait 1", "aim right John", "press trigger", "wait 0.5", "hold trigger", "wait 0.2", "aim right Seat1", "wait 0.2", "release trigger", "wait 0.5", "click StartGame");
+            RunUntil(() => Multiplayer.lobbyStartButton.IsMarkedForEnoughPlayers());
+            Game.Continue("wait 1", "click StartGame");
             RunUntil(() => Multiplayer.GetCurrentState() == scr_multiplayer.MultiplayerStates.HANGMAN_ACT);
             string word = Multiplayer.GetCurrentWord().GetFirstSynonym();
             Game.Continue("wait 1.5", "click Correct", "wait 0.5");
