@@ -93,6 +93,20 @@ public class PuppetTests
         }
     }
 
+    // Jobs 8 and 15 (issue 20): in the Studio (the same stage as Puppet Fever's), the puppet master points at the right
+    // side panel: its puppet box expands and shows its puppets; he takes the first, the sword, and lets it go on the stage.
+    [Fact]
+    public void SidePanelOpensAndAPanelPuppetIsTaken()
+    {
+        Game.Run(MenuScene.NAME, "wait 1", "click WelcomeOk", "wait 1.5", "click Studio", "wait 0.5", "click Singleplayer", "wait 5", "aim right PanelRight", "wait 1");
+        Assert.Equal(4, Object.FindObjectsOfType<scr_panelItemIcon>().Count(icon => icon.transform.parent.name == "PanelRight"));
+
+        Game.Continue("aim right Icon(Clone)", "hold trigger", "wait 0.3", "aim right BackdropPinForest", "wait 0.3", "release trigger", "wait 0.3");
+        Assert.Equal(Stage.Z, Puppets("Sword").Single().transform.position.z, 3);
+        Assert.Single(scr_inventory.Instance.GetActivePuppets());
+        Assert.Empty(Object.FindObjectsOfType<scr_panelItemIcon>());
+    }
+
     static void Until(System.Func<bool> condition)
     {
         for (Stopwatch time = Stopwatch.StartNew(); !condition(); Game.Continue("wait 0.1"))

@@ -45,9 +45,13 @@ public static class Stage
             Resources.Load<RuntimeAnimatorController>("Animators/Humanoid").SetEvent("Humanoid Emotion " + emotion, "SetEmotion" + emotion);
         }
 
-        // The inventory: panel groups first, so that their icons exist when the inventory starts.
-        scr_inventoryGroup left = Side(stage, "Left", -1.5f, GroupOrientation.LEFT, icon, "Knight", "Crown", "Glasses", "Beard");
-        scr_inventoryGroup right = Side(stage, "Right", 1.5f, GroupOrientation.RIGHT, icon, "Sword", "Cape", "Anvil", "Castle");
+        // The inventory: panel groups first, so that their icons exist when the inventory starts. Their puppet boxes'
+        // animator controller: the box hovered (its jank played, "Hover" set) expands, and its Expand state opens the panel.
+        RuntimeAnimatorController box = new RuntimeAnimatorController();
+        box.AddTransition("Jank", "Hover", "Expand");
+        box.AddBehaviour("Expand", typeof(behaviour_puppetbox_expand));
+        scr_inventoryGroup left = Side(stage, "Left", -1.5f, GroupOrientation.LEFT, box, icon, "Knight", "Crown", "Glasses", "Beard");
+        scr_inventoryGroup right = Side(stage, "Right", 1.5f, GroupOrientation.RIGHT, box, icon, "Sword", "Cape", "Anvil", "Castle");
         scr_quickInventoryPanel quick = Child("QuickInventory", stage, new Vector3(0f, -1.3f, -0.3f)).AddComponent<scr_quickInventoryPanel>();
         quick.baseIcon = icon;
         quick.colliderSize = new Vector3(0.1f, 0.1f, 0.01f);   // an icon a hand wide, clear of the buttons below the stage
@@ -91,7 +95,7 @@ public static class Stage
     }
 
     // One side of the inventory: its group holds a panel group with one panel of puppets.
-    static scr_inventoryGroup Side(Transform stage, string side, float x, GroupOrientation orientation, scr_panelItemIcon icon, params string[] puppets)
+    static scr_inventoryGroup Side(Transform stage, string side, float x, GroupOrientation orientation, RuntimeAnimatorController box, scr_panelItemIcon icon, params string[] puppets)
     {
         Transform holder = Child("Inventory" + side, stage, new Vector3(x, 1.2f, -0.3f)).transform;
         scr_inventoryGroup group = Child("InventoryGroup" + side, holder, Vector3.zero).AddComponent<scr_inventoryGroup>();
@@ -100,7 +104,11 @@ public static class Stage
         group.groups = new scr_panelGroup[] { panels };
         scr_inventoryPanel panel = Child("Panel" + side, panels.transform, Vector3.zero, typeof(BoxCollider)).AddComponent<scr_inventoryPanel>();
         panels.panels = new scr_inventoryPanel[] { panel };
-        panel.panelBackground = Child("Background", panel.transform, Vector3.zero, typeof(BoxCollider));
+        // the panel's board (a unit square, its icons laid out on it), just behind the icons
+        panel.panelBackground = Child("Background", panel.transform, new Vector3(0f, 0f, 0.05f));
+        panel.panelBackground.AddComponent<BoxCollider>().size = new Vector3(1f, 1f, 0.01f);
+        panel.puppetBox = Child("PuppetBox", panel.transform, Vector3.zero, typeof(Animator)).GetComponent<Animator>();
+        panel.puppetBox.runtimeAnimatorController = box;
         panel.baseIcon = icon;
         panel.slotWidth = panel.slotHeight = 0.1f;
         foreach (string name in puppets)
