@@ -15,6 +15,7 @@ public static class CompanionScene
         network.puppet = Resources.Load<scr_networkPuppetTest2>("NetworkPuppet");
         network.puppetManager = Resources.Load<scr_networkPuppetManager>("NetworkPuppetManager");
         network.theaterBackground = Resources.Load<scr_theaterBackground>("TheaterBackground");
+        Stage.PuppetArt();
         // What the host spawns is made from the same prefabs on the phone.
         network.spawnPrefabs.AddRange(new GameObject[] { network.puppet.gameObject, network.puppetManager.gameObject, network.theaterBackground.gameObject,
             Resources.Load<GameObject>("WordCardNetwork_NST") });

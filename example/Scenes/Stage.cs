@@ -28,22 +28,7 @@ public static class Stage
         Child("icon", icon.transform, Vector3.zero, typeof(SpriteRenderer));
         scr_puppet character = Child("PuppetCharacter", prefabs, Vector3.zero, typeof(AudioSource), typeof(HighlightingSystem.Highlighter), typeof(scr_puppetHighlight), typeof(scr_puppetEmotions)).AddComponent<scr_puppet>();
 
-        // The puppets' art (loaded placeholders, kept between scenes): the mesh (its size is what the colliders and the aim
-        // use), the characters' rig (an animated skinned mesh with one bone) and their animations, whose events set the emotions.
-        Mesh mesh = Resources.Load<Mesh>("Meshes/Puppet");
-        mesh.bounds = new Bounds(Vector3.zero, new Vector3(0.15f, 0.2f, 0.01f));
-        GameObject rig = Resources.Load<GameObject>("Rigs/Humanoid");
-        if (rig.GetComponent<Animator>() == null)
-        {
-            rig.AddComponent<Animator>();
-            SkinnedMeshRenderer skin = rig.AddComponent<SkinnedMeshRenderer>();
-            skin.sharedMesh = mesh;
-            skin.bones = new Transform[] { rig.transform };
-        }
-        foreach (string emotion in new string[] { "Angry", "Dizzy", "Happy", "Sad", "Scared", "Sick" })
-        {
-            Resources.Load<RuntimeAnimatorController>("Animators/Humanoid").SetEvent("Humanoid Emotion " + emotion, "SetEmotion" + emotion);
-        }
+        PuppetArt();
 
         // The inventory: panel groups first, so that their icons exist when the inventory starts. Their puppet boxes'
         // animator controller: the box hovered (its jank played, "Hover" set) expands, and its Expand state opens the panel.
@@ -92,6 +77,32 @@ public static class Stage
         locker.fronts = Objects("Front", characters, locker.transform);
         locker.sndChangeMask = new AudioSource[0];
         return stage;
+    }
+
+    // The puppets' art (loaded placeholders, kept between scenes), prepared alike by the VR game and the phone: the mesh
+    // (its size is what the colliders and the aim use), the characters' rig (an animated skinned mesh with one bone) and
+    // their animations, whose events set the emotions; the puppets' networked copy shows its emotions too.
+    public static void PuppetArt()
+    {
+        Mesh mesh = Resources.Load<Mesh>("Meshes/Puppet");
+        mesh.bounds = new Bounds(Vector3.zero, new Vector3(0.15f, 0.2f, 0.01f));
+        GameObject rig = Resources.Load<GameObject>("Rigs/Humanoid");
+        if (rig.GetComponent<Animator>() == null)
+        {
+            rig.AddComponent<Animator>();
+            SkinnedMeshRenderer skin = rig.AddComponent<SkinnedMeshRenderer>();
+            skin.sharedMesh = mesh;
+            skin.bones = new Transform[] { rig.transform };
+        }
+        foreach (string emotion in new string[] { "Angry", "Dizzy", "Happy", "Sad", "Scared", "Sick" })
+        {
+            Resources.Load<RuntimeAnimatorController>("Animators/Humanoid").SetEvent("Humanoid Emotion " + emotion, "SetEmotion" + emotion);
+        }
+        GameObject copy = Resources.Load<scr_networkPuppetTest2>("NetworkPuppet").gameObject;
+        if (copy.GetComponent<scr_puppetEmotions>() == null)
+        {
+            copy.AddComponent<scr_puppetEmotions>();
+        }
     }
 
     // One side of the inventory: its group holds a panel group with one panel of puppets.
