@@ -163,6 +163,39 @@ public class CompanionTests
         }
     }
 
+    // Issue 20: the VR game, in another process, acts a word: the knight, the crown dropped on it and the anvil dropped on
+    // it. The phone's copy of the knight has its look and is in the pool, wears the crown on one of its attachment points
+    // and is dizzy; the puppet master's networked hands (his player object's parts) are where his controllers are.
+    [Fact]
+    public void PhoneShowsTheCrownedDizzyKnightAndThePuppetMastersHands()
+    {
+        Game.Start(CompanionScene.NAME);
+        Process host = Game.StartProgram(HostScene.NAME, new[] { "wait 20" }.Concat(SeatJohn).Concat(new[] { "click StartGame", "wait 2" }).Concat(PlayAWord.Take(16))
+            .Concat(new[] { "aim right QuickSlot1", "hold trigger", "wait 0.3", "aim right BackdropPinForest", "wait 0.3", "release trigger", "wait 0.3",
+                "aim right QuickSlot2", "hold trigger", "wait 0.3", "aim right Knight", "wait 0.3", "release trigger", "wait 0.3",
+                "aim right QuickSlot3", "hold trigger", "wait 0.3", "aim right Knight", "wait 0.3", "release trigger", "wait 300" }).ToArray());
+        host.OutputDataReceived += delegate { };
+        host.BeginOutputReadLine();
+        try
+        {
+            scr_multiplayerClient client = JoinTheRoom();
+            string log = RunUntil(_ => client.GetCurrentGameStateAsEnum() == ClientMultiplayerStates.ACTING);
+            log += RunUntil(_ => Object.FindObjectsOfType<scr_puppetEmotions>().Any(e => e.GetCurrentEmotion() == scr_puppetEmotions.EmotionType.DIZZY));
+
+            scr_networkPuppetTest2 knight = Object.FindObjectsOfType<scr_puppetEmotions>().Single(e => e.GetCurrentEmotion() == scr_puppetEmotions.EmotionType.DIZZY).GetComponent<scr_networkPuppetTest2>();
+            scr_networkPuppetTest2 crown = Object.FindObjectsOfType<scr_networkPuppetTest2>().Single(p => p.transform.parent != null);
+            Assert.Equal(knight.transform, crown.transform.parent.parent);
+            Assert.Equal(knight, scr_puppetPool.Instance.GetPuppet(knight.GetObjectID()));
+            Assert.DoesNotContain("Exception", log);
+            Assert.Equal(new Vector3(-0.2f, -0.3f, 0.3f), GameObject.Find("handLeft(Clone)").transform.position);
+            Assert.Equal(new Vector3(0.2f, -0.3f, 0.3f), GameObject.Find("handRight(Clone)").transform.position);
+        }
+        finally
+        {
+            host.Kill();
+        }
+    }
+
     // The VR game in another process, from its menu (its output is read as it comes, and dropped).
     // The Studio with an audience: the phone that joins watches the puppet master's show (its studio state).
     [Fact]

@@ -19,6 +19,7 @@ public static class CompanionScene
         // What the host spawns is made from the same prefabs on the phone.
         network.spawnPrefabs.AddRange(new GameObject[] { network.puppet.gameObject, network.puppetManager.gameObject, network.theaterBackground.gameObject,
             Resources.Load<GameObject>("WordCardNetwork_NST") });
+        network.spawnPrefabs.AddRange(NetworkRig.Phone());
         Game();
         scr_clientCompanionUI companion = CompanionUI();
         Menu(companion);

@@ -57,6 +57,7 @@ public static class HostScene
         mp.cameraRigPosition = Point("CameraRigPosition", Vector3.zero);
         new GameObject("RigCreator").AddComponent<scr_createRig>();
         GameObject eye = Resources.Load<scr_puppetMasterRig>("PuppetMasterRig").centerEye.gameObject;
+        mp.puppetMasterRig = Resources.Load<scr_puppetMasterRig>("PuppetMasterRig");   // made from its prefab at the start: no rig stands in the scene
         Need<Camera>(eye).tag = "MainCamera";
         scr_recenter recenter = new GameObject("Recenter").AddComponent<scr_recenter>();
         recenter.switchTriggerOculus = recenter.switchTriggerVive = recenter.switchTriggerMR = new MeshRenderer[0];
@@ -64,6 +65,7 @@ public static class HostScene
         recenter.controllerAnimators = new Animator[0];
         mp.controlHandler = new GameObject("ControlHandler").AddComponent<scr_controlHandler>();
         mp.controlHandler.controllers = new scr_controller[] { Controller(Hand.LEFT, -0.2f), Controller(Hand.RIGHT, 0.2f) };
+        network.playerPrefab = NetworkRig.Host(mp.controlHandler.controllers[0], mp.controlHandler.controllers[1]);
         mp.tutorial = new SpriteRenderer[0];
         mp.inventoryButtons = new scr_buttonGroup[0];
         // The HUD: back to the menu (asks first) and clear the stage.

@@ -1,4 +1,4 @@
-// Stand-in for emotitron's NetworkSyncTransform (emotitron.NST): holds the network adapter (na) and, when it starts, calls OnNstStart on its object's INstStart components.
+// Stand-in for emotitron's NetworkSyncTransform (emotitron.NST): syncs its object's transform through its network adapter (na) and, when it starts, calls OnNstStart on its object's INstStart components.
 using UnityEngine;
 
 namespace emotitron.NST
