@@ -28,26 +28,15 @@ public static class Stage
         Child("icon", icon.transform, Vector3.zero, typeof(SpriteRenderer));
         scr_puppet character = Child("PuppetCharacter", prefabs, Vector3.zero, typeof(AudioSource), typeof(HighlightingSystem.Highlighter), typeof(scr_puppetHighlight), typeof(scr_puppetEmotions)).AddComponent<scr_puppet>();
 
-        // The puppets' art (loaded placeholders, kept between scenes): the mesh (its size is what the colliders and the aim
-        // use), the characters' rig (an animated skinned mesh with one bone) and their animations, whose events set the emotions.
-        Mesh mesh = Resources.Load<Mesh>("Meshes/Puppet");
-        mesh.bounds = new Bounds(Vector3.zero, new Vector3(0.15f, 0.2f, 0.01f));
-        GameObject rig = Resources.Load<GameObject>("Rigs/Humanoid");
-        if (rig.GetComponent<Animator>() == null)
-        {
-            rig.AddComponent<Animator>();
-            SkinnedMeshRenderer skin = rig.AddComponent<SkinnedMeshRenderer>();
-            skin.sharedMesh = mesh;
-            skin.bones = new Transform[] { rig.transform };
-        }
-        foreach (string emotion in new string[] { "Angry", "Dizzy", "Happy", "Sad", "Scared", "Sick" })
-        {
-            Resources.Load<RuntimeAnimatorController>("Animators/Humanoid").SetEvent("Humanoid Emotion " + emotion, "SetEmotion" + emotion);
-        }
+        PuppetArt();
 
-        // The inventory: panel groups first, so that their icons exist when the inventory starts.
-        scr_inventoryGroup left = Side(stage, "Left", -1.5f, GroupOrientation.LEFT, icon, "Knight", "Crown", "Glasses", "Beard");
-        scr_inventoryGroup right = Side(stage, "Right", 1.5f, GroupOrientation.RIGHT, icon, "Sword", "Cape", "Anvil", "Castle");
+        // The inventory: panel groups first, so that their icons exist when the inventory starts. Their puppet boxes'
+        // animator controller: the box hovered (its jank played, "Hover" set) expands, and its Expand state opens the panel.
+        RuntimeAnimatorController box = new RuntimeAnimatorController();
+        box.AddTransition("Jank", "Hover", "Expand");
+        box.AddBehaviour("Expand", typeof(behaviour_puppetbox_expand));
+        scr_inventoryGroup left = Side(stage, "Left", -1.5f, GroupOrientation.LEFT, box, icon, "Knight", "Crown", "Glasses", "Beard");
+        scr_inventoryGroup right = Side(stage, "Right", 1.5f, GroupOrientation.RIGHT, box, icon, "Sword", "Cape", "Anvil", "Castle");
         scr_quickInventoryPanel quick = Child("QuickInventory", stage, new Vector3(0f, -1.3f, -0.3f)).AddComponent<scr_quickInventoryPanel>();
         quick.baseIcon = icon;
         quick.colliderSize = new Vector3(0.1f, 0.1f, 0.01f);   // an icon a hand wide, clear of the buttons below the stage
@@ -90,8 +79,34 @@ public static class Stage
         return stage;
     }
 
+    // The puppets' art (loaded placeholders, kept between scenes), prepared alike by the VR game and the phone: the mesh
+    // (its size is what the colliders and the aim use), the characters' rig (an animated skinned mesh with one bone) and
+    // their animations, whose events set the emotions; the puppets' networked copy shows its emotions too.
+    public static void PuppetArt()
+    {
+        Mesh mesh = Resources.Load<Mesh>("Meshes/Puppet");
+        mesh.bounds = new Bounds(Vector3.zero, new Vector3(0.15f, 0.2f, 0.01f));
+        GameObject rig = Resources.Load<GameObject>("Rigs/Humanoid");
+        if (rig.GetComponent<Animator>() == null)
+        {
+            rig.AddComponent<Animator>();
+            SkinnedMeshRenderer skin = rig.AddComponent<SkinnedMeshRenderer>();
+            skin.sharedMesh = mesh;
+            skin.bones = new Transform[] { rig.transform };
+        }
+        foreach (string emotion in new string[] { "Angry", "Dizzy", "Happy", "Sad", "Scared", "Sick" })
+        {
+            Resources.Load<RuntimeAnimatorController>("Animators/Humanoid").SetEvent("Humanoid Emotion " + emotion, "SetEmotion" + emotion);
+        }
+        GameObject copy = Resources.Load<scr_networkPuppetTest2>("NetworkPuppet").gameObject;
+        if (copy.GetComponent<scr_puppetEmotions>() == null)
+        {
+            copy.AddComponent<scr_puppetEmotions>();
+        }
+    }
+
     // One side of the inventory: its group holds a panel group with one panel of puppets.
-    static scr_inventoryGroup Side(Transform stage, string side, float x, GroupOrientation orientation, scr_panelItemIcon icon, params string[] puppets)
+    static scr_inventoryGroup Side(Transform stage, string side, float x, GroupOrientation orientation, RuntimeAnimatorController box, scr_panelItemIcon icon, params string[] puppets)
     {
         Transform holder = Child("Inventory" + side, stage, new Vector3(x, 1.2f, -0.3f)).transform;
         scr_inventoryGroup group = Child("InventoryGroup" + side, holder, Vector3.zero).AddComponent<scr_inventoryGroup>();
@@ -100,7 +115,11 @@ public static class Stage
         group.groups = new scr_panelGroup[] { panels };
         scr_inventoryPanel panel = Child("Panel" + side, panels.transform, Vector3.zero, typeof(BoxCollider)).AddComponent<scr_inventoryPanel>();
         panels.panels = new scr_inventoryPanel[] { panel };
-        panel.panelBackground = Child("Background", panel.transform, Vector3.zero, typeof(BoxCollider));
+        // the panel's board (a unit square, its icons laid out on it), just behind the icons
+        panel.panelBackground = Child("Background", panel.transform, new Vector3(0f, 0f, 0.05f));
+        panel.panelBackground.AddComponent<BoxCollider>().size = new Vector3(1f, 1f, 0.01f);
+        panel.puppetBox = Child("PuppetBox", panel.transform, Vector3.zero, typeof(Animator)).GetComponent<Animator>();
+        panel.puppetBox.runtimeAnimatorController = box;
         panel.baseIcon = icon;
         panel.slotWidth = panel.slotHeight = 0.1f;
         foreach (string name in puppets)
