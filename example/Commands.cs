@@ -48,6 +48,9 @@ public static class Commands
             case "aim":
                 Aim(words[1], line.Trim().Substring(line.Trim().IndexOf(words[1]) + words[1].Length).Trim());
                 break;
+            case "choose":
+                Choose(words[1], rest.Substring(words[1].Length).Trim());
+                break;
             case "headset":
                 UnityEngine.XR.XRDevice.SetUserPresence(rest == "off" ? UnityEngine.XR.UserPresenceState.NotPresent : UnityEngine.XR.UserPresenceState.Present);
                 break;
@@ -105,7 +108,7 @@ public static class Commands
         GameObject puppet = null;
         foreach (scr_puppet p in UnityEngine.Object.FindObjectsOfType<scr_puppet>())
         {
-            if (p.GetPuppetData().puppetName == name)
+            if (p.GetPuppetData() != null && p.GetPuppetData().puppetName == name)
             {
                 puppet = p.gameObject;
             }
@@ -159,6 +162,33 @@ public static class Commands
             player.PressButton(action);
         else
             player.SetButton(action, how == "hold");
+    }
+
+    // A dropdown's option is chosen, by its index or its text, as a pick from the dropdown's list.
+    static void Choose(string name, string option)
+    {
+        GameObject go = Find(name);
+        if (go == null)
+        {
+            return;
+        }
+        Dropdown dropdown = go.GetComponent<Dropdown>();
+        if (dropdown == null)
+        {
+            Console.WriteLine(name + " is not a dropdown");
+            return;
+        }
+        int index;
+        if (!int.TryParse(option, out index))
+        {
+            index = dropdown.options.FindIndex(o => o.text == option);
+        }
+        if (index < 0 || index >= dropdown.options.Count)
+        {
+            Console.WriteLine("No option " + option + " in " + name);
+            return;
+        }
+        dropdown.value = index;
     }
 
     // The hand's controller turns to point at the object, and keeps pointing at it as it moves.

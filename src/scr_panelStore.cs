@@ -181,7 +181,7 @@ public class scr_panelStore : scr_baseMenuPanel
         for (int i = 0; i < storeItemPrefabs.Count; i++)
         {
             scr_storeItem temp = Instantiate<scr_storeItem>(storeItemPrefabs[i], transform);
-            temp.Initialize(this, products[i + skippedEntries].Sku, iapManager.OwnsItems(products[i + skippedEntries].Sku));
+            temp.Initialize(this, products[i < skippedEntries ? i : i + 1].Sku, iapManager.OwnsItems(products[i < skippedEntries ? i : i + 1].Sku));
 
             RectTransform r = temp.GetComponent<RectTransform>();
             float y = 0.0f;
@@ -227,7 +227,7 @@ public class scr_panelStore : scr_baseMenuPanel
         for (int i = 0; i < storeItemPrefabs.Count; i++)
         {
             scr_storePanel temp = Instantiate<scr_storePanel>(storePanelPrefabs[i], transform);
-            temp.Initialize(this, products[i + skippedEntries].FormattedPrice, products[i + skippedEntries].Sku);
+            temp.Initialize(this, products[i < skippedEntries ? i : i + 1].FormattedPrice, products[i < skippedEntries ? i : i + 1].Sku);
 
             RectTransform r = temp.GetComponent<RectTransform>();
             r.anchoredPosition = new Vector3(0.0f, -0.05f * Screen.height, 0);

@@ -13,7 +13,8 @@ public class MenuTests
         return Game.Continue(commands);
     }
 
-    // Job 2: the first time, the welcome panel comes up alone; once it is closed the main buttons switch the panels.
+    // Job 2: the first time, the welcome panel comes up alone; once it is closed the main buttons switch the panels,
+    // and the modes' info buttons open their info panels. A name not found is only reported.
     [Fact]
     public void WelcomeFirstThenTheMainButtonsSwitchPanels()
     {
@@ -29,6 +30,10 @@ public class MenuTests
         Assert.True(menu.panelStore.IsActive() && !menu.panelOptions.IsActive());
         Game.Continue("click Credits", "wait 0.5", "click Play", "wait 0.5");
         Assert.True(menu.panelPlay.IsActive() && !menu.panelCredits.IsActive());
+        Game.Continue("click InfoStudio", "wait 1");
+        Assert.True(menu.infoStudio.gameObject.activeSelf && !menu.mainMenuObject.activeSelf);
+        Assert.Contains("No active object named Nope", Game.Continue("click StudioOk", "wait 1", "click Nope"));
+        Assert.True(!menu.infoStudio.gameObject.activeSelf && menu.panelPlay.IsActive());
     }
 
     // Job 3: the Puppet Fever set-up is saved and the menu loads the game scene through the loading sphere.
@@ -58,13 +63,14 @@ public class MenuTests
         Assert.Equal(expected, PlayerPrefs.GetInt("PuppetFever-mode", -1));
     }
 
-    // Job 4: volumes, the explicit words and the language are saved and applied (mixers, localisation).
+    // Job 4: volumes, the explicit words, the graphics and the language are saved and applied (mixers, quality,
+    // localisation); Default sets the volumes and the explicit words back.
     [Fact]
     public void OptionsAreSavedAndApplied()
     {
         try
         {
-            Menu("click Options", "wait 0.5", "click MusicLess", "click MusicLess", "click Sound4", "click Explicit", "click Swedish");
+            Menu("click Options", "wait 0.5", "click MusicLess", "click MusicLess", "click Sound4", "click Explicit", "click Swedish", "choose Graphics 1");
 
             scr_panelOptions options = Object.FindObjectOfType<scr_panelOptions>();
             float music, sound;
@@ -77,6 +83,13 @@ public class MenuTests
             Assert.Equal(0, PlayerPrefs.GetInt("PuppetFever-Explicit", -1));
             Assert.Equal("Swedish", PlayerPrefs.GetString("PuppetFever-Language", ""));
             Assert.Equal("Swedish", LocalizationManager.CurrentLanguage);
+            Assert.Equal(1, PlayerPrefs.GetInt("PuppetFever-Quality", 0));
+
+            Game.Continue("click Default");
+            Assert.True(options.musicMixer.GetFloat("masterMusic", out music));
+            Assert.Equal(scr_soundSettings.MusicVolume[10], music);
+            Assert.Equal(10, PlayerPrefs.GetInt("PuppetFever-Music", -1));
+            Assert.Equal(1, PlayerPrefs.GetInt("PuppetFever-Explicit", -1));
         }
         finally
         {
@@ -84,14 +97,17 @@ public class MenuTests
         }
     }
 
-    // Job 5: the store lists the products of the SKUs; buying is refused (unpaid) and every pack stays locked.
+    // Job 5: the store lists the products of the SKUs; each pack's panel buys its own pack, buying is refused
+    // (unpaid) and every pack stays locked; Back leaves the pack's panel.
     [Fact]
     public void StoreListsThePacksAndRefusesTheUnpaidPurchase()
     {
-        string log = Game.Run(MenuScene.NAME, OpenMenu) + Game.Continue("click Store", "wait 1", "click pack_everything-item(Clone)", "wait 0.5", "click pack_everything-panel(Clone)", "wait 1.5");
+        string log = Game.Run(MenuScene.NAME, OpenMenu) + Game.Continue("click Store", "wait 1", "click pack_everything-item(Clone)", "wait 0.5", "click pack_everything-panel(Clone)", "wait 1.5",
+            "click Back", "wait 0.5", "click pack_famousPerson-item(Clone)", "wait 0.5", "click pack_famousPerson-panel(Clone)", "wait 1.5");
 
         Assert.Contains("SKU: pack_internetCulture", log);
-        Assert.Contains("Failed to make purchase with error:", log);
+        Assert.Contains("Checkout of pack_everything failed", log);
+        Assert.Contains("Checkout of pack_famousPerson failed", log);
         Assert.DoesNotContain("Bought:", log);
         scr_IAPManager iap = Object.FindObjectOfType<scr_IAPManager>();
         Assert.All(scr_IAPManager.ProductSkus, sku => Assert.False(iap.OwnsItems(sku)));

@@ -20,6 +20,10 @@ public static class MenuScene
         rig.screenFade = rig.gameObject.AddComponent<OVRScreenFade>();
         handler.loadingSphere = new GameObject("LoadingSphere").AddComponent<scr_loadingSphere>();
         handler.CreatedPlayerRig(); // the rig is there: the loading sphere follows it
+        // the recenter area around the player's place: on the layer that pointing passes through
+        scr_recenter recenter = new GameObject("Recenter").AddComponent<scr_recenter>();
+        recenter.recenterArea = Child("recenterArea", recenter.transform, 0f, 0f, 0f).AddComponent<BoxCollider>();
+        recenter.recenterArea.gameObject.layer = LayerMask.NameToLayer("Ignore Pointing");
         new GameObject("IAPManager", typeof(scr_IAPManager));
         // the controllers' puppet state asks the inventory what they aim at
         scr_inventory inventory = new GameObject("Inventory").AddComponent<scr_inventory>();
@@ -28,6 +32,9 @@ public static class MenuScene
         new GameObject("ControlHandler").AddComponent<scr_controlHandler>().controllers = new[] { Controller(Hand.LEFT, -0.3f), Controller(Hand.RIGHT, 0.3f) };
         // after the handler, before the menu: it joins the menu that the handler shows, then the menu opens it
         Button("WelcomeOk", Child("InfoWelcome", null, 0f, 0f, 3f).AddComponent<scr_menuInfoPanel>().transform, 0f, 1.5f, null);
+        InfoPanel("InfoPanelFever", "FeverOk", scr_menuInfoPanel.InfoPanelType.PUPPET_FEVER);
+        InfoPanel("InfoPanelStudio", "StudioOk", scr_menuInfoPanel.InfoPanelType.STUDIO);
+        InfoPanel("InfoPanelTimeAttack", "TimeAttackOk", scr_menuInfoPanel.InfoPanelType.TIME_ATTACK);
 
         scr_menu menu = SceneTable.Inactive("Menu").AddComponent<scr_menu>();
         menu.mainMenuObject = Child("MainMenu", menu.transform, 0f, 0f, 3f);
@@ -43,6 +50,9 @@ public static class MenuScene
         play.buttonMultiplayer = Button("PuppetFever", play.transform, -2f, 1f, null);
         play.buttonStudio = Button("Studio", play.transform, 0f, 1f, null);
         play.buttonTimeAttack = Button("TimeAttack", play.transform, 2f, 1f, null);
+        play.buttonInfoFever = Button("InfoFever", play.transform, -2f, -0.5f, play.DoPuppetFeverInfo);
+        play.buttonInfoStudio = Button("InfoStudio", play.transform, 0f, -0.5f, play.DoStudioInfo);
+        play.buttonInfoTimeAttack = Button("InfoTimeAttack", play.transform, 2f, -0.5f, play.DoTimeAttackInfo);
 
         scr_panelSetUp setUp = Panel<scr_panelSetUp>(menu, "PanelSetUp");
         menu.panelSetUp = setUp;
@@ -81,6 +91,7 @@ public static class MenuScene
         menu.panelOptions = options;
         options.graphicsDropdown = Child("Graphics", options.transform, 0f, -3f, 0f).AddComponent<Dropdown>();
         options.graphicsDropdown.captionText = Child("Caption", options.graphicsDropdown.transform, 0f, 0f, 0f).AddComponent<Text>();
+        options.graphicsDropdown.onValueChanged.AddListener(value => options.ChangeQualitySettings());
         options.explicitToggle = Toggle("Explicit", options.transform, -3f, 2f, options.SetExplicitCheckMark);
         options.musicRange = Range("Music", options.transform, 1f);
         options.effectRange = Range("Sound", options.transform, 0f);
@@ -93,11 +104,16 @@ public static class MenuScene
         menu.panelStore = store;
         store.pagePrevious = Button("Previous", store.transform, -4f, -1f, () => store.SwitchPage(-1));
         store.pageNext = Button("Next", store.transform, 4f, -1f, () => store.SwitchPage(1));
-        // The store's prefabs: an item is a button that opens its pack's panel; the panel is the button that buys the pack.
+        // The store's prefabs: an item is a button that opens its pack's panel; the panel is the button that buys the pack, its child Back leaves it.
         foreach (string sku in scr_IAPManager.ProductSkus)
         {
             Clickable(Resources.Load<scr_storeItem>("Store Items/" + sku + "-item").gameObject);
-            Clickable(Resources.Load<scr_storePanel>("Store Panels/" + sku + "-panel").gameObject).pressedEvent.AddListener(() => Object.FindObjectOfType<scr_storePanel>().BuyPressed());
+            scr_storePanel panel = Resources.Load<scr_storePanel>("Store Panels/" + sku + "-panel");
+            Clickable(panel.gameObject).pressedEvent.AddListener(() => Object.FindObjectOfType<scr_storePanel>().BuyPressed());
+            scr_button back = Clickable(Resources.Load<GameObject>("Store Panels/" + sku + "-panel/Back"));
+            back.transform.SetParent(panel.transform, false);
+            back.transform.localPosition = new Vector3(3f, 1f, 0f);
+            back.pressedEvent.AddListener(() => Object.FindObjectOfType<scr_storePanel>().BackPressed());
         }
 
         scr_panelCredits credits = Panel<scr_panelCredits>(menu, "PanelCredits");
@@ -111,6 +127,14 @@ public static class MenuScene
         go.transform.SetParent(parent, false);
         go.transform.localPosition = new Vector3(x, y, z);
         return go;
+    }
+
+    // A mode's info panel: it joins the menu when it starts, and its button closes it.
+    static void InfoPanel(string name, string ok, scr_menuInfoPanel.InfoPanelType type)
+    {
+        scr_menuInfoPanel panel = Child(name, null, 0f, 0f, 3f).AddComponent<scr_menuInfoPanel>();
+        panel.panelType = type;
+        Button(ok, panel.transform, 0f, 1.5f, null);
     }
 
     // A hand's controller at the player's side; its Oculus mesh has the handle it colours.

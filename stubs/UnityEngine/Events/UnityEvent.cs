@@ -1,9 +1,10 @@
-// Stand-in for Unity's UnityEngine.Events: the UnityAction delegate and UnityEvent (listeners added at run time, invoked in order).
+// Stand-in for Unity's UnityEngine.Events: the UnityAction delegates and UnityEvent, UnityEvent<T0> (listeners added at run time, invoked in order).
 using System.Collections.Generic;
 
 namespace UnityEngine.Events
 {
 	public delegate void UnityAction();
+	public delegate void UnityAction<T0>(T0 arg0);
 
 	[System.Serializable]
 	public class UnityEvent
@@ -16,6 +17,20 @@ namespace UnityEngine.Events
 		{
 			foreach (UnityAction call in listeners.ToArray())
 				call();
+		}
+	}
+
+	[System.Serializable]
+	public class UnityEvent<T0>
+	{
+		private List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
+
+		public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
+
+		public void Invoke(T0 arg0)
+		{
+			foreach (UnityAction<T0> call in listeners.ToArray())
+				call(arg0);
 		}
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UI controls (Selectable, Button, Dropdown): a click runs onClick when active, enabled and interactable; a dropdown keeps its options and value and shows the chosen one in its caption.
+// Stand-in for Unity's UI controls (Selectable, Button, Dropdown): a click runs onClick when active, enabled and interactable; a dropdown keeps its options and value, shows the chosen one in its caption and calls onValueChanged when its value changes.
 using System.Collections.Generic;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -45,6 +45,13 @@ namespace UnityEngine.UI
 		[SerializeField] private List<OptionData> m_Options = new List<OptionData>();
 		[SerializeField] private int m_Value;
 
+		[System.Serializable]
+		public class DropdownEvent : UnityEvent<int> { }
+
+		[SerializeField] private DropdownEvent m_OnValueChanged = new DropdownEvent();
+
+		public DropdownEvent onValueChanged { get { return m_OnValueChanged; } }
+
 		public Text captionText { get { return m_CaptionText; } set { m_CaptionText = value; RefreshShownValue(); } }
 		public List<OptionData> options { get { return m_Options; } set { m_Options = value; RefreshShownValue(); } }
 
@@ -53,10 +60,11 @@ namespace UnityEngine.UI
 			get { return m_Value; }
 			set
 			{
-				if (m_Options.Count == 0)
+				if (value == m_Value || m_Options.Count == 0)
 					return;
 				m_Value = Mathf.Clamp(value, 0, m_Options.Count - 1);
 				RefreshShownValue();
+				m_OnValueChanged.Invoke(m_Value);
 			}
 		}
 
