@@ -200,7 +200,7 @@ public class HostTests
     [Fact]
     public void TimeOutEndsTheTurnAndTheNextPuppetMasterTakesOver()
     {
-        Process phone = StartGameWithPhone(1, 10f, "aim right Sara", "press trigger", "wait 0.5", "hold trigger", "wait 0.2", "aim right Seat2", "wait 0.2", "release trigger", "wait 0.5");
+        Process phone = StartGameWithPhone(1, 10f, "English", "aim right Sara", "press trigger", "wait 0.5", "hold trigger", "wait 0.2", "aim right Seat2", "wait 0.2", "release trigger", "wait 0.5");
         try
         {
             scr_audiencePlayer[] seats = Multiplayer.GetPlayerHandler().GetAllPlayers();
@@ -230,21 +230,23 @@ public class HostTests
     }
 
     // Job 13: with bots on the sofa and a puppet on the stage, the bots call out guesses, which the phones are sent.
+    // Swedish was chosen: the word cards and the bots' guesses come from the Swedish lists.
     [Fact]
     public void BotsGuessWhileThePuppetMasterActs()
     {
-        Process phone = StartGameWithPhone(1, 60f);
+        Process phone = StartGameWithPhone(1, 60f, "Swedish");
         try
         {
             Until(States.PICK_WORD);
             Game.Continue("wait 3");
             Game.Continue(PickWord);
             Until(States.ACTING);
+            Assert.Contains(Multiplayer.GetCurrentWord().GetFirstSynonym(), new[] { "Elefant", "Pingvin", "Giraff", "Bläckfisk", "Läkare", "Pirat", "Kock", "Astronaut", "Hajen", "Titanic", "Frost", "Stjärnornas krig" });
             System.Collections.Generic.List<MsgBotGuess> guesses = new System.Collections.Generic.List<MsgBotGuess>();
             NetworkManager.singleton.client.RegisterHandler(11005, msg => guesses.Add(msg.ReadMessage<MsgBotGuess>()));
             Game.Continue("wait 2");
             Game.Continue(PuppetOnStage);
-            Until(() => guesses.Count > 0, 30);
+            Assert.DoesNotContain("Exception", Until(() => guesses.Count > 0, 30));
 
             Assert.Contains(guesses[0].playerIndex, new byte[] { 2, 3, 4 });
             Assert.NotEmpty(UnityEngine.Object.FindObjectOfType<scr_inventory>().GetActivePuppets());
@@ -273,9 +275,10 @@ public class HostTests
 
     // The host with the settings of a short game; the phone joins its room; John and three bots sit down, the game
     // starts and John takes the headset.
-    static Process StartGameWithPhone(int rounds = 1, float time = 10f, params string[] seatMore)
+    static Process StartGameWithPhone(int rounds = 1, float time = 10f, string language = "English", params string[] seatMore)
     {
         Game.Start(HostScene.NAME);
+        I2.Loc.LocalizationManager.CurrentLanguage = language;
         PlayerPrefs.SetInt("PuppetFever-turns", 1);
         PlayerPrefs.SetInt("PuppetFever-rounds", rounds);
         PlayerPrefs.SetFloat("PuppetFever-time", time);

@@ -64,37 +64,35 @@ public class MenuTests
     }
 
     // Job 4: volumes, the explicit words, the graphics and the language are saved and applied (mixers, quality,
-    // localisation); Default sets the volumes and the explicit words back.
+    // localisation); Default sets the volumes and the explicit words back; the language is kept for the next start.
     [Fact]
     public void OptionsAreSavedAndApplied()
     {
-        try
-        {
-            Menu("click Options", "wait 0.5", "click MusicLess", "click MusicLess", "click Sound4", "click Explicit", "click Swedish", "choose Graphics 1");
+        Menu("click Options", "wait 0.5", "click MusicLess", "click MusicLess", "click Sound4", "click Explicit", "click Swedish", "choose Graphics 1");
 
-            scr_panelOptions options = Object.FindObjectOfType<scr_panelOptions>();
-            float music, sound;
-            Assert.True(options.musicMixer.GetFloat("masterMusic", out music));
-            Assert.True(options.soundMixer.GetFloat("masterSound", out sound));
-            Assert.Equal(scr_soundSettings.MusicVolume[8], music);
-            Assert.Equal(scr_soundSettings.SfxVolume[4], sound);
-            Assert.Equal(8, PlayerPrefs.GetInt("PuppetFever-Music", -1));
-            Assert.Equal(4, PlayerPrefs.GetInt("PuppetFever-Sound", -1));
-            Assert.Equal(0, PlayerPrefs.GetInt("PuppetFever-Explicit", -1));
-            Assert.Equal("Swedish", PlayerPrefs.GetString("PuppetFever-Language", ""));
-            Assert.Equal("Swedish", LocalizationManager.CurrentLanguage);
-            Assert.Equal(1, PlayerPrefs.GetInt("PuppetFever-Quality", 0));
+        scr_panelOptions options = Object.FindObjectOfType<scr_panelOptions>();
+        float music, sound;
+        Assert.True(options.musicMixer.GetFloat("masterMusic", out music));
+        Assert.True(options.soundMixer.GetFloat("masterSound", out sound));
+        Assert.Equal(scr_soundSettings.MusicVolume[8], music);
+        Assert.Equal(scr_soundSettings.SfxVolume[4], sound);
+        Assert.Equal(8, PlayerPrefs.GetInt("PuppetFever-Music", -1));
+        Assert.Equal(4, PlayerPrefs.GetInt("PuppetFever-Sound", -1));
+        Assert.Equal(0, PlayerPrefs.GetInt("PuppetFever-Explicit", -1));
+        Assert.Equal("Swedish", LocalizationManager.CurrentLanguage);
+        Assert.Equal(1, PlayerPrefs.GetInt("PuppetFever-Quality", 0));
 
-            Game.Continue("click Default");
-            Assert.True(options.musicMixer.GetFloat("masterMusic", out music));
-            Assert.Equal(scr_soundSettings.MusicVolume[10], music);
-            Assert.Equal(10, PlayerPrefs.GetInt("PuppetFever-Music", -1));
-            Assert.Equal(1, PlayerPrefs.GetInt("PuppetFever-Explicit", -1));
-        }
-        finally
-        {
-            LocalizationManager.CurrentLanguage = "English";
-        }
+        Game.Continue("click Default");
+        Assert.True(options.musicMixer.GetFloat("masterMusic", out music));
+        Assert.Equal(scr_soundSettings.MusicVolume[10], music);
+        Assert.Equal(10, PlayerPrefs.GetInt("PuppetFever-Music", -1));
+        Assert.Equal(1, PlayerPrefs.GetInt("PuppetFever-Explicit", -1));
+
+        // the game quits as the player does, and starts again with the same data folder
+        Game.Continue("quit");
+        PlayerPrefs.Save();
+        EngineLoop.Reset();
+        Assert.Equal("Swedish", LocalizationManager.CurrentLanguage);
     }
 
     // Job 5: the store lists the products of the SKUs; each pack's panel buys its own pack, buying is refused
