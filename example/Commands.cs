@@ -49,7 +49,7 @@ public static class Commands
                 Aim(words[1], line.Trim().Substring(line.Trim().IndexOf(words[1]) + words[1].Length).Trim());
                 break;
             case "choose":
-                Choose(words[1], rest.Substring(words[1].Length).Trim());
+                Choose(words[1], int.Parse(words[2]));
                 break;
             case "headset":
                 UnityEngine.XR.XRDevice.SetUserPresence(rest == "off" ? UnityEngine.XR.UserPresenceState.NotPresent : UnityEngine.XR.UserPresenceState.Present);
@@ -167,31 +167,14 @@ public static class Commands
             player.SetButton(action, how == "hold");
     }
 
-    // A dropdown's option is chosen, by its index or its text, as a pick from the dropdown's list.
-    static void Choose(string name, string option)
+    // A dropdown's option is chosen by its index, as a pick from the dropdown's list.
+    static void Choose(string name, int index)
     {
         GameObject go = Find(name);
-        if (go == null)
+        if (go != null)
         {
-            return;
+            go.GetComponent<Dropdown>().value = index;
         }
-        Dropdown dropdown = go.GetComponent<Dropdown>();
-        if (dropdown == null)
-        {
-            Console.WriteLine(name + " is not a dropdown");
-            return;
-        }
-        int index;
-        if (!int.TryParse(option, out index))
-        {
-            index = dropdown.options.FindIndex(o => o.text == option);
-        }
-        if (index < 0 || index >= dropdown.options.Count)
-        {
-            Console.WriteLine("No option " + option + " in " + name);
-            return;
-        }
-        dropdown.value = index;
     }
 
     // The hand's controller turns to point at the object, and keeps pointing at it as it moves.
