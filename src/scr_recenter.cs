@@ -237,7 +237,7 @@ public class scr_recenter : MonoBehaviour
             }
             float barPercentage = currentTimer / maxTime;
 
-            switchTimeBar.fillAmount = barPercentage;
+            timeBar.fillAmount = barPercentage;
         }
     }
 
@@ -337,9 +337,12 @@ public class scr_recenter : MonoBehaviour
         timerObject = welcomeTimerObject;
         controllerMeshParent = welcomeControllerMeshParent;
         timerStartScale = welcomeTimerStartScale;
+        triggerOculus = welcomeTriggerOculus;
+        triggerVive = welcomeTriggerVive;
+        triggerMR = welcomeTriggerMR;
 
         currentTimer = 0;
-        switchTimeBar.fillAmount = 0;
+        timeBar.fillAmount = 0;
 
         removeHeadsetInstruction.SetActive(false);
         recenterInstruction.SetActive(false);

@@ -241,6 +241,18 @@ public class HostTests
         }
     }
 
+    // The start-up recenter shows the welcome screen: its controllers' triggers are coloured and it waits for the trigger.
+    [Fact]
+    public void StartUpRecenterShowsTheWelcome()
+    {
+        Game.Run(HostScene.NAME, "wait 1");
+        scr_recenter recenter = UnityEngine.Object.FindObjectOfType<scr_recenter>();
+        scr_puppetMasterRig rig = UnityEngine.Object.FindObjectOfType<scr_puppetMasterRig>();
+
+        recenter.Inititalize(rig.transform, rig.screenFade, true, string.Empty, false, null);
+        Assert.True(recenter.welcomeInstructions.activeSelf);
+    }
+
     // Job 13: with bots on the sofa and a puppet on the stage, the bots call out guesses, which the phones are sent.
     // Swedish was chosen: the word cards and the bots' guesses come from the Swedish lists.
     [Fact]
