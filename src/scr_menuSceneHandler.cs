@@ -40,8 +40,7 @@ public class scr_menuSceneHandler : MonoBehaviour {
 		
 		if (scr_oculusHandler.Instance == null) {
 			scr_oculusHandler ovrHand = Resources.Load<scr_oculusHandler>("OculusHandler");
-			Instantiate<scr_oculusHandler>(ovrHand);
-			ovrHand.SetShouldPauseFromHeadset(true);
+			Instantiate<scr_oculusHandler>(ovrHand).SetShouldPauseFromHeadset(true);
 		} else {
 			scr_oculusHandler.Instance.SetShouldPauseFromHeadset(true);
 		}
