@@ -42,6 +42,6 @@ public class scr_headsetPresenceTest : MonoBehaviour {
     {
         UserPresenceState state = XRDevice.userPresence;
 
-        return (state == UserPresenceState.NotPresent || state == UserPresenceState.Unknown || (int)state == -1);
+        return (state == UserPresenceState.NotPresent);
     }
 }
