@@ -16,6 +16,7 @@ public class scr_button : MonoBehaviour
     private Collider collider;
 
     private bool isAnimating;
+    private Vector3 currentPos;
 
     private bool hovering;
 
@@ -109,6 +110,17 @@ public class scr_button : MonoBehaviour
         }
     }
 
+    // Hiding the button stops its press animation: it goes back to its place and takes the next press.
+    private void OnDisable()
+    {
+        if (isAnimating)
+        {
+            iTween.Stop(gameObject);
+            transform.localPosition = currentPos;
+            isAnimating = false;
+        }
+    }
+
     private void StartAnimation()
     {
         if(!isAnimating)
@@ -119,13 +131,13 @@ public class scr_button : MonoBehaviour
     {
         isAnimating = true;
 
-        Vector3 currentPos = transform.localPosition;
+        currentPos = transform.localPosition;
         Vector3 targetPos = Vector3.zero;
 
         if(reverseForward)
-            targetPos = currentPos + (-transform.forward * 0.01f);
+            targetPos = currentPos + (-(transform.localRotation * Vector3.forward) * 0.01f);
         else
-            targetPos = currentPos + (transform.forward * 0.01f);
+            targetPos = currentPos + (transform.localRotation * Vector3.forward * 0.01f);
 
         iTween.MoveTo(gameObject,iTween.Hash("position",targetPos,"time",0.15f,"easetype",iTween.EaseType.easeOutBack,"islocal",true));
 
