@@ -437,7 +437,7 @@ public class scr_menu : MonoBehaviour
     public void DeactivateTwitterPopUp()
     {
         if (!popUpIsActive) return;
-        activePanel.Deactviate();
+        activePanel.Actviate();
         sndOpen.Play();
 
         popUpIsActive = false;
@@ -496,7 +496,7 @@ public class scr_menu : MonoBehaviour
 
     public void PlaySoundCancel()
     {
-        sndPress.Play();
+        sndCancel.Play();
     }
 
     public void PlaySoundTwitter()
