@@ -36,6 +36,64 @@ public class MenuTests
         Assert.True(!menu.infoStudio.gameObject.activeSelf && menu.panelPlay.IsActive());
     }
 
+    // The menu makes the headset handler from its prefab (which does not pause by itself): the live handler pauses while the headset is off.
+    [Fact]
+    public void MenuMakesTheHeadsetHandlerPauseWhileTheHeadsetIsOff()
+    {
+        Game.Start(MenuScene.NAME);
+        Resources.Load<scr_oculusHandler>("OculusHandler").shouldPauseFromHeadset = false;
+
+        Game.Continue("wait 1", "headset off", "wait 0.5");
+        bool paused = scr_oculusHandler.Instance.IsPaused();
+        Game.Continue("headset on");
+        Assert.True(paused);
+    }
+
+    // A headset without a proximity sensor reports an unknown presence: it counts as on, once.
+    [Fact]
+    public void UnknownHeadsetPresenceCountsAsOn()
+    {
+        Game.Start(MenuScene.NAME);
+        new GameObject("HeadsetPresence").AddComponent<scr_headsetPresenceTest>();
+        UnityEngine.XR.XRDevice.SetUserPresence(UnityEngine.XR.UserPresenceState.Unknown);
+
+        string log = Game.Continue("wait 0.5", "headset on");
+        Assert.Contains("Headset added", log);
+        Assert.DoesNotContain("Headset removed", log);
+    }
+
+    // Closing the twitter pop-up shows the panel it covered again.
+    [Fact]
+    public void ClosingTheTwitterPopUpShowsThePanelAgain()
+    {
+        Menu();
+        scr_menu menu = Object.FindObjectOfType<scr_menu>();
+
+        menu.ActivateTwitterPopUp("https://twitter.com");
+        Game.Continue("wait 0.5");
+        menu.DeactivateTwitterPopUp();
+        Game.Continue("wait 0.5");
+        Assert.True(menu.panelPlay.IsActive() && menu.mainMenuObject.activeSelf);
+    }
+
+    // A button hidden during its press animation takes the next press, back in its place.
+    [Fact]
+    public void ButtonHiddenDuringItsPressTakesTheNextPress()
+    {
+        Menu();
+        scr_menu menu = Object.FindObjectOfType<scr_menu>();
+        menu.buttonPlay.animatePress = true;
+        Vector3 place = menu.buttonPlay.transform.localPosition;
+
+        Game.Continue("click Options", "wait 0.5", "click Play", "wait 0.1");
+        menu.mainMenuObject.SetActive(false);
+        Game.Continue("wait 0.5");
+        menu.mainMenuObject.SetActive(true);
+        Game.Continue("click Options", "wait 0.5", "click Play", "wait 0.5");
+        Assert.True(menu.panelPlay.IsActive());
+        Assert.Equal(place, menu.buttonPlay.transform.localPosition);
+    }
+
     // Job 3: the Puppet Fever set-up is saved and the menu loads the game scene through the loading sphere.
     [Fact]
     public void PuppetFeverSetUpIsSavedAndTheGameSceneLoaded()
