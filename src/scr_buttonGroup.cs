@@ -159,6 +159,10 @@ public class scr_buttonGroup : MonoBehaviour
                     }
                     buttons[i].transform.Find("iconContainer").localScale = Vector3.one;
                 }
+                else
+                {
+                    buttons[i].transform.Find("iconContainer").localScale = new Vector3(1.3f, 1.3f, 1);
+                }
             }
         }
 	}

@@ -302,7 +302,7 @@ public class scr_controller : MonoBehaviour
     {
         if (currentState == ControllerStates.PICKING_WORD)
         {
-            PlaySoundEffect(sndDelete);
+            PlaySoundEffect(sndPickUpWC);
             stateWord.AttachWord(toAttach, posOffset);
         }
     }

@@ -11,7 +11,7 @@ public class scr_debugScreenshots : MonoBehaviour
         if (Input.GetKeyDown(captureKey))
         {
             Debug.Log("Should capture");
-            ScreenCapture.CaptureScreenshot(suffix +"-"+ System.DateTime.Now.ToString("yyyy-MM-dd--hh-mm-ss") + ".png", scaleFactor);
+            ScreenCapture.CaptureScreenshot(suffix +"-"+ System.DateTime.Now.ToString("yyyy-MM-dd--HH-mm-ss") + ".png", scaleFactor);
         }
     }
 }

@@ -30,7 +30,7 @@ public static class scr_input
         if (DoPauseCheck())
             return false;
 
-        return OVRInput.Get(OVRInput.Button.Any, OVRInput.Controller.All);
+        return OVRInput.GetDown(OVRInput.Button.Any, OVRInput.Controller.All);
     }
 
     public static bool Get(string action, Hand h)

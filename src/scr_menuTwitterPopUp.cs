@@ -47,15 +47,16 @@ public class scr_menuTwitterPopUp : scr_baseMenuPanel {
         if (!isActive || doingConfirm) { return; }
         // get pin from clipboard
         pin = Regex.Replace(GUIUtility.systemCopyBuffer, "[^\\d]", string.Empty);
+        string filler = string.Empty;
         if (pin.Length > 7) {
             pin = pin.Remove(7);
         } else if (pin.Length <= 7) {
             for (int i = pin.Length; i < 7; i++) {
-                pin += " -";
+                filler += " -";
             }
         }
         // Set Display pin
-        pinText.text = pin;
+        pinText.text = pin + filler;
         menuHandler.PlaySoundClick();
     }
 

@@ -150,7 +150,6 @@ public class scr_panelPlay : scr_baseMenuPanel {
 		}
 		studioAnim.Play("menuStudioIdle");
 		menuHandler.PlaySoundClick();
-		menuHandler.PlaySoundClick();
 		menuHandler.SetState(scr_menu.MenuStates.STUDIO);
 	}
 
