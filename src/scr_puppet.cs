@@ -448,6 +448,111 @@ public class scr_puppet : MonoBehaviour
             }
         }
 
+        if (data.effectShake.IsAssigned())
+        {
+            effectHaveShake = true;
+
+            for (int i = 0; i < data.effectShake.effects.Count; i++)
+            {
+                scr_baseEffect effect = data.effectShake.effects[i];
+
+                if (effect != null)
+                {
+                    if (effectShakeContainer == null)
+                        effectShakeContainer = new List<scr_baseEffect>();
+
+                    scr_baseEffect inGeffect = Instantiate(effect, transform);
+                    inGeffect.Initialize(this);
+                    inGeffect.transform.localPosition = data.effectShake.spawnPoint;
+                    effectShakeContainer.Add(inGeffect);
+                }
+            }
+        }
+
+        if (data.effectPickUp.IsAssigned())
+        {
+            effectHavePickUp = true;
+
+            for (int i = 0; i < data.effectPickUp.effects.Count; i++)
+            {
+                scr_baseEffect effect = data.effectPickUp.effects[i];
+
+                if (effect != null)
+                {
+                    if (effectPickUpContainer == null)
+                        effectPickUpContainer = new List<scr_baseEffect>();
+
+                    scr_baseEffect inGeffect = Instantiate(effect, transform);
+                    inGeffect.Initialize(this);
+                    inGeffect.transform.localPosition = data.effectPickUp.spawnPoint;
+                    effectPickUpContainer.Add(inGeffect);
+                }
+            }
+        }
+
+        if (data.effectEquip.IsAssigned())
+        {
+            effectHaveEquip = true;
+
+            for (int i = 0; i < data.effectEquip.effects.Count; i++)
+            {
+                scr_baseEffect effect = data.effectEquip.effects[i];
+
+                if (effect != null)
+                {
+                    if (effectEquipContainer == null)
+                        effectEquipContainer = new List<scr_baseEffect>();
+
+                    scr_baseEffect inGeffect = Instantiate(effect, transform);
+                    inGeffect.Initialize(this);
+                    inGeffect.transform.localPosition = data.effectEquip.spawnPoint;
+                    effectEquipContainer.Add(inGeffect);
+                }
+            }
+        }
+
+        if (data.effectChild.IsAssigned())
+        {
+            effectHaveChild = true;
+
+            for (int i = 0; i < data.effectChild.effects.Count; i++)
+            {
+                scr_baseEffect effect = data.effectChild.effects[i];
+
+                if (effect != null)
+                {
+                    if (effectChildContainer == null)
+                        effectChildContainer = new List<scr_baseEffect>();
+
+                    scr_baseEffect inGeffect = Instantiate(effect, transform);
+                    inGeffect.Initialize(this);
+                    inGeffect.transform.localPosition = data.effectChild.spawnPoint;
+                    effectChildContainer.Add(inGeffect);
+                }
+            }
+        }
+
+        if (data.effectImpact.IsAssigned())
+        {
+            effectHaveImpact = true;
+
+            for (int i = 0; i < data.effectImpact.effects.Count; i++)
+            {
+                scr_baseEffect effect = data.effectImpact.effects[i];
+
+                if (effect != null)
+                {
+                    if (effectImpactContainer == null)
+                        effectImpactContainer = new List<scr_baseEffect>();
+
+                    scr_baseEffect inGeffect = Instantiate(effect, transform);
+                    inGeffect.Initialize(this);
+                    inGeffect.transform.localPosition = data.effectImpact.spawnPoint;
+                    effectImpactContainer.Add(inGeffect);
+                }
+            }
+        }
+
         if (scr_puppetFeverNetwork.Instance != null)
         {
             if ((isCopy && data.particleAutoDestroy) == false)
@@ -955,14 +1060,14 @@ public class scr_puppet : MonoBehaviour
         int tagIndex = 0;
         if (tag == 0)
         {
-            tag++;
+            tagIndex++;
         }
         else
         {
             tagIndex = (int)Mathf.Pow(2f, tag);
         }
 
-        return (puppetTags & (1 << tagIndex)) == 1;
+        return (puppetTags & tagIndex) != 0;
     }
 
     public bool HaveTag(string tagName)
@@ -978,14 +1083,14 @@ public class scr_puppet : MonoBehaviour
         int tag = 0;
         if (tagIndex == 0)
         {
-            tagIndex++;
+            tag++;
         }
         else
         {
             tag = (int)Mathf.Pow(2f, tagIndex);
         }
 
-        return (puppetTags & (1 << tag)) == 1;
+        return (puppetTags & tag) != 0;
     }
 
     public void SetParent(scr_puppet theParent, scr_attachmentPoint point, int index)

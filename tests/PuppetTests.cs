@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using UnityEngine;
@@ -105,6 +106,42 @@ public class PuppetTests
         Assert.Equal(Stage.Z, Puppets("Sword").Single().transform.position.z, 3);
         Assert.Single(scr_inventory.Instance.GetActivePuppets());
         Assert.Empty(Object.FindObjectsOfType<scr_panelItemIcon>());
+    }
+
+    static scr_puppetGroup Create(int id, float x)
+    {
+        return scr_inventory.Instance.CreatePuppet(id, new Vector3(x, 0f, 4.5f), Vector3.zero, 1, false);
+    }
+
+    static scr_attachmentPoint Point(scr_puppetGroup group, AttachmentType type)
+    {
+        return group.GetBasePuppet().GetAttachmentPoints().First(p => p.attachmentType == type);
+    }
+
+    // The crown's data marks it Royal (the third tag): it has that tag by index and by name, and no other.
+    [Fact]
+    public void PuppetHasTheTagsItsDataMarks()
+    {
+        Game.Start(PuppetTestScene.NAME);
+        Resources.Load<PuppetData>("Puppets/Crown").tags = 4;
+        Game.Continue("wait 1");
+        scr_puppet crown = Puppets("Crown").Last();
+
+        Assert.True(crown.HaveTag(2));
+        Assert.True(crown.HaveTag("Royal"));
+        Assert.False(crown.HaveTag(0));
+        Assert.False(crown.HaveTag("Weapon"));
+    }
+
+    // The crown's equip effect makes a castle: each crown the test scene puts on a knight makes one.
+    [Fact]
+    public void EquipEffectOfThePuppetsDataRuns()
+    {
+        Game.Start(PuppetTestScene.NAME);
+        Resources.Load<PuppetData>("Puppets/Crown").effectEquip.createID = 9;
+        Game.Continue("wait 1");
+
+        Assert.True(Puppets("Castle").Length > 1);
     }
 
     static void Until(System.Func<bool> condition)
