@@ -35,6 +35,7 @@ public class CombinationRule
         copyRule.subjects = subjects.Clone();
         copyRule.changeType = changeType;
         copyRule.result = result;
+        copyRule.effect = effect;
         copyRule.animationName = animationName;
         copyRule.destroyDroppedPuppet = destroyDroppedPuppet;
         copyRule.useSubjectType = useSubjectType;

@@ -118,6 +118,15 @@ public class PuppetTests
         return group.GetBasePuppet().GetAttachmentPoints().First(p => p.attachmentType == type);
     }
 
+    [Fact]
+    public void CopiedCombinationRuleKeepsItsEffect()
+    {
+        CombinationRule rule = new CombinationRule();
+        rule.effect = 12;
+
+        Assert.Equal(12, rule.Copy().effect);
+    }
+
     // The crown's data marks it Royal (the third tag): it has that tag by index and by name, and no other.
     [Fact]
     public void PuppetHasTheTagsItsDataMarks()
