@@ -295,12 +295,12 @@ public class scr_inventory : MonoBehaviour
 			return;
 		}
 		
-		currentActiveLeftInventory = index;
-		
 		if(activeInventoryHidden)
 		{
 			return;
 		}
+		
+		currentActiveLeftInventory = index;
 		
 		for(int i = 0; i < inventoryGroupsLeft.Count; i++)
 		{
@@ -327,12 +327,12 @@ public class scr_inventory : MonoBehaviour
 			return;
 		}
 		
-		currentActiveRightInventory = index;
-		
 		if(activeInventoryHidden)
 		{
 			return;
 		}
+		
+		currentActiveRightInventory = index;
 		
 		for(int i = 0; i < inventoryGroupsRight.Count; i++)
 		{
@@ -582,6 +582,11 @@ public class scr_inventory : MonoBehaviour
 			var basePuppet = activePuppets[i].GetPuppet();
 			if(basePuppet == puppet)
 			{
+				if(onPuppetRemoved != null)
+				{
+					onPuppetRemoved(activePuppets[i]);
+				}
+				
 				bool prevLimit = ReachedPuppetLimit();
 				UnityEngine.Object.Destroy(activePuppets[i].gameObject);
 				activePuppets.RemoveAt(i);

@@ -153,6 +153,38 @@ public class PuppetTests
         Assert.True(Puppets("Castle").Length > 1);
     }
 
+    [Fact]
+    public void DestroyingAPuppetByItsPuppetTellsItsRemoval()
+    {
+        Game.Run(PuppetTestScene.NAME, "wait 1");
+        scr_puppetGroup crown = Create(2, 5f);
+        List<scr_puppetGroup> removed = new List<scr_puppetGroup>();
+        scr_inventory.Instance.onPuppetRemoved += removed.Add;
+
+        scr_inventory.Instance.DestroyPuppet(crown.GetBasePuppet());
+
+        Assert.Equal(new[] { crown }, removed);
+    }
+
+    // The left inventory is reset to its first panel while the inventory is hidden; shown with it, that panel is shown.
+    [Fact]
+    public void InventoryShownWithThePanelChosenWhileHidden()
+    {
+        Game.Run(PuppetTestScene.NAME, "wait 1");
+        scr_inventory inventory = scr_inventory.Instance;
+        scr_inventoryGroup first = inventory.inventoryGroupsLeft[0];
+        inventory.inventoryGroupsLeft.Add(Object.Instantiate(first, first.transform.parent));
+        Game.Continue("wait 0.1");
+        inventory.ChangeInventoryLeft(1);
+
+        inventory.HideInventoryGroups();
+        inventory.ChangeInventoryLeft(0);
+        inventory.ShowInventoryGroups(0, 0);
+
+        Assert.True(first.GetComponentInChildren<scr_inventoryPanel>(true).gameObject.activeSelf);
+        Assert.False(inventory.inventoryGroupsLeft[1].GetComponentInChildren<scr_inventoryPanel>(true).gameObject.activeSelf);
+    }
+
     static void Until(System.Func<bool> condition)
     {
         for (Stopwatch time = Stopwatch.StartNew(); !condition(); Game.Continue("wait 0.1"))
