@@ -84,6 +84,7 @@ public class scr_inventoryPanel : scr_baseInventoryPanel {
     public void OnEnable () {
         //Set up event for opening the puppetbox
         behaviour_puppetbox_expand expander = puppetBox.GetBehaviour<behaviour_puppetbox_expand>();
+        expander.OnPuppetBoxOpen -= OnPuppetBoxOpen;
         expander.OnPuppetBoxOpen += OnPuppetBoxOpen;
         
         //Set up initial state if this is intended to always be open
@@ -97,13 +98,17 @@ public class scr_inventoryPanel : scr_baseInventoryPanel {
     public void DoAlwaysOpen () {
         Expand();
         puppetBox.Play("Expand", -1, 1f);
-        group.SetActivePanel(this);
+        if (group != null) {
+            group.SetActivePanel(this);
+        }
     }
 
     //Make the panel interactive once the puppetbox has fully opened
     void OnPuppetBoxOpen (behaviour_puppetbox_expand puppetbox) {
         Expand();
-        group.SetActivePanel(this);
+        if (group != null) {
+            group.SetActivePanel(this);
+        }
         puppetBox.SetBool("Hover", false);
     }
 
@@ -124,7 +129,7 @@ public class scr_inventoryPanel : scr_baseInventoryPanel {
 
         float xPos = 0f;
 
-        if (group.panelOrientation == GroupOrientation.LEFT) {   
+        if (group != null && group.panelOrientation == GroupOrientation.LEFT) {   
             xPos = (panelBackground.transform.localPosition - halfRight).x - (slotWidth * 0.3f);
             xPos -= horizontalEdgeOffset;
         }
@@ -146,7 +151,7 @@ public class scr_inventoryPanel : scr_baseInventoryPanel {
             int row = i / panelWidth;
             int column = 0;
                 
-            if (group.panelOrientation == GroupOrientation.LEFT) {
+            if (group != null && group.panelOrientation == GroupOrientation.LEFT) {
                 column = panelWidth - (i % panelWidth);
             }
             else {
@@ -167,12 +172,12 @@ public class scr_inventoryPanel : scr_baseInventoryPanel {
             if(iconSize.x > 1) {
                 widthFactor = iconSize.x - 1;
             } else if(iconSize.x < 1) {
-                widthFactor = iconSize.x + 1;
+                widthFactor = iconSize.x - 1;
             }
             if(iconSize.y > 1) {
                 heightFactor = iconSize.y - 1;
             } else if(iconSize.y < 1) {
-                heightFactor = iconSize.y + 1;
+                heightFactor = iconSize.y - 1;
             }
 
             Vector2 newColliderSize = new Vector2(slotWidth - (slotWidth * widthFactor), slotHeight - (slotHeight * heightFactor));

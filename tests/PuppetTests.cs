@@ -185,6 +185,20 @@ public class PuppetTests
         Assert.False(inventory.inventoryGroupsLeft[1].GetComponentInChildren<scr_inventoryPanel>(true).gameObject.activeSelf);
     }
 
+    // A panel of its own (no panel group) with icons half a slot large: its icons are made, each with a hit area.
+    [Fact]
+    public void InventoryPanelWithoutAGroupMakesItsSmallIcons()
+    {
+        Game.Start(PuppetTestScene.NAME);
+        scr_inventoryPanel panel = Object.Instantiate(GameObject.Find("PanelLeft")).GetComponent<scr_inventoryPanel>();
+        panel.iconSize = new Vector3(0.5f, 0.5f, 1f);
+
+        panel.Initialize(null);
+
+        Assert.Equal(4, panel.GetIcons().Length);
+        Assert.All(panel.GetIcons(), icon => Assert.True(icon.GetComponent<BoxCollider>().size.x > 0f && icon.GetComponent<BoxCollider>().size.y > 0f));
+    }
+
     static void Until(System.Func<bool> condition)
     {
         for (Stopwatch time = Stopwatch.StartNew(); !condition(); Game.Continue("wait 0.1"))
