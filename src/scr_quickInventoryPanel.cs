@@ -104,7 +104,7 @@ public class scr_quickInventoryPanel : scr_baseInventoryPanel {
 
     public void EnablePickUps () {
         pickUpEnabled = true;
-        if (!gameObject.activeInHierarchy) {
+        if (!gameObject.activeInHierarchy || hideRoutine != null) {
             gameObject.SetActive(true);
             DoActivationAnimation();
         }

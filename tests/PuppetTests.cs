@@ -166,6 +166,22 @@ public class PuppetTests
         Assert.Equal(new[] { crown }, removed);
     }
 
+    // The quick slots start hiding and are shown again before the hiding ends: they stay shown.
+    [Fact]
+    public void QuickInventoryShownAgainWhileHidingStaysShown()
+    {
+        Game.Run(PuppetTestScene.NAME, "wait 1");
+        scr_quickInventoryPanel quick = Object.FindObjectOfType<scr_quickInventoryPanel>();
+
+        quick.DisablePickUps(true);
+        Game.Continue("wait 0.2");
+        quick.EnablePickUps();
+        Game.Continue("wait 0.5");
+
+        Assert.True(quick.gameObject.activeSelf);
+        Assert.Equal(Vector3.one, quick.transform.localScale);
+    }
+
     // The left inventory is reset to its first panel while the inventory is hidden; shown with it, that panel is shown.
     [Fact]
     public void InventoryShownWithThePanelChosenWhileHidden()
