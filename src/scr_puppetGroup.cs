@@ -280,9 +280,12 @@ public partial class scr_puppetGroup : MonoBehaviour, scr_ISceneSortable
                 basePuppet = puppets[i];
 
                 puppets[i].GetTransform().parent = transform;
+                puppets[i].AssignToGroup(this);
                 break;
             }
         }
+
+        List<scr_puppet> connectedPuppets = new List<scr_puppet>(GetConnectedPuppets(oldBasePuppet));
 
         for (int i = puppets.Count - 1; i >= 0; i--)
         {
@@ -292,7 +295,7 @@ public partial class scr_puppetGroup : MonoBehaviour, scr_ISceneSortable
             if (puppet == exclude || puppetParent == exclude)
                 continue;
 
-            if (puppetParent == oldBasePuppet)
+            if (connectedPuppets.Contains(puppet))
             {
                 returnPuppets.Add(puppet);
                 RemovePuppet(puppet);

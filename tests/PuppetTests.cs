@@ -153,6 +153,26 @@ public class PuppetTests
         Assert.True(Puppets("Castle").Length > 1);
     }
 
+    // The old base puppet leaves the group with its whole branch: the sword in its hand and the glasses on the sword; the
+    // crown, the new base, stays in the group.
+    [Fact]
+    public void DeparentingTheBasePuppetTakesItsGrandchildren()
+    {
+        Game.Start(PuppetTestScene.NAME);
+        Resources.Load<PuppetData>("Puppets/Sword").attachmentPoints.Add(new AttachmentPointData { attachmentType = AttachmentType.FACE });
+        Game.Continue("wait 1");
+        scr_puppetGroup knight = Create(1, 5f), sword = Create(6, 5f), glasses = Create(3, 5f), crown = Create(2, 5f);
+        Point(sword, AttachmentType.FACE).AttachPuppet(glasses);
+        Point(knight, AttachmentType.HAND).AttachPuppet(sword);
+        Point(knight, AttachmentType.HAT).AttachPuppet(crown);
+
+        scr_puppet[] left = knight.DeparentBasePuppet(crown.GetBasePuppet());
+
+        Assert.Contains(glasses.GetBasePuppet(), left);
+        Assert.DoesNotContain(glasses.GetBasePuppet(), knight.GetPuppetsInGroup());
+        Assert.Equal(knight, crown.GetBasePuppet().GetGroup());
+    }
+
     [Fact]
     public void DestroyingAPuppetByItsPuppetTellsItsRemoval()
     {
