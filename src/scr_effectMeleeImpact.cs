@@ -46,6 +46,7 @@ public class scr_effectMeleeImpact : scr_baseEffect
 		}
 		else
 		{
+			hitObjects.Clear();
 			DoHitCheck();
 		}
 	}

@@ -60,7 +60,7 @@ public class scr_effectProjectileImpact : scr_baseEffect
 			float distanceX = 999999f;
 			for (int i = 0; i < hits.Length; i++)
 			{
-				if (hits[i].collider.gameObject != puppetOwner.gameObject && hits[i].collider.gameObject != effectGroupOwner.gameObject)
+				if (hits[i].collider.gameObject != puppetOwner.gameObject && hits[i].collider.GetComponentInParent<scr_puppetGroup>() != effectGroupOwner)
 				{
 					didHit = true;
 					float testX = Mathf.Abs(parentTransform.position.x - hits[i].point.x);

@@ -186,6 +186,46 @@ public class PuppetTests
         Assert.Equal(new[] { crown }, removed);
     }
 
+    // A swing of a sword not held hits the crown it lies on each time it is swung (the hit makes a castle).
+    [Fact]
+    public void UnheldMeleeItemHitsAgainOnEachSwing()
+    {
+        Game.Run(PuppetTestScene.NAME, "wait 1");
+        scr_puppetGroup sword = Create(6, 5f);
+        Create(2, 5f).GetBasePuppet().gameObject.layer = 8;
+        scr_effectMeleeImpact melee = new GameObject("Melee").AddComponent<scr_effectMeleeImpact>();
+        melee.transform.position = new Vector3(5f, 0f, 4.5f);
+        melee.impactPuppet = Resources.Load<PuppetData>("Puppets/Castle");
+        melee.Initialize(sword.GetBasePuppet());
+        Game.Continue("wait 0.1");
+        int castles = Puppets("Castle").Length;
+
+        melee.Activate(sword, false);
+        melee.Activate(sword, false);
+
+        Assert.Equal(castles + 2, Puppets("Castle").Length);
+    }
+
+    // A knight fires the gun in his hand: the knight himself is no target, so nothing is hit.
+    [Fact]
+    public void ProjectileDoesNotHitItsHolder()
+    {
+        Game.Run(PuppetTestScene.NAME, "wait 1");
+        scr_puppetGroup knight = Create(1, 5f), gun = Create(6, 5f);
+        Point(knight, AttachmentType.HAND).AttachPuppet(gun);
+        knight.GetBasePuppet().gameObject.layer = 8;
+        scr_effectProjectileImpact projectile = new GameObject("Projectile").AddComponent<scr_effectProjectileImpact>();
+        projectile.transform.position = new Vector3(5f, 0f, 4.5f);
+        projectile.impactPuppet = Resources.Load<PuppetData>("Puppets/Castle");
+        projectile.Initialize(gun.GetBasePuppet());
+        Game.Continue("wait 0.1");
+        int castles = Puppets("Castle").Length;
+
+        projectile.Activate(knight, false);
+
+        Assert.Equal(castles, Puppets("Castle").Length);
+    }
+
     // The quick slots start hiding and are shown again before the hiding ends: they stay shown.
     [Fact]
     public void QuickInventoryShownAgainWhileHidingStaysShown()
