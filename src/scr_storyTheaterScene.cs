@@ -19,6 +19,7 @@ public class scr_storyTheaterScene : MonoBehaviour {
         {
             return;
         }
+        currentSceneData = scene;
 
         //Spawn puppets used in the scene
         List<ScenePuppetEntry> sortedPuppets = new List<ScenePuppetEntry>();

@@ -275,6 +275,29 @@ public class PuppetTests
         Assert.All(panel.GetIcons(), icon => Assert.True(icon.GetComponent<BoxCollider>().size.x > 0f && icon.GetComponent<BoxCollider>().size.y > 0f));
     }
 
+    // A story scene set up twice in a row spawns its puppets once.
+    [Fact]
+    public void StorySceneSetUpTwiceSpawnsItsPuppetsOnce()
+    {
+        Game.Run(PuppetTestScene.NAME, "wait 1");
+        scr_storyTheaterScene theater = new GameObject("Theater").AddComponent<scr_storyTheaterScene>();
+        theater.basePuppet = scr_inventory.Instance.puppetBase;
+        theater.baseMaster = scr_inventory.Instance.masterPuppet;
+        theater.puppetPlane = GameObject.Find("PuppetPlane").transform;
+        ScenePuppetEntry entry = (ScenePuppetEntry)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(ScenePuppetEntry));
+        entry.data = Resources.Load<PuppetData>("Puppets/Anvil");
+        entry.childs = new List<ScenePuppetEntry>();
+        entry.attachmentIndex = -1;
+        StorySceneData scene = new StorySceneData();
+        scene.scenePuppets = new List<ScenePuppetEntry> { entry };
+        int anvils = Puppets("Anvil").Length;
+
+        theater.SetUpScene(scene);
+        theater.SetUpScene(scene);
+
+        Assert.Equal(anvils + 1, Puppets("Anvil").Length);
+    }
+
     static void Until(System.Func<bool> condition)
     {
         for (Stopwatch time = Stopwatch.StartNew(); !condition(); Game.Continue("wait 0.1"))
