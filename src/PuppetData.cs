@@ -55,7 +55,7 @@ public partial class EffectData
         data.volume = this.volume;
         data.changeID = this.changeID;
         data.createID = this.createID;
-        data.effects.AddRange(this.effects);
+        data.effects = new List<scr_baseEffect>(this.effects);
         data.spawnPoint = this.spawnPoint;
         data.workOnParent = this.workOnParent; 
 

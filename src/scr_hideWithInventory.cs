@@ -9,6 +9,7 @@ public class scr_hideWithInventory : MonoBehaviour
 
     void Start()
     {
+        startScale = transform.localScale;
         scr_inventory.Instance.onHideInventory += OnInventoryHidden;
         scr_inventory.Instance.onShowInventory += OnInventoryShown;
     }

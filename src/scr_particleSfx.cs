@@ -13,7 +13,7 @@ public class scr_particleSfx : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		
-		if (ac != null && isMirror == false) {
+		if (ac != null && ac.Length > 0 && isMirror == false) {
 			//init the sound
 			//create the new AudioSource component
 			audios = gameObject.AddComponent<AudioSource>();

@@ -475,10 +475,11 @@ public class scr_recorder : MonoBehaviour
         }
 
         var s = new List<FrameData>();
-        s.AddRange(currentScenes);
+        if (currentScenes != null)
+            s.AddRange(currentScenes);
         scenes.Add(s);
 
-        currentScenes.Clear();
+        currentScenes?.Clear();
     }
 
     public void StopRecording()
@@ -499,9 +500,9 @@ public class scr_recorder : MonoBehaviour
         }
 
         scenes.Clear();
-        currentScenes.Clear();
-        frameActions.Clear();
-        frameChanges.Clear();
+        currentScenes?.Clear();
+        frameActions?.Clear();
+        frameChanges?.Clear();
     }
 
     /// <summary>
@@ -534,7 +535,7 @@ public class scr_recorder : MonoBehaviour
 
     public FrameData[] GetLastScene()
     {
-        return scenes[scenes.Count - 1].ToArray();
+        return GetScene(scenes.Count - 1);
     }
 
     public FrameData[] GetScene(int index)
