@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using UnityEngine;
@@ -105,6 +106,196 @@ public class PuppetTests
         Assert.Equal(Stage.Z, Puppets("Sword").Single().transform.position.z, 3);
         Assert.Single(scr_inventory.Instance.GetActivePuppets());
         Assert.Empty(Object.FindObjectsOfType<scr_panelItemIcon>());
+    }
+
+    static scr_puppetGroup Create(int id, float x)
+    {
+        return scr_inventory.Instance.CreatePuppet(id, new Vector3(x, 0f, 4.5f), Vector3.zero, 1, false);
+    }
+
+    static scr_attachmentPoint Point(scr_puppetGroup group, AttachmentType type)
+    {
+        return group.GetBasePuppet().GetAttachmentPoints().First(p => p.attachmentType == type);
+    }
+
+    [Fact]
+    public void CopiedCombinationRuleKeepsItsEffect()
+    {
+        CombinationRule rule = new CombinationRule();
+        rule.effect = 12;
+
+        Assert.Equal(12, rule.Copy().effect);
+    }
+
+    // The crown's data marks it Royal (the third tag): it has that tag by index and by name, and no other.
+    [Fact]
+    public void PuppetHasTheTagsItsDataMarks()
+    {
+        Game.Start(PuppetTestScene.NAME);
+        Resources.Load<PuppetData>("Puppets/Crown").tags = 4;
+        Game.Continue("wait 1");
+        scr_puppet crown = Puppets("Crown").Last();
+
+        Assert.True(crown.HaveTag(2));
+        Assert.True(crown.HaveTag("Royal"));
+        Assert.False(crown.HaveTag(0));
+        Assert.False(crown.HaveTag("Weapon"));
+    }
+
+    // The crown's equip effect makes a castle: each crown the test scene puts on a knight makes one.
+    [Fact]
+    public void EquipEffectOfThePuppetsDataRuns()
+    {
+        Game.Start(PuppetTestScene.NAME);
+        Resources.Load<PuppetData>("Puppets/Crown").effectEquip.createID = 9;
+        Game.Continue("wait 1");
+
+        Assert.True(Puppets("Castle").Length > 1);
+    }
+
+    // The old base puppet leaves the group with its whole branch: the sword in its hand and the glasses on the sword; the
+    // crown, the new base, stays in the group.
+    [Fact]
+    public void DeparentingTheBasePuppetTakesItsGrandchildren()
+    {
+        Game.Start(PuppetTestScene.NAME);
+        Resources.Load<PuppetData>("Puppets/Sword").attachmentPoints.Add(new AttachmentPointData { attachmentType = AttachmentType.FACE });
+        Game.Continue("wait 1");
+        scr_puppetGroup knight = Create(1, 5f), sword = Create(6, 5f), glasses = Create(3, 5f), crown = Create(2, 5f);
+        Point(sword, AttachmentType.FACE).AttachPuppet(glasses);
+        Point(knight, AttachmentType.HAND).AttachPuppet(sword);
+        Point(knight, AttachmentType.HAT).AttachPuppet(crown);
+
+        scr_puppet[] left = knight.DeparentBasePuppet(crown.GetBasePuppet());
+
+        Assert.Contains(glasses.GetBasePuppet(), left);
+        Assert.DoesNotContain(glasses.GetBasePuppet(), knight.GetPuppetsInGroup());
+        Assert.Equal(knight, crown.GetBasePuppet().GetGroup());
+    }
+
+    [Fact]
+    public void DestroyingAPuppetByItsPuppetTellsItsRemoval()
+    {
+        Game.Run(PuppetTestScene.NAME, "wait 1");
+        scr_puppetGroup crown = Create(2, 5f);
+        List<scr_puppetGroup> removed = new List<scr_puppetGroup>();
+        scr_inventory.Instance.onPuppetRemoved += removed.Add;
+
+        scr_inventory.Instance.DestroyPuppet(crown.GetBasePuppet());
+
+        Assert.Equal(new[] { crown }, removed);
+    }
+
+    // A swing of a sword not held hits the crown it lies on each time it is swung (the hit makes a castle).
+    [Fact]
+    public void UnheldMeleeItemHitsAgainOnEachSwing()
+    {
+        Game.Run(PuppetTestScene.NAME, "wait 1");
+        scr_puppetGroup sword = Create(6, 5f);
+        Create(2, 5f).GetBasePuppet().gameObject.layer = 8;
+        scr_effectMeleeImpact melee = new GameObject("Melee").AddComponent<scr_effectMeleeImpact>();
+        melee.transform.position = new Vector3(5f, 0f, 4.5f);
+        melee.impactPuppet = Resources.Load<PuppetData>("Puppets/Castle");
+        melee.Initialize(sword.GetBasePuppet());
+        Game.Continue("wait 0.1");
+        int castles = Puppets("Castle").Length;
+
+        melee.Activate(sword, false);
+        melee.Activate(sword, false);
+
+        Assert.Equal(castles + 2, Puppets("Castle").Length);
+    }
+
+    // A knight fires the gun in his hand: the knight himself is no target, so nothing is hit.
+    [Fact]
+    public void ProjectileDoesNotHitItsHolder()
+    {
+        Game.Run(PuppetTestScene.NAME, "wait 1");
+        scr_puppetGroup knight = Create(1, 5f), gun = Create(6, 5f);
+        Point(knight, AttachmentType.HAND).AttachPuppet(gun);
+        knight.GetBasePuppet().gameObject.layer = 8;
+        scr_effectProjectileImpact projectile = new GameObject("Projectile").AddComponent<scr_effectProjectileImpact>();
+        projectile.transform.position = new Vector3(5f, 0f, 4.5f);
+        projectile.impactPuppet = Resources.Load<PuppetData>("Puppets/Castle");
+        projectile.Initialize(gun.GetBasePuppet());
+        Game.Continue("wait 0.1");
+        int castles = Puppets("Castle").Length;
+
+        projectile.Activate(knight, false);
+
+        Assert.Equal(castles, Puppets("Castle").Length);
+    }
+
+    // The quick slots start hiding and are shown again before the hiding ends: they stay shown.
+    [Fact]
+    public void QuickInventoryShownAgainWhileHidingStaysShown()
+    {
+        Game.Run(PuppetTestScene.NAME, "wait 1");
+        scr_quickInventoryPanel quick = Object.FindObjectOfType<scr_quickInventoryPanel>();
+
+        quick.DisablePickUps(true);
+        Game.Continue("wait 0.2");
+        quick.EnablePickUps();
+        Game.Continue("wait 0.5");
+
+        Assert.True(quick.gameObject.activeSelf);
+        Assert.Equal(Vector3.one, quick.transform.localScale);
+    }
+
+    // The left inventory is reset to its first panel while the inventory is hidden; shown with it, that panel is shown.
+    [Fact]
+    public void InventoryShownWithThePanelChosenWhileHidden()
+    {
+        Game.Run(PuppetTestScene.NAME, "wait 1");
+        scr_inventory inventory = scr_inventory.Instance;
+        scr_inventoryGroup first = inventory.inventoryGroupsLeft[0];
+        inventory.inventoryGroupsLeft.Add(Object.Instantiate(first, first.transform.parent));
+        Game.Continue("wait 0.1");
+        inventory.ChangeInventoryLeft(1);
+
+        inventory.HideInventoryGroups();
+        inventory.ChangeInventoryLeft(0);
+        inventory.ShowInventoryGroups(0, 0);
+
+        Assert.True(first.GetComponentInChildren<scr_inventoryPanel>(true).gameObject.activeSelf);
+        Assert.False(inventory.inventoryGroupsLeft[1].GetComponentInChildren<scr_inventoryPanel>(true).gameObject.activeSelf);
+    }
+
+    // A panel of its own (no panel group) with icons half a slot large: its icons are made, each with a hit area.
+    [Fact]
+    public void InventoryPanelWithoutAGroupMakesItsSmallIcons()
+    {
+        Game.Start(PuppetTestScene.NAME);
+        scr_inventoryPanel panel = Object.Instantiate(GameObject.Find("PanelLeft")).GetComponent<scr_inventoryPanel>();
+        panel.iconSize = new Vector3(0.5f, 0.5f, 1f);
+
+        panel.Initialize(null);
+
+        Assert.Equal(4, panel.GetIcons().Length);
+        Assert.All(panel.GetIcons(), icon => Assert.True(icon.GetComponent<BoxCollider>().size.x > 0f && icon.GetComponent<BoxCollider>().size.y > 0f));
+    }
+
+    // A story scene set up twice in a row spawns its puppets once.
+    [Fact]
+    public void StorySceneSetUpTwiceSpawnsItsPuppetsOnce()
+    {
+        Game.Run(PuppetTestScene.NAME, "wait 1");
+        scr_storyTheaterScene theater = new GameObject("Theater").AddComponent<scr_storyTheaterScene>();
+        theater.basePuppet = scr_inventory.Instance.puppetBase;
+        theater.baseMaster = scr_inventory.Instance.masterPuppet;
+        theater.puppetPlane = GameObject.Find("PuppetPlane").transform;
+        ScenePuppetEntry entry = (ScenePuppetEntry)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(ScenePuppetEntry));
+        entry.data = Resources.Load<PuppetData>("Puppets/Anvil");
+        entry.childs = new List<ScenePuppetEntry>();
+        entry.attachmentIndex = -1;
+        StorySceneData scene = new StorySceneData();
+        scene.scenePuppets = new List<ScenePuppetEntry> { entry };
+        int anvils = Puppets("Anvil").Length;
+
+        theater.SetUpScene(scene);
+        theater.SetUpScene(scene);
+
+        Assert.Equal(anvils + 1, Puppets("Anvil").Length);
     }
 
     static void Until(System.Func<bool> condition)
