@@ -128,21 +128,21 @@ public class scr_networkPlayer : MonoBehaviour
                 if (isBot)
                     return Resources.Load<scr_animatedAvatar>("PlayerComputerBird");
                 else
-                    return Resources.Load<scr_animatedAvatar>("PlayerSkeleton");
+                    return Resources.Load<scr_animatedAvatar>("PlayerBird");
 
             case 3: //Tiger
 
                 if (isBot)
                     return Resources.Load<scr_animatedAvatar>("PlayerComputerTiger");
                 else
-                    return Resources.Load<scr_animatedAvatar>("PlayerBird");
+                    return Resources.Load<scr_animatedAvatar>("PlayerTiger");
 
             case 4: //Skeleton
 
                 if (isBot)
                     return Resources.Load<scr_animatedAvatar>("PlayerComputerSkeleton");
                 else
-                    return Resources.Load<scr_animatedAvatar>("PlayerTiger");
+                    return Resources.Load<scr_animatedAvatar>("PlayerSkeleton");
 
             default:
                 Debug.LogError("Tried to load an invalid mask with index: " + index);

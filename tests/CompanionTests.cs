@@ -138,6 +138,16 @@ public class CompanionTests
         }
     }
 
+    // Job 18: the phone seats a player whose mask is the bird (mask 2) with the bird's avatar, as it does a bot.
+    [Fact]
+    public void PhoneSeatsAPlayerWithTheAvatarOfHisMask()
+    {
+        Game.Run(CompanionScene.NAME, "wait 1");
+        scr_networkPlayer player = GameObject.Find("NetworkPlayer 1").GetComponent<scr_networkPlayer>();
+        player.SetUpPlayer(1, "John", 2, false, GameObject.Find("PlayerPosition 1").transform);
+        Assert.Equal("PlayerBird(Clone)", player.GetAvatar().name);
+    }
+
     // Job 12, time-out: the shortest Puppet Fever, in another process; nobody guesses John's word before the time is
     // up. The phone takes the same photo of it as the host (not guessed, no guesser) for its gallery.
     [Fact]
