@@ -143,7 +143,7 @@ public class scr_players : MonoBehaviour {
 		if(puppetMaster == null || isDedicatedPuppetMaster)
 		{
 			scr_audiencePlayer p = GetPlayer(1);
-			if(!p.HaveJoined()) //but just incase we'll find a new one, probably from the return of the dormants
+			if(p == null || !p.HaveJoined()) //but just incase we'll find a new one, probably from the return of the dormants
 			{
 				//This will get the first player, starting from x>0 so, either Audience or the dormants.
 				p = GetNextActivePlayer(1, false);
@@ -166,7 +166,7 @@ public class scr_players : MonoBehaviour {
 			scr_audiencePlayer pMaster = null;
 
 			pMaster = GetPlayer(1);
-			if(!pMaster.HaveJoined()) //but just incase we'll find a new one, probably from the return of the dormants
+			if(pMaster == null || !pMaster.HaveJoined()) //but just incase we'll find a new one, probably from the return of the dormants
 			{
 				//This will get the first player, starting from x>0 so, either Audience or the dormants.
 				pMaster = GetNextActivePlayer(1, false);
@@ -190,6 +190,10 @@ public class scr_players : MonoBehaviour {
 			if(isDedicatedPuppetMaster)
 			{
 				pMaster = GetPlayer(1);
+				if(pMaster == null) //Player 1 has not joined, so we'll find the master the same way as GetNextPuppetMaster does.
+				{
+					pMaster = GetNextActivePlayer(1, false);
+				}
 			}
 			else
 			{
@@ -283,7 +287,7 @@ public class scr_players : MonoBehaviour {
 		if(puppetMaster == null)
 		{
 			scr_audiencePlayer p = GetPlayer(1);
-			if(p.IsPuppetMaster())
+			if(p != null && p.IsPuppetMaster())
 			{
 				return p;
 			}
@@ -373,7 +377,7 @@ public class scr_players : MonoBehaviour {
 		//Now grab all the players who meet the high score critiera
 		for(int i = 0; i < players.Count; i++)
 		{
-			if(players[i].HaveJoined() && players[i].Score == leadingScore && players[i].ScoreGold == leadingScoreGold)
+			if(players[i].HaveJoined() && !(excludePuppetMaster && players[i].IsPuppetMaster()) && players[i].Score == leadingScore && players[i].ScoreGold == leadingScoreGold)
 			{
 				leadingPlayers.Add(players[i]);
 			}
@@ -594,6 +598,11 @@ public class scr_players : MonoBehaviour {
             }
         }
 
+		if(networkPlayers == null)
+		{
+			return string.Empty;
+		}
+
 		for(int i = 0; i < networkPlayers.Count; i++)
 		{
 			if(networkPlayers[i].HaveJoined() && networkPlayers[i].GetPlayerIndex() == index)
@@ -614,6 +623,11 @@ public class scr_players : MonoBehaviour {
                 return players[i].GetPlayerColor();
             }
         }
+
+		if(networkPlayers == null)
+		{
+			return null;
+		}
 
 		for(int i = 0; i < networkPlayers.Count; i++)
 		{
@@ -745,6 +759,11 @@ public class scr_players : MonoBehaviour {
 
 	public int GetNumberOfNetworkPlayers()
 	{
+		if(networkPlayers == null)
+		{
+			return 0;
+		}
+
 		return networkPlayers.Count;
 	}
 }

@@ -148,6 +148,18 @@ public class CompanionTests
         Assert.Equal("PlayerBird(Clone)", player.GetAvatar().name);
     }
 
+    // The phone's player handler has no seats and, before the lobby, no players: no puppet master, no name, no colour.
+    [Fact]
+    public void PhonesPlayerHandlerAnswersBeforeThePlayersAreKnown()
+    {
+        Game.Run(CompanionScene.NAME, "wait 1");
+        scr_players players = Object.FindObjectOfType<scr_players>();
+        Assert.Null(players.GetPuppetMaster());
+        Assert.Equal(string.Empty, players.GetName(1));
+        Assert.Null(players.GetColor(1));
+        Assert.Equal(0, players.GetNumberOfNetworkPlayers());
+    }
+
     // Job 12, time-out: the shortest Puppet Fever, in another process; nobody guesses John's word before the time is
     // up. The phone takes the same photo of it as the host (not guessed, no guesser) for its gallery.
     [Fact]

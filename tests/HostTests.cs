@@ -151,6 +151,26 @@ public class HostTests
         }
     }
 
+    // Job 6 with a dedicated puppet master: John and Sara sit on the second and third seats, the first stays empty.
+    // John, the first puppet master, stays it; with Sara's score tied, she alone leads the guessers.
+    [Fact]
+    public void DedicatedPuppetMasterOffTheFirstSeatStaysAndIsNoLeadingGuesser()
+    {
+        Game.Start(HostScene.NAME);
+        PlayerPrefs.SetInt("PuppetFever-dedicatedMaster", 1);
+        Game.Continue(new[] { "wait 1" }.Concat(SeatJohn.Select(c => c.Replace("Seat1", "Seat2")))
+            .Concat(SeatJohn.Select(c => c.Replace("John", "Sara").Replace("Seat1", "Seat3"))).Concat(new[] { "click StartGame", "wait 1" }).ToArray());
+        scr_players players = Multiplayer.GetPlayerHandler();
+        scr_audiencePlayer john = players.GetPlayer(2), sara = players.GetPlayer(3);
+        Assert.Same(john, players.GetNextPuppetMaster());
+        players.ChangePuppetMaster();
+        Assert.True(john.IsPuppetMaster());
+
+        john.IncreaseScore(false, true);
+        sara.IncreaseScore(false, true);
+        Assert.Equal(new[] { sara }, players.GetLeadingPlayers(true));
+    }
+
     // Job 16: the menu button asks first: "no" keeps the game; "yes" stops hosting and goes back to the menu.
     [Fact]
     public void ExitPromptReturnsToTheMenu()
