@@ -603,12 +603,12 @@ public class scr_networkPuppetManager : NetworkBehaviour
             scr_networkPuppetTest2 childPuppet = scr_puppetPool.Instance.GetPuppet(msg.childID);
 
                 if (childPuppet == null)
-                    break;
+                    continue;
                 
                 scr_networkPuppetTest2 parentPuppet = scr_puppetPool.Instance.GetPuppet(msg.parentID);
                 
                 if (parentPuppet == null)
-                    break;
+                    continue;
 
                 parentPuppet.DoParenting(msg.attachmentIndex, childPuppet);
                 
@@ -637,11 +637,11 @@ public class scr_networkPuppetManager : NetworkBehaviour
 				break;
 			case 2:
 				sndScaleTwo.pitch = UnityEngine.Random.Range(0.9f, 1.1f);
-				sndScaleTwo.PlayOneShot(sndScaleOne.clip);
+				sndScaleTwo.PlayOneShot(sndScaleTwo.clip);
 				break;
 			case 3:
 				sndScaleThree.pitch = UnityEngine.Random.Range(0.9f, 1.1f);
-				sndScaleThree.PlayOneShot(sndScaleOne.clip);
+				sndScaleThree.PlayOneShot(sndScaleThree.clip);
 				break;
 		}	
 	}

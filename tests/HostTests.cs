@@ -171,6 +171,20 @@ public class HostTests
         Assert.Equal(new[] { sara }, players.GetLeadingPlayers(true));
     }
 
+    // The host's own client keeps, as a phone's does, the attaching of puppet copies it has not got yet: the knight
+    // (1008) holds the sword (1007) and the crown (1009); the knight comes: the sword goes on, the crown is still to come.
+    [Fact]
+    public void AComingPuppetCopyTakesWhatWaitsForItWhileAnotherStillWaits()
+    {
+        Game.Run(HostScene.NAME, "wait 1");
+        PuppetCopy(1007);
+        NetworkServer.SendToAll(scr_networkPuppetManager.MSG_PUPPET_PARENT, new MsgPuppetParenting { parentID = 1008, childID = 1007 });
+        NetworkServer.SendToAll(scr_networkPuppetManager.MSG_PUPPET_PARENT, new MsgPuppetParenting { parentID = 1008, childID = 1009 });
+        Game.Continue("wait 0.1");
+        PuppetCopy(1008);
+        Assert.Equal(1, scr_networkPuppetManager.Instance.GetNrPuppetsInParentingQueue());
+    }
+
     // Job 16: the menu button asks first: "no" keeps the game; "yes" stops hosting and goes back to the menu.
     [Fact]
     public void ExitPromptReturnsToTheMenu()
@@ -288,6 +302,20 @@ public class HostTests
         {
             phone.Kill();
         }
+    }
+
+    // A puppet copy made from the state a phone is spawned with (position, rotation, scale, object id, puppet, skin).
+    static void PuppetCopy(uint id)
+    {
+        NetworkWriter state = new NetworkWriter();
+        state.Write(Vector3.zero);
+        state.Write(Quaternion.identity);
+        state.Write(Vector3.one);
+        state.WritePackedUInt32(id);
+        state.Write(-1);
+        state.Write(Color.white);
+        new GameObject("Copy").AddComponent<scr_networkPuppetTest2>().OnDeserialize(new NetworkReader(state.ToArray()), true);
+        Game.Continue("wait 0.1");
     }
 
     static bool GameObjectActive(string name)
