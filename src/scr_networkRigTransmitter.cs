@@ -25,7 +25,7 @@ public class scr_networkRigTransmitter : NetworkTransform
         Transform pointHead, Transform pointBody, Transform pointLeft, Transform pointRight
     )
     {
-        if (!this.isLocalPlayer)
+        if (!this.isLocalPlayer || !this.isServer)
             return;
         //spawn
 
