@@ -33,6 +33,7 @@ public class scr_intermission : MonoBehaviour
 		if(intermissionIsActive)
 			return;
 		
+		activePlayers = 0;
 		for(int i = 0; i < players.Count; i++)
 		{
 			scr_audiencePlayer player = players[i];

@@ -270,6 +270,30 @@ public class HostTests
         }
     }
 
+    // Job 11: an intermission board started a second time (the final one after an earlier one) places the players as
+    // the first time did, and is done again.
+    [Fact]
+    public void ASecondIntermissionPlacesThePlayersAgain()
+    {
+        Game.Run(HostScene.NAME, new[] { "wait 1" }.Concat(SeatJohn).Concat(new[] { "click StartGame", "wait 1" }).ToArray());
+        scr_intermission board = new GameObject("Board").AddComponent<scr_intermission>();
+        board.container = new GameObject("Container", typeof(RectTransform)).GetComponent<RectTransform>();
+        for (int i = 0; i < 5; i++)
+        {
+            board.playerIcons.Add(new GameObject("Icon" + i, typeof(RectTransform)).GetComponent<RectTransform>());
+        }
+        int done = 0;
+        board.onIntermissionDone += b => done++;
+        System.Collections.Generic.List<scr_audiencePlayer> players = Multiplayer.GetPlayerHandler().GetAllPlayers().ToList();
+        Game.Continue("wait 0.1");
+        board.StartIntermission(players);
+        string log = Game.Continue("wait 15");
+        board.StartIntermission(players);
+        log += Game.Continue("wait 15");
+        Assert.DoesNotContain("IndexOutOfRange", log);
+        Assert.Equal(2, done);
+    }
+
     static bool GameObjectActive(string name)
     {
         return UnityEngine.Object.FindObjectsOfType<GameObject>().Any(go => go.name == name);
