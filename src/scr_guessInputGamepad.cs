@@ -89,4 +89,13 @@ public class scr_guessInputGamepad : scr_baseGuessInput
         playerIsGuessing = false;
         OnGuessingOver(correct);
     }
+
+    public override void Dispose()
+    {
+        for (int i = 0; i < players.Length; i++)
+        {
+            players[i].onBuzzes -= OnPlayerBuzzes;
+        }
+        base.Dispose();
+    }
 }

@@ -294,6 +294,18 @@ public class HostTests
         Assert.Equal(2, done);
     }
 
+    // Job 13: the guessers' gamepad input of a word, once disposed, no longer answers a guesser's buzz.
+    [Fact]
+    public void ADisposedGamepadInputIgnoresBuzzes()
+    {
+        Game.Run(HostScene.NAME, new[] { "wait 1" }.Concat(SeatJohn).Concat(new[] { "aim right Sara", "press trigger", "wait 0.5", "hold trigger", "wait 0.2", "aim right Seat2", "wait 0.2", "release trigger", "wait 0.5" }).ToArray());
+        scr_audiencePlayer sara = Multiplayer.GetPlayerHandler().GetAllPlayers()[1];
+        new scr_guessInputGamepad(Multiplayer).Dispose();
+        Rewired.ReInput.players.GetPlayer(sara.index).PressButton(sara.buzzAction);
+        Game.Continue("wait 0.5");
+        Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<scr_judgementButton>(), button => button.name.EndsWith("(Clone)"));
+    }
+
     static bool GameObjectActive(string name)
     {
         return UnityEngine.Object.FindObjectsOfType<GameObject>().Any(go => go.name == name);
