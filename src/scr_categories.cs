@@ -141,7 +141,7 @@ class scr_categories : MonoBehaviour
     //Sets a random word on each text and returns the word as a category, easier to use in the more advanced method below.
     public Word SetARandomWord()
     {
-        int category = UnityEngine.Random.Range(0, categories.Count);
+        int category = PickCategory();
         currentWord = categories[category].GetRandomWord();
         currentCategory = currentWord.GetCategoryID();
 
@@ -610,6 +610,10 @@ public class Category
             if (words[i].GetWordID() == id)
             {
                 availableWords.Remove(i);
+                if (availableWords.Count == 0)
+                {
+                    ResetAvailableWords();
+                }
                 break;
             }
         }
@@ -622,6 +626,10 @@ public class Category
             if (difficultWords[i].GetWordID() == id)
             {
                 availableDifficultWords.Remove(i);
+                if (availableDifficultWords.Count == 0)
+                {
+                    ResetDifficultAvailableWords();
+                }
                 break;
             }
         }

@@ -306,6 +306,28 @@ public class HostTests
         Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<scr_judgementButton>(), button => button.name.EndsWith("(Clone)"));
     }
 
+    // Job 7: the words saved as used take every standard word of a category: the card machine still hands out the cards.
+    [Fact]
+    public void SavedUsedWordsOfAWholeCategoryStillGiveWordCards()
+    {
+        Game.Start(HostScene.NAME);
+        PlayerPrefs.SetString("PuppetFever-Save_Catergories_categories_English", "1,0,2");
+        PlayerPrefs.SetString("PuppetFever-Save_Catergories_standard_English", "1001,1002,1003");
+        Process phone = Game.StartProgram(CompanionScene.NAME, "wait 1", "click ButtonContinue", "wait 8", "click Room(Clone)", "wait 1", "click ButtonConnect", "wait 600", "quit");
+        try
+        {
+            Until(() => NetworkServer.connections.Count > 1, 60);
+            Game.Continue(new[] { "wait 1" }.Concat(SeatJohn).Concat(new[] { "click StartGame", "wait 2" }).Concat(HandOverHeadset).ToArray());
+            Until(States.PICK_WORD);
+            Game.Continue("wait 3");
+            Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<scr_wordCard>().Count(card => card.name == "WordCard(Clone)"));
+        }
+        finally
+        {
+            phone.Kill();
+        }
+    }
+
     static bool GameObjectActive(string name)
     {
         return UnityEngine.Object.FindObjectsOfType<GameObject>().Any(go => go.name == name);
