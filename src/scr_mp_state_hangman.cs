@@ -207,7 +207,7 @@ public class scr_mp_state_hangman : scr_multiplayerState
 
 	public void OnClientSolvedWord(NetworkMessage msg)
 	{
-		if (multiplayer.HangmanInputIsVoice())
+		if (multiplayer.HangmanInputIsVoice() || wordSkipped || wordSolved)
 		{
 			return;
 		}
@@ -384,6 +384,10 @@ public class scr_mp_state_hangman : scr_multiplayerState
 		for (int i = 0; i < times.Count; i++)
 		{
 			num += times[i];
+		}
+		if (times.Count == 0)
+		{
+			return 0f;
 		}
 		return num / (float)times.Count;
 	}

@@ -66,6 +66,14 @@ public class ModesTests
         }
     }
 
+    // Job 14: Time Attack's score before any word is solved (as the time-out sends it) has an average time of a number.
+    [Fact]
+    public void TimeAttackScoreWithoutSolvedWordsHasAnAverageTime()
+    {
+        Game.Run(MenuScene.NAME, OpenMenu.Concat(new[] { "click TimeAttack", "wait 0.5", "click Start", "wait 3" }).ToArray());
+        Assert.Equal(0f, Multiplayer.GetHangmanScorePackage().avgTime);
+    }
+
     // Job 15: the Studio on your own; the puppet master records a show, then takes a photo of the stage (through the
     // stage camera), which the studio gallery shows; he titles it on the VR keyboard, saves it and goes back to the stage.
     [Fact]
