@@ -30,6 +30,7 @@ public class scr_mp_state_act : scr_multiplayerState
     private bool instructionsInputTimerStarted;
     private bool clientIsReady;
     private float instructionInputTimer;
+    private IEnumerator unpauseMusic;
     private scr_baseGuessInput guessInput;
     private scr_lightFrameMobile lightFrame;
     private scr_fever_effect feverEffect;
@@ -197,8 +198,10 @@ public class scr_mp_state_act : scr_multiplayerState
             instructionGuessingTwo.Hide();
         }
 
-        StopCoroutine(scr_soundhandlerMP.Instance.UnpauseCurrentActMusic());
-        StartCoroutine(scr_soundhandlerMP.Instance.UnpauseCurrentActMusic());
+        if (unpauseMusic != null)
+            StopCoroutine(unpauseMusic);
+        unpauseMusic = scr_soundhandlerMP.Instance.UnpauseCurrentActMusic();
+        StartCoroutine(unpauseMusic);
         feverEffect.ResumeEffect();
 
         if (onWordCardAborted != null)
@@ -247,6 +250,10 @@ public class scr_mp_state_act : scr_multiplayerState
             {
                 multiplayer.EnableInventory();
                 multiplayer.controlHandler.EnableControllers();
+                unpauseMusic = scr_soundhandlerMP.Instance.UnpauseCurrentActMusic();
+                StartCoroutine(unpauseMusic);
+                feverEffect.ResumeEffect();
+                playerIsGuessing = false;
             }
 
             if (onPlayerFinishedGuessing != null)
@@ -678,6 +685,9 @@ public class scr_mp_state_act : scr_multiplayerState
         guessingPlayer.avatar.MakeReadyToGuess();
 
         scr_soundhandlerMP.Instance.ResumeRound();
+        unpauseMusic = scr_soundhandlerMP.Instance.UnpauseCurrentActMusic();
+        StartCoroutine(unpauseMusic);
+        feverEffect.ResumeEffect();
         multiplayer.controlHandler.EnableControllers();
         multiplayer.EnableInventory();
         multiplayer.ChangeToStageCam();

@@ -126,6 +126,7 @@ public class scr_soundhandlerMP : MonoBehaviour {
 	private int currentMusicIndex;
 	private bool isPlayingBreaktime;
 	private bool musicIsMuted;
+	private int actMusicPauses;
 
 	public void MuteAllMusic() {
 		musicIsMuted = true;
@@ -157,7 +158,7 @@ public class scr_soundhandlerMP : MonoBehaviour {
 	}
 
 	public void NewGame() {
-		StartCoroutine( EnterLobby( 0.2f ) );
+		StartCoroutine( "EnterLobby", 0.2f );
 	}
 
 	public void NewRound( float musicDelay = 0f ) {
@@ -245,18 +246,19 @@ public class scr_soundhandlerMP : MonoBehaviour {
 
 	public void PauseCurrentActMusic() {
 		AudioSource music = musicAct[currentMusicIndex];
-		this.StopCoroutine (UnpauseCurrentActMusic ());
+		actMusicPauses++;
 		music.volume = 0;
 		music.Pause ();
 	}
 
 	public IEnumerator UnpauseCurrentActMusic() {
 		AudioSource music = musicAct[currentMusicIndex];
+		int pauses = actMusicPauses;
 		if (!music.isPlaying && !musicIsMuted) {
 			music.Play ();
 		}
 		music.volume = 0;
-		while (music.volume < 1.0f) {
+		while (music.volume < 1.0f && pauses == actMusicPauses) {
 			yield return new WaitForSeconds( 0.05f );
 			music.volume += 0.03f;
 		}
