@@ -210,7 +210,7 @@ public static class HostScene
         card.cardColors = new List<Material>();
         for (int i = 0; i < MASKS; i++)
         {
-            card.cardColors.Add(new Material());
+            card.cardColors.Add(Resources.Load<Material>("NameCardColors/" + i));
         }
         card.cardCarrierRenderer.materials = new Material[2];
         return card;
