@@ -323,6 +323,11 @@ public class scr_mp_state_intermissionMobile: scr_multiplayerState
 			playerScore[i].gameObject.SetActive(false);
 		}
 
+		for (int i = 0; i < photos.Count; i++)
+		{
+			GameObject.Destroy(photos[i].gameObject);
+		}
+
 		multiplayer.screenshotHandler.ClearIntermissionPhotos();
 
         gotOKFromClient = false;

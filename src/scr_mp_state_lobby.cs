@@ -215,6 +215,7 @@ public class scr_mp_state_lobby : scr_multiplayerState
     {
         pointsAtAvatar = false;
         RaycastHit[] hits = Physics.RaycastAll(controller.GetRay(), 9999f, ~LayerMask.GetMask("Ignore Pointing", "Puppet Plane"));
+        System.Array.Sort(hits, (a, b) => a.distance.CompareTo(b.distance));
 
         for (int i = 0; i < hits.Length; i++)
         {

@@ -362,6 +362,7 @@ public partial class scr_mp_state_pickWord : scr_multiplayerState {
     }
 
     IEnumerator DoReroll() {
+        isRerolling = true;
         rerollAmount++;
 
         rerollButton.enabled = false;

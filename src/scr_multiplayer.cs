@@ -947,7 +947,7 @@ public class scr_multiplayer : MonoBehaviour
         if (!doIntermission)
             return true;
 
-        return currentTurn < turnOrder.Count * 0.5f;
+        return currentTurn < turnOrder.IndexOf(TurnTypes.INTERMISSION);
     }
 
     public bool IsBotsOnlyMatch()

@@ -394,7 +394,7 @@ public class scr_nameCardHandler : MonoBehaviour
         }
         else if (value == "ENTER")
         {
-            if (!this.keyboardHitKey)
+            if (!this.keyboardHitKey || this.currentName.Length == 0)
             {
                 this.currentName = this.defaultNameCardText;
                 this.creatingCard.SetName(currentName);

@@ -35,7 +35,7 @@ public class scr_nameCardHolder : MonoBehaviour
 
         if (nameCardMeshRenderer != null)
         { 
-            Material[] materials = nameCardMeshRenderer.materials;
+            Material[] materials = nameCardMeshRenderer.sharedMaterials;
             materials[1] = currentNameCard.GetColor();
             nameCardMeshRenderer.sharedMaterials = materials;
         }
@@ -45,7 +45,7 @@ public class scr_nameCardHolder : MonoBehaviour
     {
         if (nameCardMeshRenderer != null)
         {
-            Material[] materials = nameCardMeshRenderer.materials;
+            Material[] materials = nameCardMeshRenderer.sharedMaterials;
             materials[1] = card.GetColor();
             nameCardMeshRenderer.sharedMaterials = materials;
         }
