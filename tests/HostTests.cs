@@ -330,6 +330,64 @@ public class HostTests
         Game.Continue("wait 0.1");
     }
 
+    // Job 11: an intermission board started a second time (the final one after an earlier one) places the players as
+    // the first time did, and is done again.
+    [Fact]
+    public void ASecondIntermissionPlacesThePlayersAgain()
+    {
+        Game.Run(HostScene.NAME, new[] { "wait 1" }.Concat(SeatJohn).Concat(new[] { "click StartGame", "wait 1" }).ToArray());
+        scr_intermission board = new GameObject("Board").AddComponent<scr_intermission>();
+        board.container = new GameObject("Container", typeof(RectTransform)).GetComponent<RectTransform>();
+        for (int i = 0; i < 5; i++)
+        {
+            board.playerIcons.Add(new GameObject("Icon" + i, typeof(RectTransform)).GetComponent<RectTransform>());
+        }
+        int done = 0;
+        board.onIntermissionDone += b => done++;
+        System.Collections.Generic.List<scr_audiencePlayer> players = Multiplayer.GetPlayerHandler().GetAllPlayers().ToList();
+        Game.Continue("wait 0.1");
+        board.StartIntermission(players);
+        string log = Game.Continue("wait 15");
+        board.StartIntermission(players);
+        log += Game.Continue("wait 15");
+        Assert.DoesNotContain("IndexOutOfRange", log);
+        Assert.Equal(2, done);
+    }
+
+    // Job 13: the guessers' gamepad input of a word, once disposed, no longer answers a guesser's buzz.
+    [Fact]
+    public void ADisposedGamepadInputIgnoresBuzzes()
+    {
+        Game.Run(HostScene.NAME, new[] { "wait 1" }.Concat(SeatJohn).Concat(new[] { "aim right Sara", "press trigger", "wait 0.5", "hold trigger", "wait 0.2", "aim right Seat2", "wait 0.2", "release trigger", "wait 0.5" }).ToArray());
+        scr_audiencePlayer sara = Multiplayer.GetPlayerHandler().GetAllPlayers()[1];
+        new scr_guessInputGamepad(Multiplayer).Dispose();
+        Rewired.ReInput.players.GetPlayer(sara.index).PressButton(sara.buzzAction);
+        Game.Continue("wait 0.5");
+        Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<scr_judgementButton>(), button => button.name.EndsWith("(Clone)"));
+    }
+
+    // Job 7: the words saved as used take every standard word of a category: the card machine still hands out the cards.
+    [Fact]
+    public void SavedUsedWordsOfAWholeCategoryStillGiveWordCards()
+    {
+        Game.Start(HostScene.NAME);
+        PlayerPrefs.SetString("PuppetFever-Save_Catergories_categories_English", "1,0,2");
+        PlayerPrefs.SetString("PuppetFever-Save_Catergories_standard_English", "1001,1002,1003");
+        Process phone = Game.StartProgram(CompanionScene.NAME, "wait 1", "click ButtonContinue", "wait 8", "click Room(Clone)", "wait 1", "click ButtonConnect", "wait 600", "quit");
+        try
+        {
+            Until(() => NetworkServer.connections.Count > 1, 60);
+            Game.Continue(new[] { "wait 1" }.Concat(SeatJohn).Concat(new[] { "click StartGame", "wait 2" }).Concat(HandOverHeadset).ToArray());
+            Until(States.PICK_WORD);
+            Game.Continue("wait 3");
+            Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<scr_wordCard>().Count(card => card.name == "WordCard(Clone)"));
+        }
+        finally
+        {
+            phone.Kill();
+        }
+    }
+
     static bool GameObjectActive(string name)
     {
         return UnityEngine.Object.FindObjectsOfType<GameObject>().Any(go => go.name == name);
