@@ -34,7 +34,7 @@ public class scr_lightFrameMobile : MonoBehaviour
 		currentPercentage = (int)(percentage * 100);
 		currentPercentage = Mathf.Clamp(currentPercentage, 0, 100);
 
-		int lightToBeOn = currentPercentage  / lightUpdatePrecentage;
+		int lightToBeOn = Mathf.Min(currentPercentage  / lightUpdatePrecentage, lightGroups.Count);
 
 		if(previousLight != lightToBeOn)
 		{

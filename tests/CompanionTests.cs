@@ -251,6 +251,20 @@ public class CompanionTests
         }
     }
 
+    // A light frame of thirteen groups at full time: every bulb is lit.
+    [Fact]
+    public void LightFrameOfThirteenGroupsLightsAllAtFullTime()
+    {
+        Game.Run(CompanionScene.NAME, "wait 0.1");
+        scr_lightFrameMobile lights = new GameObject("Lights").AddComponent<scr_lightFrameMobile>();
+        lights.bulbLit = new Mesh();
+        lights.lightGroups = Enumerable.Range(0, 13).Select(_ => new scr_lightFrameMobile.LightGroup { lights = new[] { new GameObject().AddComponent<MeshFilter>() } }).ToList();
+        Game.Continue("wait 0.1");
+        lights.UpdateLights(1f);
+
+        Assert.All(lights.lightGroups, group => Assert.Equal(lights.bulbLit, group.lights[0].sharedMesh));
+    }
+
     static Process StartHost(string[] commands)
     {
         Process host = Game.StartProgram(MenuScene.NAME, new[] { "wait 1", "click WelcomeOk", "wait 1.5" }.Concat(commands).ToArray());
