@@ -78,6 +78,7 @@ public class scr_theaterFrontClient : MonoBehaviour
         retiredFront.SetActive(false);
         activeFront = defaultFront;
         activeFront.SetActive(true);
+        retiredFront = activeFront;
 
         activeFront.transform.localEulerAngles = Vector3.zero;
         activeFront.transform.localPosition = defaultStartPosition;

@@ -251,6 +251,20 @@ public class CompanionTests
         }
     }
 
+    // The theatre's front of a mask, the default front (the victory), then the same mask's front again: it is shown.
+    [Fact]
+    public void TheaterShowsTheMasksFrontAgainAfterTheDefaultFront()
+    {
+        Game.Run(CompanionScene.NAME, "wait 0.1");
+        scr_theaterFrontClient theater = Object.FindObjectOfType<scr_theaterFrontClient>();
+        theater.ChangeTheatre(1);
+        theater.ActivateDefaultTheater();
+        theater.ChangeTheatre(1);
+        Game.Continue("wait 1");
+
+        Assert.True(theater.fronts[1].activeSelf);
+    }
+
     // A light frame of thirteen groups at full time: every bulb is lit.
     [Fact]
     public void LightFrameOfThirteenGroupsLightsAllAtFullTime()
