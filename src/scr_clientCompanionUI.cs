@@ -45,6 +45,7 @@ public class scr_clientCompanionUI : MonoBehaviour
             else if(activePrompt == Prompt.EXIT)
             {
                 DeactivatePrompt();
+                ShowExitButton();
             }
         }
 

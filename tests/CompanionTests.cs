@@ -2,6 +2,7 @@ using System.Diagnostics;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Networking;
+using UnityEngine.UI;
 using Xunit;
 
 public class CompanionTests
@@ -244,6 +245,28 @@ public class CompanionTests
 
             Assert.True(client.IsStudio());
             Assert.Equal(ClientMultiplayerStates.STUDIO, client.GetCurrentGameStateAsEnum());
+        }
+        finally
+        {
+            host.Kill();
+        }
+    }
+
+    // The phone joins the host's lobby, opens the leave prompt with Escape and closes it with Escape: the exit button is back.
+    [Fact]
+    public void EscapeClosesTheLeavePromptAndShowsTheExitButtonAgain()
+    {
+        Game.Start(CompanionScene.NAME);
+        Process host = Game.StartProgram(HostScene.NAME, "wait 300");
+        host.OutputDataReceived += delegate { };
+        host.BeginOutputReadLine();
+        try
+        {
+            JoinTheRoom();
+            Game.Continue("wait 1", "key Escape", "wait 1", "key Escape", "wait 1");
+            GameObject exit = GameObject.Find("ExitButton");
+            Assert.True(exit.GetComponent<Button>().enabled);
+            Assert.Equal(Vector3.one, exit.transform.localScale);
         }
         finally
         {
