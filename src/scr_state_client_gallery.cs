@@ -177,6 +177,7 @@ public class scr_state_client_gallery : scr_clientState
 		int end = Mathf.Min(photos.Count, start + PHOTOS_PER_PAGE);
 		for(int i=start; i<end; i++)
 		{
+			photos[i].transform.position = photoPositions[i - start].position;
 			iTween.ScaleTo(photos[i].gameObject, iTween.Hash("scale", new Vector3(1f, 1f, 1f), "time", 0.2f, "delay", Random.Range(0f ,0.05f)));
 		}
 		yield return new WaitForSeconds(0.15f);

@@ -302,6 +302,29 @@ public class CompanionTests
         Assert.All(lights.lightGroups, group => Assert.Equal(lights.bulbLit, group.lights[0].sharedMesh));
     }
 
+    // The gallery of seven photos: the host zooms in on the first, turns to the second page while the phone still zooms
+    // in, and zooms out; the phone shows the second page, its photo on the first spot.
+    [Fact]
+    public void GalleryShowsThePageTurnedToDuringTheZoom()
+    {
+        Game.Run(CompanionScene.NAME, "wait 0.1");
+        scr_screenshotHandler photos = Object.FindObjectOfType<scr_screenshotHandler>();
+        for (int i = 0; i < 7; i++)
+        {
+            photos.TakePhoto("Word" + i, 1, 2, true, false);
+        }
+        scr_state_client_gallery gallery = new scr_state_client_gallery(Object.FindObjectOfType<scr_multiplayerClient>(), (int)ClientMultiplayerStates.GALLERY);
+        gallery.Enter();
+        Game.Continue("wait 2");
+        gallery.OnMsgGalleryZoomIn(new NetworkMessage { reader = new NetworkReader(new byte[] { 0 }) });
+        gallery.OnMsgGalleryPageChange(new NetworkMessage { reader = new NetworkReader(new byte[] { 1 }) });
+        gallery.OnMsgGalleryZoomOut(new NetworkMessage());
+        Game.Continue("wait 3");
+
+        scr_polaroidPhoto seventh = Object.FindObjectsOfType<scr_polaroidPhoto>().Single(photo => photo.GetWord() == "Word6");
+        Assert.Equal(GameObject.Find("Photo 1").transform.position, seventh.transform.position);
+    }
+
     static Process StartHost(string[] commands)
     {
         Process host = Game.StartProgram(MenuScene.NAME, new[] { "wait 1", "click WelcomeOk", "wait 1.5" }.Concat(commands).ToArray());
