@@ -287,7 +287,7 @@ public class scr_state_client_intermission : scr_clientState
         }
         else
         {
-            for (i = 0; i < playerScores.Count; i++)
+            for (i = 0; i < playerScores.Count && i < currentPlayers.Length; i++)
             {
                 playerScores[i].gameObject.SetActive(true);
                 if (currentPlayers[i].GetTotalPoints() >= 0)
@@ -354,15 +354,17 @@ public class scr_state_client_intermission : scr_clientState
         scr_soundhandlerMP.Instance.hasPlayedSong = false;
         int playerWithMostScore = 0;
         int maxScore = 0;
-        bool[][] playerScorePoints = new bool[4][];
-        int[] pointsBeforeThisIntermission = new int[4];
+        bool[][] playerScorePoints = new bool[currentPlayers.Length][];
+        int[] pointsBeforeThisIntermission = new int[currentPlayers.Length];
         for (i = 0; i < currentPlayers.Length; i++)
         {
             pointsBeforeThisIntermission[i] = GetPlayerScoreIndex(currentPlayers[i].GetPlayerIndex());
+            playerScorePoints[i] = currentPlayers[i].GetCurrentScore();
         }
         for (i = 0; i < scoreThisIntermission.Length; i++)
         {
-            playerScorePoints[scoreThisIntermission[i].playerIndex - 1] = scoreThisIntermission[i].score;
+            int playerIndex = scoreThisIntermission[i].playerIndex;
+            playerScorePoints[Array.FindIndex(currentPlayers, player => player.GetPlayerIndex() == playerIndex)] = scoreThisIntermission[i].score;
         }
         for (i = 0; i < playerScorePoints.Length; i++)
         {
