@@ -38,6 +38,7 @@ public class scr_state_client_hangmanAct : scr_clientState
  
 		finishedWord = false;
 		goToWord = false;
+		goToTimeOut = false;
 		haveActivatedSkip = false;
 		timeSinceWordStarted = 0f;
  
