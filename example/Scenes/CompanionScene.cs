@@ -268,7 +268,11 @@ public static class CompanionScene
     // A UI button whose onClick calls the methods (what the scene's persistent listeners did).
     static void Clicks(GameObject go, params UnityEngine.Events.UnityAction[] calls)
     {
-        Button button = go.GetComponent<Button>() ?? go.AddComponent<Button>();
+        Button button = go.GetComponent<Button>();
+        if (button == null)
+        {
+            button = go.AddComponent<Button>();
+        }
         foreach (UnityEngine.Events.UnityAction call in calls)
         {
             button.onClick.AddListener(call);
