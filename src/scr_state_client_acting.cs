@@ -26,6 +26,7 @@ public class scr_state_client_acting : scr_clientState
     private bool finishedScoreSequence = false;
     private bool startedTimeRunningOut = false;
     private bool hostIsReady = false;
+    private IEnumerator unpauseMusic;
 
     public scr_state_client_acting(scr_multiplayerClient client, int stateID) : base(client, stateID)
     {
@@ -239,8 +240,9 @@ public class scr_state_client_acting : scr_clientState
         scoringActive = false;
         scoringTarget = -1;
         multiplayerClient.SetCamera(ClientCameras.STAGE);
-		StopCoroutine(scr_soundhandlerMP.Instance.UnpauseCurrentActMusic());
-		StartCoroutine(scr_soundhandlerMP.Instance.UnpauseCurrentActMusic());
+		if (unpauseMusic != null) StopCoroutine(unpauseMusic);
+		unpauseMusic = scr_soundhandlerMP.Instance.UnpauseCurrentActMusic();
+		StartCoroutine(unpauseMusic);
 
         var playerList = multiplayerClient.GetPlayers();
         for (int i = 0; i < playerList.Length; i++)

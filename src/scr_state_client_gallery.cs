@@ -74,6 +74,12 @@ public class scr_state_client_gallery : scr_clientState
  
 	public override void Exit()
 	{
+		for(int i=0; i<photos.Count; i++)
+		{
+			Object.Destroy(photos[i].gameObject);
+		}
+		Object.Destroy(zoomedInPhoto.gameObject);
+ 
 		base.Exit();
 	}
  

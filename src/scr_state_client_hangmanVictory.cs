@@ -78,6 +78,7 @@ public class scr_state_client_hangmanVictory : scr_clientState
 		fadedOut = false;
  
 		if(banner != null) Destroy(banner.gameObject);
+		if(fadePlane != null) Destroy(fadePlane);
 		winnerParent.SetActive(false);
 		if(scoring != null) Destroy(scoring.gameObject);
  
