@@ -2,6 +2,7 @@ using System.Diagnostics;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Networking;
+using UnityEngine.UI;
 using Xunit;
 
 public class CompanionTests
@@ -271,6 +272,79 @@ public class CompanionTests
         {
             host.Kill();
         }
+    }
+
+    // The phone joins the host's lobby, opens the leave prompt with Escape and closes it with Escape: the exit button is back.
+    [Fact]
+    public void EscapeClosesTheLeavePromptAndShowsTheExitButtonAgain()
+    {
+        Game.Start(CompanionScene.NAME);
+        Process host = Game.StartProgram(HostScene.NAME, "wait 300");
+        host.OutputDataReceived += delegate { };
+        host.BeginOutputReadLine();
+        try
+        {
+            JoinTheRoom();
+            Game.Continue("wait 1", "key Escape", "wait 1", "key Escape", "wait 1");
+            GameObject exit = GameObject.Find("ExitButton");
+            Assert.True(exit.GetComponent<Button>().enabled);
+            Assert.Equal(Vector3.one, exit.transform.localScale);
+        }
+        finally
+        {
+            host.Kill();
+        }
+    }
+
+    // The theatre's front of a mask, the default front (the victory), then the same mask's front again: it is shown.
+    [Fact]
+    public void TheaterShowsTheMasksFrontAgainAfterTheDefaultFront()
+    {
+        Game.Run(CompanionScene.NAME, "wait 0.1");
+        scr_theaterFrontClient theater = Object.FindObjectOfType<scr_theaterFrontClient>();
+        theater.ChangeTheatre(1);
+        theater.ActivateDefaultTheater();
+        theater.ChangeTheatre(1);
+        Game.Continue("wait 1");
+
+        Assert.True(theater.fronts[1].activeSelf);
+    }
+
+    // A light frame of thirteen groups at full time: every bulb is lit.
+    [Fact]
+    public void LightFrameOfThirteenGroupsLightsAllAtFullTime()
+    {
+        Game.Run(CompanionScene.NAME, "wait 0.1");
+        scr_lightFrameMobile lights = new GameObject("Lights").AddComponent<scr_lightFrameMobile>();
+        lights.bulbLit = new Mesh();
+        lights.lightGroups = Enumerable.Range(0, 13).Select(_ => new scr_lightFrameMobile.LightGroup { lights = new[] { new GameObject().AddComponent<MeshFilter>() } }).ToList();
+        Game.Continue("wait 0.1");
+        lights.UpdateLights(1f);
+
+        Assert.All(lights.lightGroups, group => Assert.Equal(lights.bulbLit, group.lights[0].sharedMesh));
+    }
+
+    // The gallery of seven photos: the host zooms in on the first, turns to the second page while the phone still zooms
+    // in, and zooms out; the phone shows the second page, its photo on the first spot.
+    [Fact]
+    public void GalleryShowsThePageTurnedToDuringTheZoom()
+    {
+        Game.Run(CompanionScene.NAME, "wait 0.1");
+        scr_screenshotHandler photos = Object.FindObjectOfType<scr_screenshotHandler>();
+        for (int i = 0; i < 7; i++)
+        {
+            photos.TakePhoto("Word" + i, 1, 2, true, false);
+        }
+        scr_state_client_gallery gallery = new scr_state_client_gallery(Object.FindObjectOfType<scr_multiplayerClient>(), (int)ClientMultiplayerStates.GALLERY);
+        gallery.Enter();
+        Game.Continue("wait 2");
+        gallery.OnMsgGalleryZoomIn(new NetworkMessage { reader = new NetworkReader(new byte[] { 0 }) });
+        gallery.OnMsgGalleryPageChange(new NetworkMessage { reader = new NetworkReader(new byte[] { 1 }) });
+        gallery.OnMsgGalleryZoomOut(new NetworkMessage());
+        Game.Continue("wait 3");
+
+        scr_polaroidPhoto seventh = Object.FindObjectsOfType<scr_polaroidPhoto>().Single(photo => photo.GetWord() == "Word6");
+        Assert.Equal(GameObject.Find("Photo 1").transform.position, seventh.transform.position);
     }
 
     static Process StartHost(string[] commands)
