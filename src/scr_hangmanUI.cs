@@ -311,6 +311,7 @@ public class scr_hangmanUI : MonoBehaviour
             {
                 currentTiles[currentIndex].SetText(string.Empty, true);
                 eraseSuccess = true;
+                break;
             }
 
             currentIndex--;
