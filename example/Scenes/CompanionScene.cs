@@ -151,7 +151,7 @@ public static class CompanionScene
         card.cardColors = new System.Collections.Generic.List<Material>();
         for (int i = 0; i < 5; i++)
         {
-            card.cardColors.Add(new Material());
+            card.cardColors.Add(Resources.Load<Material>("NameCardColors/" + i));
         }
         card.cardCarrierRenderer = Thing("CardCarrier", card.transform, typeof(MeshRenderer)).GetComponent<MeshRenderer>();
         card.cardCarrierRenderer.sharedMaterials = new Material[2];
