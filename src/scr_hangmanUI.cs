@@ -299,7 +299,7 @@ public class scr_hangmanUI : MonoBehaviour
         {
             currentIndex = currentTiles.Count - 1;
         }
-        else
+        else if (currentIndex == currentTiles.Count || !currentTiles[currentIndex].HaveText())
         {
             currentIndex = Mathf.Max(0, currentIndex - 1);
         }

@@ -203,7 +203,11 @@ public class CompanionTests
             string word = client.GetCurrentWord().GetFirstSynonym();
             Assert.Equal(client.GetCategory(), Object.FindObjectOfType<scr_multiplayerUI>().textCategory.text);
             int points = client.GetCurrentWord().GetDifficulty() > 1 ? 3 : 1;
-            foreach (char letter in word.ToUpper())
+            // A wrong second letter is erased by the erase key.
+            string wrong = "QXZJVKWY".First(c => !word.ToUpper().Contains(c)).ToString();
+            log += Game.Continue("click " + word.ToUpper()[0], "click " + wrong, "click BACK");
+            Assert.DoesNotContain(Object.FindObjectsOfType<scr_hangmanLetterTile>(), tile => tile.GetText(false) == wrong);
+            foreach (char letter in word.ToUpper().Substring(1))
             {
                 log += Game.Continue("click " + letter);
             }
