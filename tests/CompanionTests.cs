@@ -17,7 +17,7 @@ public class CompanionTests
         "aim right Icon(Clone)", "hold trigger", "wait 0.3", "aim right BackdropPinForest", "wait 0.3", "release trigger", "wait 16" };
     static readonly string[] PlayAWord = ActAWord.Concat(new[] { "aim right CardMachine", "wait 0.2", "hold trigger", "wait 0.5", "aim right Bot0(Clone)", "wait 0.5", "release trigger" }).ToArray();
 
-    // Job 18, failure: a room is still announced but no game takes the phone's connection; the phone lists it,
+    // A failed join: a room is still announced but no game takes the phone's connection; the phone lists it,
     // tries it, and shows the server list again with its help, whose pop-up says what to check.
     [Fact]
     public void JoiningARoomThatRefusesShowsTheListAndItsHelpAgain()
@@ -39,7 +39,7 @@ public class CompanionTests
         Assert.Contains("HelpText: Can't find the game?", log);
     }
 
-    // Job 18: the VR game hosts in another process; the phone hears its room, lists it, selects it and joins its
+    // The VR game hosts in another process; the phone hears its room, lists it, selects it and joins its
     // lobby. The puppet master opens the headset's dashboard: the phone's game pauses until the game has focus again.
     // Then the host is gone without a word: the phone goes back to its menu with the lost-connection pop-up.
     [Fact]
@@ -82,7 +82,7 @@ public class CompanionTests
         }
     }
 
-    // Job 19: the VR game, in another process, sets up the shortest Puppet Fever in its menu; the phone joins, then
+    // The VR game, in another process, sets up the shortest Puppet Fever in its menu; the phone joins, then
     // follows the host: John (his name sign kept after his mask change) and the bots (with the bot pile's names) take
     // their seats, the puppet master's word comes, a bot's guess and the word's category show up as the puppet master
     // acts, a bot gets the word (the phone shows the word and who got it), the intermission hands out the points, the
@@ -139,7 +139,7 @@ public class CompanionTests
         }
     }
 
-    // Job 18: the phone seats a player whose mask is the bird (mask 2) with the bird's avatar, as it does a bot.
+    // The phone seats a player whose mask is the bird (mask 2) with the bird's avatar, as it does a bot.
     [Fact]
     public void PhoneSeatsAPlayerWithTheAvatarOfHisMask()
     {
@@ -161,7 +161,7 @@ public class CompanionTests
         Assert.Equal(0, players.GetNumberOfNetworkPlayers());
     }
 
-    // Job 12, time-out: the shortest Puppet Fever, in another process; nobody guesses John's word before the time is
+    // A time-out: the shortest Puppet Fever, in another process; nobody guesses John's word before the time is
     // up. The phone takes the same photo of it as the host (not guessed, no guesser) for its gallery.
     [Fact]
     public void PhoneGalleryKeepsTheWordNobodyGuessed()
@@ -188,7 +188,7 @@ public class CompanionTests
         }
     }
 
-    // Job 20: the VR game, in another process, starts Time Attack with the phones' keyboards from its menu and seats
+    // The VR game, in another process, starts Time Attack with the phones' keyboards from its menu and seats
     // John; the phone types the word it is given on its touch keyboard, the host takes it and hands the next word.
     [Fact]
     public void PhoneTypesTheTimeAttackWordOnItsKeyboard()
@@ -225,7 +225,7 @@ public class CompanionTests
         }
     }
 
-    // Issue 20: the VR game, in another process, acts a word: the knight, the crown dropped on it and the anvil dropped on
+    // The VR game, in another process, acts a word: the knight, the crown dropped on it and the anvil dropped on
     // it. The phone's copy of the knight has its look and is in the pool, wears the crown on one of its attachment points
     // and is dizzy; the puppet master's networked hands (his player object's parts) are where his controllers are.
     [Fact]

@@ -7,7 +7,7 @@ using UnityEngine.Networking;
 using Xunit;
 using States = scr_multiplayer.MultiplayerStates;
 
-// The VR game's Puppet Fever (s_multiplayer_network) hosted in this process; the phone, where a job needs one, in another.
+// The VR game's Puppet Fever (s_multiplayer_network) hosted in this process; the phone, where a test needs one, in another.
 public class HostTests
 {
     // The puppet master takes John's name card from the pile and puts it on the first seat.
@@ -22,7 +22,7 @@ public class HostTests
 
     static scr_multiplayer Multiplayer { get { return UnityEngine.Object.FindObjectOfType<scr_multiplayer>(); } }
 
-    // Job 6: the host broadcasts its game; a new name card is typed, John is seated, his mask changed, bots take the
+    // The host broadcasts its game; a new name card is typed, John is seated, his mask changed, bots take the
     // empty seats and the game starts.
     [Fact]
     public void LobbySeatsPlayersAndBotsAndStartsTheGame()
@@ -41,7 +41,7 @@ public class HostTests
         Assert.Equal(States.SWITCH_STATE, Multiplayer.GetCurrentState());
     }
 
-    // Job 7: with the phone in the game, the card machine hands out two word cards; the puppet master puts one into
+    // With the phone in the game, the card machine hands out two word cards; the puppet master puts one into
     // the machine; once the phone has been told the word and answers, the acting begins with it.
     [Fact]
     public void PuppetMasterPicksAWordCard()
@@ -66,7 +66,7 @@ public class HostTests
         }
     }
 
-    // Job 9: a bot calls out the word; the puppet master takes the card out of the machine and hands it to that bot:
+    // A bot calls out the word; the puppet master takes the card out of the machine and hands it to that bot:
     // the guesser and the puppet master each get a point, and the photo of the word is taken through its camera.
     [Fact]
     public void HandingTheCardToTheGuesserScoresForBoth()
@@ -90,7 +90,7 @@ public class HostTests
         }
     }
 
-    // Job 11: after the first round the players take off the headset for the intermission: the photo of the round's
+    // After the first round the players take off the headset for the intermission: the photo of the round's
     // word and each player's scores are shown, the phone is told the scores, and the second round begins.
     [Fact]
     public void IntermissionShowsTheRoundsPhotosAndScores()
@@ -116,7 +116,7 @@ public class HostTests
         }
     }
 
-    // Job 12: the last word played, the winners cheer on the victory stage; the gallery lays out the game's photos;
+    // The last word played, the winners cheer on the victory stage; the gallery lays out the game's photos;
     // a photo zoomed in is saved as a file in the data folder; sharing it is refused (no Twitter), the failure shows;
     // then the game is played again.
     [Fact]
@@ -139,7 +139,7 @@ public class HostTests
             log += Game.Continue("wait 3");
             Assert.Contains("Shared to twitter done: False", log);
 
-            // Job 16, restart: back from the photo, "play again" starts the scene anew, hosting a new lobby.
+            // Restart: back from the photo, "play again" starts the scene anew, hosting a new lobby.
             Game.Continue("click GalleryBack", "wait 1.5", "click GalleryPlayAgain", "wait 3");
             Assert.Equal(States.LOBBY, Multiplayer.GetCurrentState());
             Assert.Empty(Multiplayer.screenshotHandler.GetAllPhotos());
@@ -151,7 +151,7 @@ public class HostTests
         }
     }
 
-    // Job 6 with a dedicated puppet master: John and Sara sit on the second and third seats, the first stays empty.
+    // The lobby with a dedicated puppet master: John and Sara sit on the second and third seats, the first stays empty.
     // John, the first puppet master, stays it; with Sara's score tied, she alone leads the guessers.
     [Fact]
     public void DedicatedPuppetMasterOffTheFirstSeatStaysAndIsNoLeadingGuesser()
@@ -185,7 +185,7 @@ public class HostTests
         Assert.Equal(1, scr_networkPuppetManager.Instance.GetNrPuppetsInParentingQueue());
     }
 
-    // Job 16: the menu button asks first: "no" keeps the game; "yes" stops hosting and goes back to the menu.
+    // The menu button asks first: "no" keeps the game; "yes" stops hosting and goes back to the menu.
     [Fact]
     public void ExitPromptReturnsToTheMenu()
     {
@@ -198,7 +198,7 @@ public class HostTests
         Assert.False(NetworkServer.active);
     }
 
-    // Job 16: the phone in the lobby stops answering (its program is held) without closing its connection: the alive
+    // The phone in the lobby stops answering (its program is held) without closing its connection: the alive
     // ping goes unanswered, so within the ping time the game says it lost the connection and goes back to the menu.
     [Fact]
     public void ASilentPhoneIsAServerErrorThatGoesBackToTheMenu()
@@ -222,7 +222,7 @@ public class HostTests
         }
     }
 
-    // Job 16: hosting fails when another program holds the game's port: the server error follows.
+    // Hosting fails when another program holds the game's port: the server error follows.
     [Fact]
     public void HostingOnATakenPortIsAServerError()
     {
@@ -241,7 +241,7 @@ public class HostTests
         }
     }
 
-    // Job 10: John and Sara play; John's time runs out with a puppet on the stage: the time-out prompt shows and the
+    // John and Sara play; John's time runs out with a puppet on the stage: the time-out prompt shows and the
     // photo is taken unguessed; his turn is over, so the headset goes to Sara, who takes over the stage.
     [Fact]
     public void TimeOutEndsTheTurnAndTheNextPuppetMasterTakesOver()
@@ -287,7 +287,7 @@ public class HostTests
         Assert.True(recenter.welcomeInstructions.activeSelf);
     }
 
-    // Job 13: with bots on the sofa and a puppet on the stage, the bots call out guesses, which the phones are sent.
+    // With bots on the sofa and a puppet on the stage, the bots call out guesses, which the phones are sent.
     // Swedish was chosen: the word cards and the bots' guesses come from the Swedish lists.
     [Fact]
     public void BotsGuessWhileThePuppetMasterActs()
@@ -330,7 +330,7 @@ public class HostTests
         Game.Continue("wait 0.1");
     }
 
-    // Job 11: an intermission board started a second time (the final one after an earlier one) places the players as
+    // An intermission board started a second time (the final one after an earlier one) places the players as
     // the first time did, and is done again.
     [Fact]
     public void ASecondIntermissionPlacesThePlayersAgain()
@@ -354,7 +354,7 @@ public class HostTests
         Assert.Equal(2, done);
     }
 
-    // Job 13: the guessers' gamepad input of a word, once disposed, no longer answers a guesser's buzz.
+    // The guessers' gamepad input of a word, once disposed, no longer answers a guesser's buzz.
     [Fact]
     public void ADisposedGamepadInputIgnoresBuzzes()
     {
@@ -366,7 +366,7 @@ public class HostTests
         Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<scr_judgementButton>(), button => button.name.EndsWith("(Clone)"));
     }
 
-    // Job 7: the words saved as used take every standard word of a category: the card machine still hands out the cards.
+    // The words saved as used take every standard word of a category: the card machine still hands out the cards.
     [Fact]
     public void SavedUsedWordsOfAWholeCategoryStillGiveWordCards()
     {

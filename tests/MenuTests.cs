@@ -13,7 +13,7 @@ public class MenuTests
         return Game.Continue(commands);
     }
 
-    // Job 2: the first time, the welcome panel comes up alone; once it is closed the main buttons switch the panels,
+    // The first time, the welcome panel comes up alone; once it is closed the main buttons switch the panels,
     // and the modes' info buttons open their info panels. A name not found is only reported.
     [Fact]
     public void WelcomeFirstThenTheMainButtonsSwitchPanels()
@@ -94,7 +94,7 @@ public class MenuTests
         Assert.Equal(place, menu.buttonPlay.transform.localPosition);
     }
 
-    // Job 3: the Puppet Fever set-up is saved and the menu loads the game scene through the loading sphere.
+    // The Puppet Fever set-up is saved and the menu loads the game scene through the loading sphere.
     [Fact]
     public void PuppetFeverSetUpIsSavedAndTheGameSceneLoaded()
     {
@@ -109,7 +109,7 @@ public class MenuTests
         Assert.Equal(1, PlayerPrefs.GetInt("PuppetFever-skipIntermission", 0));
     }
 
-    // Job 3, the other modes: Time Attack and Studio save their mode the same way.
+    // The other modes: Time Attack and Studio save their mode the same way.
     [Theory]
     [InlineData("TimeAttack", "Start", 1)]
     [InlineData("Studio", "WithAudience", 2)]
@@ -121,7 +121,7 @@ public class MenuTests
         Assert.Equal(expected, PlayerPrefs.GetInt("PuppetFever-mode", -1));
     }
 
-    // Job 4: volumes, the explicit words, the graphics and the language are saved and applied (mixers, quality,
+    // Volumes, the explicit words, the graphics and the language are saved and applied (mixers, quality,
     // localisation); Default sets the volumes and the explicit words back; the language is kept for the next start.
     [Fact]
     public void OptionsAreSavedAndApplied()
@@ -153,7 +153,7 @@ public class MenuTests
         Assert.Equal("Swedish", LocalizationManager.CurrentLanguage);
     }
 
-    // Job 5: the store lists the products of the SKUs; each pack's panel buys its own pack, buying is refused
+    // The store lists the products of the SKUs; each pack's panel buys its own pack, buying is refused
     // (unpaid) and every pack stays locked; Back leaves the pack's panel.
     [Fact]
     public void StoreListsThePacksAndRefusesTheUnpaidPurchase()

@@ -22,7 +22,7 @@ public class ModesTests
         return log;
     }
 
-    // Job 14: Time Attack for three minutes with the audience's voices; John is seated, but without a phone the start
+    // Time Attack for three minutes with the audience's voices; John is seated, but without a phone the start
     // button shows that there are not enough players; a phone joins and the game starts. The puppet master presses
     // "correct" on the first word, then skips word after word, each skip costing 30 seconds, until the time is up: the
     // victory shows the score and the word's time.
@@ -66,7 +66,7 @@ public class ModesTests
         }
     }
 
-    // Job 14: Time Attack's score before any word is solved (as the time-out sends it) has an average time of a number.
+    // Time Attack's score before any word is solved (as the time-out sends it) has an average time of a number.
     [Fact]
     public void TimeAttackScoreWithoutSolvedWordsHasAnAverageTime()
     {
@@ -74,7 +74,7 @@ public class ModesTests
         Assert.Equal(0f, Multiplayer.GetHangmanScorePackage().avgTime);
     }
 
-    // Job 15: the Studio on your own; the puppet master records a show, then takes a photo of the stage (through the
+    // The Studio on your own; the puppet master records a show, then takes a photo of the stage (through the
     // stage camera), which the studio gallery shows; he titles it on the VR keyboard, saves it and goes back to the stage.
     [Fact]
     public void StudioRecordsAShowAndTheGalleryTitlesAndSavesItsPhoto()

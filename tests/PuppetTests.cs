@@ -17,7 +17,7 @@ public class PuppetTests
         return Puppets("Crown").Count(p => p.GetParent() != null && p.GetParent().GetPuppetData().puppetName == "Knight");
     }
 
-    // Job 17: the puppet test scene loads every puppet, puts each kind of puppet on the test character's point of its
+    // The puppet test scene loads every puppet, puts each kind of puppet on the test character's point of its
     // kind, and lays every puppet out once more on its own.
     [Fact]
     public void PuppetTestSceneAttachesEveryKindOfPuppet()
@@ -35,7 +35,7 @@ public class PuppetTests
         }
     }
 
-    // Job 8: acting with the puppets on the stage: a crown is grabbed, moved and dropped on a knight's hat point; the
+    // Acting with the puppets on the stage: a crown is grabbed, moved and dropped on a knight's hat point; the
     // knight with its crown is stamped; the anvil let go in the air falls to the ground (its drop effect); dropped on a
     // knight it makes the knight dizzy (its emotion); a backdrop button changes the backdrop.
     [Fact]
@@ -63,7 +63,7 @@ public class PuppetTests
         Assert.Equal("Sea", GameObject.Find("Backdrop").GetComponent<MeshRenderer>().sharedMaterial.mainTexture.name);
     }
 
-    // Job 8 in the game scene (issue 11): during John's acting turn (the phone in the game) he takes the knight, the
+    // Acting in the game scene: during John's acting turn (the phone in the game) he takes the knight, the
     // crown and the anvil from the word's quick slots: the knight held is stamped; the crown dropped on a knight sits
     // on its hat; the anvil let go in the air falls to the ground (its drop effect).
     [Fact]
@@ -94,7 +94,7 @@ public class PuppetTests
         }
     }
 
-    // Jobs 8 and 15 (issue 20): in the Studio (the same stage as Puppet Fever's), the puppet master points at the right
+    // In the Studio (the same stage as Puppet Fever's), the puppet master points at the right
     // side panel: its puppet box expands and shows its puppets; he takes the first, the sword, and lets it go on the stage.
     [Fact]
     public void SidePanelOpensAndAPanelPuppetIsTaken()

@@ -3,7 +3,7 @@ using Xunit;
 
 public class StartTests
 {
-    // Job 1: the splash shows the logos while the entitlement is checked; with no licence server it is refused and the game quits.
+    // The splash shows the logos while the entitlement is checked; with no licence server it is refused and the game quits.
     [Fact]
     public void StartSceneQuitsOnTheRefusedEntitlement()
     {
