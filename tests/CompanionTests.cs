@@ -258,7 +258,6 @@ public class CompanionTests
         }
     }
 
-    // The VR game in another process, from its menu (its output is read as it comes, and dropped).
     // The Studio with an audience: the phone that joins watches the puppet master's show (its studio state).
     [Fact]
     public void PhoneWatchesTheStudio()
@@ -351,6 +350,7 @@ public class CompanionTests
         Assert.Equal(GameObject.Find("Photo 1").transform.position, seventh.transform.position);
     }
 
+    // The VR game in another process, from its menu (its output is read as it comes, and dropped).
     static Process StartHost(string[] commands)
     {
         Process host = Game.StartProgram(MenuScene.NAME, new[] { "wait 1", "click WelcomeOk", "wait 1.5" }.Concat(commands).ToArray());
