@@ -89,7 +89,6 @@ namespace UnityEngine
 			SceneManagement.SceneManager.LoadPending();
 		}
 
-		// Runs as many frames as the given seconds of unscaled game time take (stops early on quit).
 		// Destroys every object, forgets the scene table, time back to 0 (for tests).
 		public static void Reset()
 		{
