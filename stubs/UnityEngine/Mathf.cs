@@ -43,9 +43,9 @@ namespace UnityEngine
 		public static float LerpUnclamped(float a, float b, float t) { return a + (b - a) * t; }
 		public static float LerpAngle(float a, float b, float t)
 		{
-			float num = Repeat(b - a, 360f);
-			if (num > 180f) num -= 360f;
-			return a + num * Clamp01(t);
+			float delta = Repeat(b - a, 360f);
+			if (delta > 180f) delta -= 360f;
+			return a + delta * Clamp01(t);
 		}
 		public static float MoveTowards(float current, float target, float maxDelta)
 		{
