@@ -172,10 +172,10 @@ namespace UnityEngine.Networking
 					if (!m_Connected) return;
 					switch (e.msgType)
 					{
-						case NetIds.ObjectSpawn: if (!m_IsLocal) OnSpawn(new NetworkReader(e.payload)); break;
-						case NetIds.ObjectDestroy: OnDestroyObject(new NetworkReader(e.payload)); break;
-						case NetIds.Owner: OnOwner(new NetworkReader(e.payload)); break;
-						case NetIds.UpdateVars: OnUpdateVars(new NetworkReader(e.payload)); break;
+						case MsgType.ObjectSpawn: if (!m_IsLocal) OnSpawn(new NetworkReader(e.payload)); break;
+						case MsgType.ObjectDestroy: OnDestroyObject(new NetworkReader(e.payload)); break;
+						case MsgType.Owner: OnOwner(new NetworkReader(e.payload)); break;
+						case MsgType.UpdateVars: OnUpdateVars(new NetworkReader(e.payload)); break;
 						default:
 							NetworkMessageDelegate handler;
 							if (m_Handlers.TryGetValue(e.msgType, out handler)) NetworkLoop.Invoke(handler, e.msgType, m_Connection, e.payload);

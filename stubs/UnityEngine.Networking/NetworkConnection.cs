@@ -99,8 +99,8 @@ namespace UnityEngine.Networking
 					short type = BinaryPrimitives.ReadInt16LittleEndian(new ReadOnlySpan<byte>(head, 4, 2));
 					byte[] payload = new byte[length];
 					if (!ReadFully(payload)) break;
-					if (type == NetIds.Goodbye) { m_GoodbyeReceived = true; continue; }
-					if (type == NetIds.Welcome) { m_Inbox.Enqueue(new NetEvent { kind = NetEventKind.Connect, conn = this }); continue; }
+					if (type == MsgType.Goodbye) { m_GoodbyeReceived = true; continue; }
+					if (type == MsgType.Welcome) { m_Inbox.Enqueue(new NetEvent { kind = NetEventKind.Connect, conn = this }); continue; }
 					m_Inbox.Enqueue(new NetEvent { kind = NetEventKind.Data, conn = this, msgType = type, payload = payload });
 				}
 			}
@@ -150,7 +150,7 @@ namespace UnityEngine.Networking
 		// Closing on purpose: a goodbye frame tells the peer it was not a failure; no event is raised on this side.
 		internal override void Close(bool graceful)
 		{
-			if (graceful) SendBytes(NetIds.Goodbye, new byte[0]);
+			if (graceful) SendBytes(MsgType.Goodbye, new byte[0]);
 			lock (m_WriteLock)
 			{
 				m_Closed = true;

@@ -32,7 +32,7 @@ namespace UnityEngine.Networking
 	}
 
 	// Message types used by the stand-in itself (UNet's internal numbers; the game's own types start at 1000).
-	internal static class NetIds
+	internal static class MsgType
 	{
 		internal const short ObjectDestroy = 1;
 		internal const short ObjectSpawn = 3;

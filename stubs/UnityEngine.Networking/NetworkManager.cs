@@ -106,10 +106,10 @@ namespace UnityEngine.Networking
 
 		public virtual void OnClientConnect(NetworkConnection conn)
 		{
-			conn.SendBytes(NetIds.Ready, new byte[0]);
+			conn.SendBytes(MsgType.Ready, new byte[0]);
 			NetworkWriter w = new NetworkWriter();
 			w.Write((short)0);
-			conn.SendBytes(NetIds.AddPlayer, w.ToArray());
+			conn.SendBytes(MsgType.AddPlayer, w.ToArray());
 		}
 
 		public virtual void OnClientDisconnect(NetworkConnection conn)

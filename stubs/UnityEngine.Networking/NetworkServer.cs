@@ -140,7 +140,7 @@ namespace UnityEngine.Networking
 			s_Spawned[id.m_NetId] = id;
 			byte[] spawn = SpawnPayload(id);
 			foreach (NetworkConnection conn in s_Connections.ToArray())
-				if (conn != s_LocalConnection && conn.isReady) conn.SendBytes(NetIds.ObjectSpawn, spawn);
+				if (conn != s_LocalConnection && conn.isReady) conn.SendBytes(MsgType.ObjectSpawn, spawn);
 		}
 
 		public static void Destroy(GameObject obj)
@@ -154,7 +154,7 @@ namespace UnityEngine.Networking
 				w.WritePackedUInt32(id.m_NetId);
 				byte[] payload = w.ToArray();
 				foreach (NetworkConnection conn in s_Connections.ToArray())
-					if (conn != s_LocalConnection && conn.isReady) conn.SendBytes(NetIds.ObjectDestroy, payload);
+					if (conn != s_LocalConnection && conn.isReady) conn.SendBytes(MsgType.ObjectDestroy, payload);
 			}
 			Object.Destroy(obj);
 		}
@@ -190,7 +190,7 @@ namespace UnityEngine.Networking
 		{
 			NetworkWriter w = new NetworkWriter();
 			w.WritePackedUInt32(id.m_NetId);
-			conn.SendBytes(NetIds.Owner, w.ToArray());
+			conn.SendBytes(MsgType.Owner, w.ToArray());
 		}
 
 		// Net id, prefab name, object name, position, rotation, the component types (to rebuild an unknown prefab),
@@ -248,7 +248,7 @@ namespace UnityEngine.Networking
 					w.WriteBytesFull(state.ToArray());
 					byte[] payload = w.ToArray();
 					foreach (NetworkConnection conn in s_Connections.ToArray())
-						if (conn != s_LocalConnection && conn.isReady) conn.SendBytes(NetIds.UpdateVars, payload);
+						if (conn != s_LocalConnection && conn.isReady) conn.SendBytes(MsgType.UpdateVars, payload);
 				}
 			}
 		}
@@ -316,7 +316,7 @@ namespace UnityEngine.Networking
 						return;
 					}
 					s_Connections.Add(conn);
-					conn.SendBytes(NetIds.Welcome, new byte[0]);
+					conn.SendBytes(MsgType.Welcome, new byte[0]);
 					if (s_Manager != null) s_Manager.OnServerConnect(conn);
 					break;
 				case NetEventKind.Disconnect:
@@ -327,8 +327,8 @@ namespace UnityEngine.Networking
 					break;
 				case NetEventKind.Data:
 					if (!s_Connections.Contains(conn)) return;
-					if (e.msgType == NetIds.Ready) SetClientReady(conn);
-					else if (e.msgType == NetIds.AddPlayer)
+					if (e.msgType == MsgType.Ready) SetClientReady(conn);
+					else if (e.msgType == MsgType.AddPlayer)
 					{
 						short playerControllerId = new NetworkReader(e.payload).ReadInt16();
 						if (s_Manager != null) s_Manager.OnServerAddPlayer(conn, playerControllerId);
@@ -351,7 +351,7 @@ namespace UnityEngine.Networking
 			foreach (NetworkIdentity id in new List<NetworkIdentity>(s_Spawned.Values))
 			{
 				if (id == null) continue;
-				conn.SendBytes(NetIds.ObjectSpawn, SpawnPayload(id));
+				conn.SendBytes(MsgType.ObjectSpawn, SpawnPayload(id));
 				if (conn.m_PlayerObjects.Contains(id)) SendOwner(conn, id);
 			}
 		}
