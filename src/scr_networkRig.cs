@@ -11,6 +11,6 @@ public class scr_networkRig : MonoBehaviour
 		scr_networkStageHand stageHand = FindObjectOfType<scr_networkStageHand>();
 
 		if (stageHand != null)
-			stageHand.AssaignRig(this);
+			stageHand.AssignRig(this);
 	}
 }

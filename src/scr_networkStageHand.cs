@@ -44,7 +44,7 @@ public class scr_networkStageHand : MonoBehaviour
         WIZARD
     }
 
-    public void AssaignRig(scr_networkRig rig)
+    public void AssignRig(scr_networkRig rig)
     {
         this.rig = rig;
 
