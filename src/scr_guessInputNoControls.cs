@@ -131,7 +131,7 @@ public class scr_guessInputNoControls : scr_baseGuessInput
 					}
 				}
 			}
-			if (lastSelectedPlayer >= 0 && lastSelectedPlayer < audiencePlayers.Length && audiencePlayers[lastSelectedPlayer].IsDorment())
+			if (lastSelectedPlayer >= 0 && lastSelectedPlayer < audiencePlayers.Length && audiencePlayers[lastSelectedPlayer].IsDormant())
 			{
 				canSelectPlayer = false;
 				multiplayer.ChangeToActionCam(tableTransform);

@@ -208,7 +208,7 @@ namespace Cyrobex.Multiplayer
 		}
 
 		//A seat whose guesser has left.
-		public bool IsDorment()
+		public bool IsDormant()
 		{
 			return !haveJoined;
 		}
