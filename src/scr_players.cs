@@ -7,7 +7,7 @@ using System;
 public class scr_players : MonoBehaviour {
 
 	private List<scr_audiencePlayer> players;
-	private List<scr_audiencePlayer> dorment;
+	private List<scr_audiencePlayer> dormant;
 	private List<scr_networkPlayer> networkPlayers;
 
 	private scr_audiencePlayer puppetMaster;
@@ -45,7 +45,7 @@ public class scr_players : MonoBehaviour {
 		}
 
 		// Setup all the audience that is not participating in the audience
-		dorment = new List<scr_audiencePlayer>(0);
+		dormant = new List<scr_audiencePlayer>(0);
 
 
 		scr_multiplayer multiplayer = FindObjectOfType<scr_multiplayer>();
@@ -110,11 +110,11 @@ public class scr_players : MonoBehaviour {
 			animationHandler.AddPlayer(player);
 			
 			//They may be returning from the dorments in which case we'll want to remove them from here.
-			for(int i = 0; i < dorment.Count; i++)
+			for(int i = 0; i < dormant.Count; i++)
 			{
-				if(dorment[i].index == player.index)
+				if(dormant[i].index == player.index)
 				{
-					dorment.RemoveAt(i);
+					dormant.RemoveAt(i);
 					break;
 				}
 			}
@@ -130,7 +130,7 @@ public class scr_players : MonoBehaviour {
 
 		if(addToDorment)
 		{
-			dorment.Add(player);
+			dormant.Add(player);
 		}
 	}
 
@@ -317,13 +317,13 @@ public class scr_players : MonoBehaviour {
 		}
 
 		//Double check the dormants
-		for(int i = 0; i < dorment.Count; i++)
+		for(int i = 0; i < dormant.Count; i++)
 		{
-			if(dorment[i].Score > score || (dorment[i].Score == score && dorment[i].ScoreGold > scoreGold))
+			if(dormant[i].Score > score || (dormant[i].Score == score && dormant[i].ScoreGold > scoreGold))
 			{
 				index = i;
-				scoreGold = dorment[i].ScoreGold;
-				score = dorment[i].Score;
+				scoreGold = dormant[i].ScoreGold;
+				score = dormant[i].Score;
 				inDormants = true;
 			}
 		}
@@ -334,7 +334,7 @@ public class scr_players : MonoBehaviour {
 		}
 		else
 		{
-			return dorment[index];
+			return dormant[index];
 		}
 	}
 	
@@ -365,12 +365,12 @@ public class scr_players : MonoBehaviour {
 		}
 
 		//Check the dormants too
-		for(int i = 0; i < dorment.Count; i++)
+		for(int i = 0; i < dormant.Count; i++)
 		{
-			if(dorment[i].Score > leadingScore || (dorment[i].Score == leadingScore && dorment[i].ScoreGold > leadingScoreGold))
+			if(dormant[i].Score > leadingScore || (dormant[i].Score == leadingScore && dormant[i].ScoreGold > leadingScoreGold))
 			{
-				leadingScore = dorment[i].Score;
-				leadingScoreGold = dorment[i].ScoreGold;
+				leadingScore = dormant[i].Score;
+				leadingScoreGold = dormant[i].ScoreGold;
 			}
 		}
 		
@@ -384,11 +384,11 @@ public class scr_players : MonoBehaviour {
 		}
 
 		//Dormants too
-		for(int i = 0; i < dorment.Count; i++)
+		for(int i = 0; i < dormant.Count; i++)
 		{
-			if(dorment[i].Score == leadingScore && dorment[i].ScoreGold == leadingScoreGold)
+			if(dormant[i].Score == leadingScore && dormant[i].ScoreGold == leadingScoreGold)
 			{
-				leadingPlayers.Add(dorment[i]);
+				leadingPlayers.Add(dormant[i]);
 			}
 		}
 		
@@ -437,25 +437,25 @@ public class scr_players : MonoBehaviour {
 		}
 
 		//Double check the dormants
-		for(int i = 0; i < dorment.Count; i++)
+		for(int i = 0; i < dormant.Count; i++)
 		{
 			//If this is our first player we don't need to worry about checking our list
 			if(topfour.Count == 0)
 			{
-				topfour.Add(dorment[i]);
+				topfour.Add(dormant[i]);
 			}
 			else
 			{
 				bool added = false;
-				int score = dorment[i].Score;
-				int gold = dorment[i].ScoreGold;
+				int score = dormant[i].Score;
+				int gold = dormant[i].ScoreGold;
 
 				for(int j = 0; j < topfour.Count; j++)
 				{
-					if(dorment[i].Score > topfour[j].Score || (dorment[i].Score == topfour[j].Score && dorment[i].ScoreGold >= topfour[j].ScoreGold))
+					if(dormant[i].Score > topfour[j].Score || (dormant[i].Score == topfour[j].Score && dormant[i].ScoreGold >= topfour[j].ScoreGold))
 					{
 						//We found a score that is lower or equal, so this player goes ahead of it.
-						topfour.Insert(j, dorment[i]);
+						topfour.Insert(j, dormant[i]);
 						added = true;
 						break;
 					}
@@ -464,7 +464,7 @@ public class scr_players : MonoBehaviour {
 				//if we didn't find any scores that are higher then this player, then they will go to the end of the list.
 				if(!added)
 				{
-					topfour.Add(dorment[i]);
+					topfour.Add(dormant[i]);
 				}
 			}
 		}
