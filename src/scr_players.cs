@@ -122,13 +122,13 @@ public class scr_players : MonoBehaviour {
 	}
 
 
-	public void RemovePlayer(scr_audiencePlayer player, bool addToDorment)
+	public void RemovePlayer(scr_audiencePlayer player, bool addToDormant)
 	{
 		players.Remove(player);
 
 		animationHandler.RemovePlayer(player);
 
-		if(addToDorment)
+		if(addToDormant)
 		{
 			dormant.Add(player);
 		}
