@@ -603,7 +603,7 @@ public class scr_mp_state_act : scr_multiplayerState
 
         yield return new WaitForSeconds(1.0f);
 
-        var audiences = players.GetAudiancePlayers();
+        var audiences = players.GetAudiencePlayers();
         for (int i = 0; i < audiences.Length; i++)
         {
             if (audiences[i] != guessingPlayer)

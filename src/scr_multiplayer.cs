@@ -695,7 +695,7 @@ public class scr_multiplayer : MonoBehaviour
 
     public scr_audiencePlayer[] GetAudiancePlayers()
     {
-        return players.GetAudiancePlayers();
+        return players.GetAudiencePlayers();
     }
 
     public void GoBackToLobby()

@@ -234,7 +234,7 @@ public class scr_players : MonoBehaviour {
 	}
 
 
-	public scr_audiencePlayer[] GetAudiancePlayers()
+	public scr_audiencePlayer[] GetAudiencePlayers()
 	{
 		List<scr_audiencePlayer> viewers = new List<scr_audiencePlayer>();
 		for(int i = 0; i < players.Count; i++)
