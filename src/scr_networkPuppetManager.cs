@@ -205,11 +205,11 @@ public class scr_networkPuppetManager : NetworkBehaviour
 		//Subscribe to pool events
 		scr_puppetPool.Instance.OnPuppetAdded += OnPuppetAddedToPool;
 
-		SetUpControlHanlder();
+		SetUpControlHandler();
 	}
 
 	[Server]
-	private void SetUpControlHanlder()
+	private void SetUpControlHandler()
 	{
 		//Find control handler and subscribe to events. 
 		//Only for sending messages.
