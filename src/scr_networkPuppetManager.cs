@@ -195,11 +195,11 @@ public class scr_networkPuppetManager : NetworkBehaviour
 		NetworkManager.singleton.client.RegisterHandler(MSG_PUPPET_USE, this.OnUseReceived);
 		NetworkManager.singleton.client.RegisterHandler(MSG_PUPPET_SKIN, this.OnSetSkinToneReceived);
 		NetworkManager.singleton.client.RegisterHandler(MSG_PUPPET_STAMP_PARTICLE, this.OnStampParticleReceived);
-		NetworkManager.singleton.client.RegisterHandler(MSG_PUPPET_SND_PICK_UP, this.OnMsgPickUpSndRecieved);
-		NetworkManager.singleton.client.RegisterHandler(MSG_PUPPET_SND_DROPPED, this.OnMsgDroppedSndRecieved);
-		NetworkManager.singleton.client.RegisterHandler(MSG_PUPPET_SND_STAMP, this.OnMsgStampSndRecieved);
-		NetworkManager.singleton.client.RegisterHandler(MSG_PUPPET_PICKED_UP, this.OnPuppetPickedUpRecieved);
-		NetworkManager.singleton.client.RegisterHandler(MSG_PUPPET_DROPPED, this.OnPuppetDroppedRecieved);
+		NetworkManager.singleton.client.RegisterHandler(MSG_PUPPET_SND_PICK_UP, this.OnMsgPickUpSndReceived);
+		NetworkManager.singleton.client.RegisterHandler(MSG_PUPPET_SND_DROPPED, this.OnMsgDroppedSndReceived);
+		NetworkManager.singleton.client.RegisterHandler(MSG_PUPPET_SND_STAMP, this.OnMsgStampSndReceived);
+		NetworkManager.singleton.client.RegisterHandler(MSG_PUPPET_PICKED_UP, this.OnPuppetPickedUpReceived);
+		NetworkManager.singleton.client.RegisterHandler(MSG_PUPPET_DROPPED, this.OnPuppetDroppedReceived);
 
 
 		//Subscribe to pool events
@@ -462,7 +462,7 @@ public class scr_networkPuppetManager : NetworkBehaviour
         }
     }
 	
-	private void OnPuppetPickedUpRecieved(NetworkMessage msg)
+	private void OnPuppetPickedUpReceived(NetworkMessage msg)
 	{
 		if(isServer)
 			return;
@@ -475,7 +475,7 @@ public class scr_networkPuppetManager : NetworkBehaviour
 			puppet.DoPickUp();
 	}
 	
-	private void OnPuppetDroppedRecieved(NetworkMessage msg)
+	private void OnPuppetDroppedReceived(NetworkMessage msg)
 	{
 		if(isServer)
 			return;
@@ -488,7 +488,7 @@ public class scr_networkPuppetManager : NetworkBehaviour
 			puppet.DoDrop();
 	}
 	
-	private void OnMsgPickUpSndRecieved(NetworkMessage msg)
+	private void OnMsgPickUpSndReceived(NetworkMessage msg)
 	{
 		if(isServer)
 			return;
@@ -496,7 +496,7 @@ public class scr_networkPuppetManager : NetworkBehaviour
 		sndPickUp.PlayOneShot(sndPickUp.clip);
 	}
 	
-	private void OnMsgDroppedSndRecieved(NetworkMessage msg)
+	private void OnMsgDroppedSndReceived(NetworkMessage msg)
 	{
 		if(isServer)
 			return;
@@ -504,7 +504,7 @@ public class scr_networkPuppetManager : NetworkBehaviour
 		sndDropped.PlayOneShot(sndDropped.clip);
 	}
 	
-	private void OnMsgStampSndRecieved(NetworkMessage msg)
+	private void OnMsgStampSndReceived(NetworkMessage msg)
 	{
 		if(isServer)
 			return;
