@@ -458,7 +458,7 @@ public class scr_networkPuppetManager : NetworkBehaviour
             float idOffset = scr_sorting.Instance.GetNextSortingPosition();
             particleMsg.position.z -= idOffset;
             
-            var particle = Instantiate(puppetData.particleSystem, particleMsg.position, Quaternion.Euler(0,0,0));
+            Instantiate(puppetData.particleSystem, particleMsg.position, Quaternion.Euler(0,0,0));
         }
     }
 	
