@@ -51,7 +51,7 @@ public class scr_puppetFeverNetwork : NetworkManager
 
 	public void StartHosting (int connections)
 	{
-		NetworkClient client 		= StartHost(connectionConfig, connections);
+		StartHost(connectionConfig, connections);
 		idTracker 					= new scr_networkID();
 		scr_networkPuppetManager tmpPuppetManager = Instantiate(puppetManager);
 		NetworkServer.Spawn(tmpPuppetManager.gameObject);
@@ -62,7 +62,7 @@ public class scr_puppetFeverNetwork : NetworkManager
 
 	public void StartHostingAndDiscovery ()
 	{
-		var client = StartHost();
+		StartHost();
 		string addData = string.Empty;
 		if(OculusData.Instance.HaveUserData())
 		{
