@@ -414,8 +414,6 @@ public class scr_players : MonoBehaviour {
 			else
 			{
 				bool added = false;
-				int score = players[i].Score;
-				int gold = players[i].ScoreGold;
 
 				for(int j = 0; j < topfour.Count; j++)
 				{
@@ -447,8 +445,6 @@ public class scr_players : MonoBehaviour {
 			else
 			{
 				bool added = false;
-				int score = dormant[i].Score;
-				int gold = dormant[i].ScoreGold;
 
 				for(int j = 0; j < topfour.Count; j++)
 				{
