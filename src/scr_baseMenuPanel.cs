@@ -22,7 +22,7 @@ public class scr_baseMenuPanel : MonoBehaviour {
 
     }
 
-    public virtual void Actviate () {
+    public virtual void Activate () {
         if (rTransform == null) {
             rTransform = GetComponent<RectTransform>();
         }

@@ -156,7 +156,7 @@ public class scr_menu : MonoBehaviour
 
         yield return new WaitForSeconds(add);
 
-        activePanel.Actviate();
+        activePanel.Activate();
         yield return new WaitForSeconds(0.4f);
         buttonPlayActive.SetActive(true);
 
@@ -271,7 +271,7 @@ public class scr_menu : MonoBehaviour
 
         sndOpen.Play();
 
-        activePanel.Actviate();
+        activePanel.Activate();
     }
 
     public void ActivateInfoSetUp()
@@ -418,7 +418,7 @@ public class scr_menu : MonoBehaviour
         yield return new WaitForSeconds(0.3f);
         mainMenuObject.SetActive(true);
         sndOpen.Play();
-        infoLastActivePanel.Actviate();
+        infoLastActivePanel.Activate();
     }
 
     public void ActivateTwitterPopUp(string twitterUrl)
@@ -430,14 +430,14 @@ public class scr_menu : MonoBehaviour
         popUpIsActive = true;
         mainMenuObject.SetActive(false);
 
-        popUpTwitter.Actviate();
+        popUpTwitter.Activate();
         popUpTwitter.SetTwitterUrl(twitterUrl);
     }
 
     public void DeactivateTwitterPopUp()
     {
         if (!popUpIsActive) return;
-        activePanel.Actviate();
+        activePanel.Activate();
         sndOpen.Play();
 
         popUpIsActive = false;
@@ -455,7 +455,7 @@ public class scr_menu : MonoBehaviour
         popUpIsActive = true;
         mainMenuObject.SetActive(false);
 
-        popUpStore.Actviate();
+        popUpStore.Activate();
         popUpStore.MakePurchase(sku);
     }
 
@@ -470,7 +470,7 @@ public class scr_menu : MonoBehaviour
 
         mainMenuObject.SetActive(true);
 
-        panelStore.Actviate();
+        panelStore.Activate();
     }
 
     public void ChangeScene(string scene)

@@ -27,8 +27,8 @@ public class scr_menuTwitterPopUp : scr_baseMenuPanel {
         buttonWebsite.pressedEvent.AddListener(OpenWebsite);
     }
 
-    public override void Actviate() {
-        base.Actviate();
+    public override void Activate() {
+        base.Activate();
         pinText.text = "- - - - - - -";
         doingConfirm = false;
     }

@@ -31,8 +31,8 @@ public class scr_panelAccounts : scr_baseMenuPanel {
 	}
 
 
-	public override void Actviate() {
-		base.Actviate();
+	public override void Activate() {
+		base.Activate();
 		string twitterName = scr_accounts.Instance.GetTwitterUserName();
 		if (string.IsNullOrEmpty(twitterName)) {
 			twitterAccountText.text = LocalizationManager.GetTermTranslation("menuAccountsNoConnection");

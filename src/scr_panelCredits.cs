@@ -14,8 +14,8 @@ public class scr_panelCredits : scr_baseMenuPanel {
 	}
 
 
-	public override void Actviate() {
-		base.Actviate();
+	public override void Activate() {
+		base.Activate();
 		currentTime = 0f;
 		currentScreen = 0;
 		SetActiveScreen(0, false);

@@ -85,8 +85,8 @@ public class scr_panelOptions : scr_baseMenuPanel {
 	}
 
 
-	public override void Actviate() {
-		base.Actviate();
+	public override void Activate() {
+		base.Activate();
 	}
 
 	public override void Deactviate() {

@@ -163,8 +163,8 @@ public class scr_panelPlay : scr_baseMenuPanel {
 	}
 	#endregion
 	#region ACTIVATE AND DEACTIVATE
-	public override void Actviate() {
-		base.Actviate();
+	public override void Activate() {
+		base.Activate();
 	}
 	public override void Deactviate() {
 		base.Deactviate();

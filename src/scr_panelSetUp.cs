@@ -29,9 +29,9 @@ public class scr_panelSetUp : scr_baseMenuPanel
         
     }
 
-    public override void Actviate()
+    public override void Activate()
     {
-        base.Actviate();
+        base.Activate();
         currentPanel = 0;
         SetDefault();
         panels[currentPanel].Activate(false);

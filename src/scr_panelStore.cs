@@ -345,9 +345,9 @@ public class scr_panelStore : scr_baseMenuPanel
         panelIsActive = false;
     }
 
-    public override void Actviate()
+    public override void Activate()
     {
-        base.Actviate();
+        base.Activate();
 
         if (!haveSetUpStore)
         {

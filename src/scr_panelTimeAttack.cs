@@ -23,9 +23,9 @@ public class scr_panelTimeAttack : scr_baseMenuPanel
         
     }
 
-    public override void Actviate()
+    public override void Activate()
     {
-        base.Actviate();
+        base.Activate();
         SetDefault();
     }
     
