@@ -36,7 +36,7 @@ public class scr_baseMenuPanel : MonoBehaviour {
         rTransform.localScale = new Vector3(scale, scale, 1f);
     }
 
-    public virtual void Deactviate () {
+    public virtual void Deactivate () {
         isActive = false;
         gameObject.SetActive(false);
     }

@@ -204,7 +204,7 @@ public class scr_menu : MonoBehaviour
         if (activePanel != null)
         {
             sndClose.Play();
-            activePanel.Deactviate();
+            activePanel.Deactivate();
         }
 
         switch (currentState)
@@ -308,7 +308,7 @@ public class scr_menu : MonoBehaviour
         if (!firstTimePanel)
         {
             infoLastActivePanel = activePanel;
-            activePanel.Deactviate();
+            activePanel.Deactivate();
         }
 
         popUpIsActive = true;
@@ -424,7 +424,7 @@ public class scr_menu : MonoBehaviour
     public void ActivateTwitterPopUp(string twitterUrl)
     {
         if (popUpIsActive) return;
-        activePanel.Deactviate();
+        activePanel.Deactivate();
         sndOpen.Play();
 
         popUpIsActive = true;
@@ -441,7 +441,7 @@ public class scr_menu : MonoBehaviour
         sndOpen.Play();
 
         popUpIsActive = false;
-        popUpTwitter.Deactviate();
+        popUpTwitter.Deactivate();
 
         mainMenuObject.SetActive(true);
     }
@@ -449,7 +449,7 @@ public class scr_menu : MonoBehaviour
     public void ActivateStorePopUp(string sku)
     {
         if (popUpIsActive) return;
-        activePanel.Deactviate();
+        activePanel.Deactivate();
         sndOpen.Play();
 
         popUpIsActive = true;
@@ -462,11 +462,11 @@ public class scr_menu : MonoBehaviour
     public void DeactivateStorePopUp()
     {
         if (!popUpIsActive) return;
-        activePanel.Deactviate();
+        activePanel.Deactivate();
         sndOpen.Play();
 
         popUpIsActive = false;
-        popUpStore.Deactviate();
+        popUpStore.Deactivate();
 
         mainMenuObject.SetActive(true);
 

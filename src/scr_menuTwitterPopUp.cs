@@ -33,8 +33,8 @@ public class scr_menuTwitterPopUp : scr_baseMenuPanel {
         doingConfirm = false;
     }
 
-    public override void Deactviate() {
-        base.Deactviate();
+    public override void Deactivate() {
+        base.Deactivate();
     }
 
     private void OpenWebsite() {

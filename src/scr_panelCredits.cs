@@ -21,8 +21,8 @@ public class scr_panelCredits : scr_baseMenuPanel {
 		SetActiveScreen(0, false);
 	}
 
-	public override void Deactviate() {
-		base.Deactviate();
+	public override void Deactivate() {
+		base.Deactivate();
 	}
 	#endregion
 	#region UPDATE CALLS

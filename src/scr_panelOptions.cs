@@ -89,8 +89,8 @@ public class scr_panelOptions : scr_baseMenuPanel {
 		base.Activate();
 	}
 
-	public override void Deactviate() {
-		base.Deactviate();
+	public override void Deactivate() {
+		base.Deactivate();
 	}
 	#endregion
 	#region BUTTONS

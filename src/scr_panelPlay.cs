@@ -166,8 +166,8 @@ public class scr_panelPlay : scr_baseMenuPanel {
 	public override void Activate() {
 		base.Activate();
 	}
-	public override void Deactviate() {
-		base.Deactviate();
+	public override void Deactivate() {
+		base.Deactivate();
 	}
     #endregion
     #endregion

@@ -37,9 +37,9 @@ public class scr_panelSetUp : scr_baseMenuPanel
         panels[currentPanel].Activate(false);
     }
 
-    public override void Deactviate()
+    public override void Deactivate()
     {
-        base.Deactviate();
+        base.Deactivate();
         panels[currentPanel].Deactivate();
         currentPanel = -1;
     }

@@ -376,9 +376,9 @@ public class scr_panelStore : scr_baseMenuPanel
         
     }
 
-    public override void Deactviate()
+    public override void Deactivate()
     {
-        base.Deactviate();
+        base.Deactivate();
 
         if (masterItem != null)
         {
