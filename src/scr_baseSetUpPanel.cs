@@ -12,7 +12,7 @@ public class scr_baseSetUpPanel : MonoBehaviour
 
     protected scr_panelSetUp owner;
 
-    public void Intialize(scr_panelSetUp panelOwner)
+    public void Initialize(scr_panelSetUp panelOwner)
     {
         owner = panelOwner;
     }

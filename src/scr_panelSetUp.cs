@@ -19,7 +19,7 @@ public class scr_panelSetUp : scr_baseMenuPanel
 
         for (int i = 0; i < panels.Length; i++)
         {
-            panels[i].Intialize(this);
+            panels[i].Initialize(this);
             panels[i].SetDefault();
         }
     }
