@@ -118,7 +118,7 @@ public class scr_panelOptions : scr_baseMenuPanel {
 	}
 
 
-	public void ChangeLangugeToEnglish() {
+	public void ChangeLanguageToEnglish() {
 		SetMarkerToEnglish();
 		LocalizationManager.CurrentLanguage = "English";
 		PlayerPrefs.SetString("PuppetFever-Language", LocalizationManager.CurrentLanguage);
@@ -129,7 +129,7 @@ public class scr_panelOptions : scr_baseMenuPanel {
 	}
 
 
-	public void ChangeLangugeToChinese() {
+	public void ChangeLanguageToChinese() {
 		SetMarkerToChinese();
 		LocalizationManager.CurrentLanguage = "Chinese";
 		PlayerPrefs.SetString("PuppetFever-Language", LocalizationManager.CurrentLanguage);
@@ -139,7 +139,7 @@ public class scr_panelOptions : scr_baseMenuPanel {
 		menuHandler.PlaySoundClick();
 	}
 
-	public void ChangeLangugeToSwedish() {
+	public void ChangeLanguageToSwedish() {
 		SetMarkerToSwedish();
 		LocalizationManager.CurrentLanguage = "Swedish";
 		PlayerPrefs.SetString("PuppetFever-Language", LocalizationManager.CurrentLanguage);

@@ -95,9 +95,9 @@ public static class MenuScene
         options.explicitToggle = Toggle("Explicit", options.transform, -3f, 2f, options.SetExplicitCheckMark);
         options.musicRange = Range("Music", options.transform, 1f);
         options.effectRange = Range("Sound", options.transform, 0f);
-        Button("English", options.transform, -1f, 2f, options.ChangeLangugeToEnglish);
-        Button("Swedish", options.transform, 1f, 2f, options.ChangeLangugeToSwedish);
-        Button("Chinese", options.transform, 3f, 2f, options.ChangeLangugeToChinese);
+        Button("English", options.transform, -1f, 2f, options.ChangeLanguageToEnglish);
+        Button("Swedish", options.transform, 1f, 2f, options.ChangeLanguageToSwedish);
+        Button("Chinese", options.transform, 3f, 2f, options.ChangeLanguageToChinese);
         Button("Default", options.transform, 0f, -1f, options.SetDefault);
 
         scr_panelStore store = Panel<scr_panelStore>(menu, "PanelStore");
