@@ -311,7 +311,7 @@ public class scr_controller : MonoBehaviour
     {
         if (currentState == ControllerStates.PICKING_WORD)
         {
-            stateWord.DettachWord();
+            stateWord.DetachWord();
         }
     }
 

@@ -150,7 +150,7 @@ public class scr_ctrl_state_pickWord : scr_controllerState
         this.controller.SetInUse(true);
     }
 
-    public void DettachWord()
+    public void DetachWord()
     {
         if (this.attachedObject != null)
         {
