@@ -828,7 +828,7 @@ public class scr_multiplayer : MonoBehaviour
      */
     public void DoRecenter(Action onRecenterDone, string nextPlayerName, bool shouldFade)
     {
-        recenter.Inititalize(cameraRig, insideFade, false, nextPlayerName, shouldFade, onRecenterDone, null);
+        recenter.Initialize(cameraRig, insideFade, false, nextPlayerName, shouldFade, onRecenterDone, null);
     }
 
     public scr_recenter GetRecenter()

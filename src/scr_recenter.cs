@@ -105,7 +105,7 @@ public class scr_recenter : MonoBehaviour
     }
 
     System.Action startFadeOutCallback, recenteredCallback;
-    public void Inititalize(Transform vrPlayer, OVRScreenFade fade, bool isStartUp, string nextPlayerName, bool shouldFade, System.Action finishedRecenter, System.Action fadeOutStart = null)
+    public void Initialize(Transform vrPlayer, OVRScreenFade fade, bool isStartUp, string nextPlayerName, bool shouldFade, System.Action finishedRecenter, System.Action fadeOutStart = null)
     {
         if (recenterActive)
             return;

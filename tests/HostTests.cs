@@ -283,7 +283,7 @@ public class HostTests
         scr_recenter recenter = UnityEngine.Object.FindObjectOfType<scr_recenter>();
         scr_puppetMasterRig rig = UnityEngine.Object.FindObjectOfType<scr_puppetMasterRig>();
 
-        recenter.Inititalize(rig.transform, rig.screenFade, true, string.Empty, false, null);
+        recenter.Initialize(rig.transform, rig.screenFade, true, string.Empty, false, null);
         Assert.True(recenter.welcomeInstructions.activeSelf);
     }
 
