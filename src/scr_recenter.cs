@@ -144,16 +144,16 @@ public class scr_recenter : MonoBehaviour
             DoWaitForInput();
         }
 
-        if (checkForRecentedPosition)
+        if (checkForRecenteredPosition)
             CheckForRecenterPosition();
     }
 
-    bool checkForRecentedPosition = false;
+    bool checkForRecenteredPosition = false;
     void CheckForRecenterPosition()
     {
         if (PlayerIsCentered())
         {
-            checkForRecentedPosition = false;
+            checkForRecenteredPosition = false;
 
             questRecenterInstructions.SetActive(false);
             vrFade.StartFadeOut(EndFadedOut);
@@ -446,7 +446,7 @@ public class scr_recenter : MonoBehaviour
             removeHeadsetInstruction.SetActive(false);
             questRecenterInstructions.SetActive(true);
 
-            checkForRecentedPosition = true;
+            checkForRecenteredPosition = true;
         }
     }
 
