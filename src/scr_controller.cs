@@ -81,7 +81,7 @@ public class scr_controller : MonoBehaviour
         stateWord = new scr_ctrl_state_pickWord(controlHandler, this, (int)ControllerStates.PICKING_WORD);
 
         stateMachine = new scr_finiteStateMachine(statePuppet, statePuppet, stateCard, stateWord);
-        stateMachine.onChangestate += OnStateChanged;
+        stateMachine.onChangeState += OnStateChanged;
 
         //update mesh render
         if (PuppetFeverVR.isOculus)

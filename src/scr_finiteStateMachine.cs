@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class scr_finiteStateMachine
 {
-    public event Action<int> onChangestate;
+    public event Action<int> onChangeState;
 
     private Dictionary<int, scr_fsmBaseState> states;
     private scr_fsmBaseState currentState;
@@ -68,9 +68,9 @@ public class scr_finiteStateMachine
         haveEntered = true;
         currentState.Enter();
 
-        if (onChangestate != null)
+        if (onChangeState != null)
         {
-            onChangestate(stateID);
+            onChangeState(stateID);
         }
     }
 

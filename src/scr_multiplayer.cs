@@ -288,7 +288,7 @@ public class scr_multiplayer : MonoBehaviour
             curtainButton.gameObject.SetActive(true);
         }
 
-        stateMachine.onChangestate += OnStateChange;
+        stateMachine.onChangeState += OnStateChange;
 
         if (isNetwork)
         {

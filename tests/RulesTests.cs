@@ -27,7 +27,7 @@ public class RulesTests
         Step lobby = new Step(0, log), act = new Step(1, log);
         scr_finiteStateMachine machine = new scr_finiteStateMachine(lobby, lobby, act);
         List<int> changes = new List<int>();
-        machine.onChangestate += changes.Add;
+        machine.onChangeState += changes.Add;
 
         machine.Update();
         machine.Update();
