@@ -85,7 +85,7 @@ public class scr_menu : MonoBehaviour
     {
         buttonPlay.pressedEvent.AddListener(PressedPlay);
         buttonOptions.pressedEvent.AddListener(PressedOptions);
-        buttonStore.pressedEvent.AddListener(PressedAccounts);
+        buttonStore.pressedEvent.AddListener(PressedStore);
         buttonCredits.pressedEvent.AddListener(PressedCredits);
 
         buttonPlayActive = buttonPlay.GetComponentInParent<scr_menu_buttonSetActive>();
@@ -180,7 +180,7 @@ public class scr_menu : MonoBehaviour
         SetState(MenuStates.OPTIONS);
     }
 
-    private void PressedAccounts()
+    private void PressedStore()
     {
         if (!menuIsActive) return;
         snapMenuMain.TransitionTo(0.5f);
