@@ -78,7 +78,7 @@ public class scr_menu : MonoBehaviour
 
     private InfoPanel activeInfoPanel;
 
-    private scr_menu_buttonSetActive buttonPlayActive, buttonOptionsActive, buttonAccountActive, buttonCreditsActive;
+    private scr_menu_buttonSetActive buttonPlayActive, buttonOptionsActive, buttonStoreActive, buttonCreditsActive;
 
     // Use this for initialization
     private void Start()
@@ -90,7 +90,7 @@ public class scr_menu : MonoBehaviour
 
         buttonPlayActive = buttonPlay.GetComponentInParent<scr_menu_buttonSetActive>();
         buttonOptionsActive = buttonOptions.GetComponentInParent<scr_menu_buttonSetActive>();
-        buttonAccountActive = buttonStore.GetComponentInParent<scr_menu_buttonSetActive>();
+        buttonStoreActive = buttonStore.GetComponentInParent<scr_menu_buttonSetActive>();
         buttonCreditsActive = buttonCredits.GetComponentInParent<scr_menu_buttonSetActive>();
 
         switch (currentState)
@@ -212,28 +212,28 @@ public class scr_menu : MonoBehaviour
             case MenuStates.PLAY:
                 buttonPlayActive.SetActive(true);
                 buttonOptionsActive.SetActive(false);
-                buttonAccountActive.SetActive(false);
+                buttonStoreActive.SetActive(false);
                 buttonCreditsActive.SetActive(false);
                 break;
 
             case MenuStates.OPTIONS:
                 buttonPlayActive.SetActive(false);
                 buttonOptionsActive.SetActive(true);
-                buttonAccountActive.SetActive(false);
+                buttonStoreActive.SetActive(false);
                 buttonCreditsActive.SetActive(false);
                 break;
 
             case MenuStates.STORE:
                 buttonPlayActive.SetActive(false);
                 buttonOptionsActive.SetActive(false);
-                buttonAccountActive.SetActive(true);
+                buttonStoreActive.SetActive(true);
                 buttonCreditsActive.SetActive(false);
                 break;
 
             case MenuStates.CREDITS:
                 buttonPlayActive.SetActive(false);
                 buttonOptionsActive.SetActive(false);
-                buttonAccountActive.SetActive(false);
+                buttonStoreActive.SetActive(false);
                 buttonCreditsActive.SetActive(true);
                 break;
         }
