@@ -146,11 +146,11 @@ public class scr_menu : MonoBehaviour
 
         scr_tweenCanvasElement playTween = buttonPlay.GetComponentInParent<scr_tweenCanvasElement>();
         scr_tweenCanvasElement optionsTween = buttonOptions.GetComponentInParent<scr_tweenCanvasElement>();
-        scr_tweenCanvasElement accountsTween = buttonStore.GetComponentInParent<scr_tweenCanvasElement>();
+        scr_tweenCanvasElement storeTween = buttonStore.GetComponentInParent<scr_tweenCanvasElement>();
         scr_tweenCanvasElement creditsTween = buttonCredits.GetComponentInParent<scr_tweenCanvasElement>();
 
         playTween.ScaleFrom(new Vector3(0, 0, 1), 0.3f, 0.1f + add, iTween.EaseType.easeOutBack);
-        accountsTween.ScaleFrom(new Vector3(0, 0, 1), 0.3f, 0.2f + add, iTween.EaseType.easeOutBack);
+        storeTween.ScaleFrom(new Vector3(0, 0, 1), 0.3f, 0.2f + add, iTween.EaseType.easeOutBack);
         optionsTween.ScaleFrom(new Vector3(0, 0, 1), 0.3f, 0.3f + add, iTween.EaseType.easeOutBack);
         creditsTween.ScaleFrom(new Vector3(0, 0, 1), 0.3f, 0.4f + add, iTween.EaseType.easeOutBack);
 
