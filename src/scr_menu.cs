@@ -112,9 +112,9 @@ public class scr_menu : MonoBehaviour
                 break;
         }
 
-        int index = PlayerPrefs.GetInt("PuppetFever-WelcomePrompt", 0);
+        int welcomePromptShown = PlayerPrefs.GetInt("PuppetFever-WelcomePrompt", 0);
 
-        if (index == 0)
+        if (welcomePromptShown == 0)
         {
             firstTimePanel = true;
             ActivateInfoPanel(InfoPanel.SET_UP);
