@@ -136,12 +136,12 @@ public class scr_menu : MonoBehaviour
 
     private IEnumerator ActivateMenu()
     {
-        float add = 0.0f;
+        float extraDelay = 0.0f;
 
         if (delayMenu)
         {
             delayMenu = false;
-            add = 0.3f;
+            extraDelay = 0.3f;
         }
 
         scr_tweenCanvasElement playTween = buttonPlay.GetComponentInParent<scr_tweenCanvasElement>();
@@ -149,12 +149,12 @@ public class scr_menu : MonoBehaviour
         scr_tweenCanvasElement storeTween = buttonStore.GetComponentInParent<scr_tweenCanvasElement>();
         scr_tweenCanvasElement creditsTween = buttonCredits.GetComponentInParent<scr_tweenCanvasElement>();
 
-        playTween.ScaleFrom(new Vector3(0, 0, 1), 0.3f, 0.1f + add, iTween.EaseType.easeOutBack);
-        storeTween.ScaleFrom(new Vector3(0, 0, 1), 0.3f, 0.2f + add, iTween.EaseType.easeOutBack);
-        optionsTween.ScaleFrom(new Vector3(0, 0, 1), 0.3f, 0.3f + add, iTween.EaseType.easeOutBack);
-        creditsTween.ScaleFrom(new Vector3(0, 0, 1), 0.3f, 0.4f + add, iTween.EaseType.easeOutBack);
+        playTween.ScaleFrom(new Vector3(0, 0, 1), 0.3f, 0.1f + extraDelay, iTween.EaseType.easeOutBack);
+        storeTween.ScaleFrom(new Vector3(0, 0, 1), 0.3f, 0.2f + extraDelay, iTween.EaseType.easeOutBack);
+        optionsTween.ScaleFrom(new Vector3(0, 0, 1), 0.3f, 0.3f + extraDelay, iTween.EaseType.easeOutBack);
+        creditsTween.ScaleFrom(new Vector3(0, 0, 1), 0.3f, 0.4f + extraDelay, iTween.EaseType.easeOutBack);
 
-        yield return new WaitForSeconds(add);
+        yield return new WaitForSeconds(extraDelay);
 
         activePanel.Activate();
         yield return new WaitForSeconds(0.4f);
