@@ -42,12 +42,12 @@ public class scr_panelOptions : scr_baseMenuPanel {
 		graphicsDropdown.AddOptions(new List<string>(qualitySettings));
 		int graphicsOption = PlayerPrefs.GetInt("PuppetFever-Quality", 0);
 		graphicsDropdown.value = graphicsOption;
-		int mValue = PlayerPrefs.GetInt("PuppetFever-Music", 10);
-		int seValue = PlayerPrefs.GetInt("PuppetFever-Sound", 10);
+		int musicValue = PlayerPrefs.GetInt("PuppetFever-Music", 10);
+		int soundValue = PlayerPrefs.GetInt("PuppetFever-Sound", 10);
 		explicitToggle.Value = PlayerPrefs.GetInt("PuppetFever-Explicit", 1) == 1 ? true : false;
 		// Set up sound preferences
-		musicRange.Initialize(mValue);
-		effectRange.Initialize(seValue);
+		musicRange.Initialize(musicValue);
+		effectRange.Initialize(soundValue);
 
 		// Set up listeners
 		musicRange.onValueChanged += MusicVolumeChanged;
