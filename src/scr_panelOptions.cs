@@ -67,14 +67,14 @@ public class scr_panelOptions : scr_baseMenuPanel {
 	}
 	
 	private void MusicVolumeChanged(int value) {
-		musicMixer.SetFloat("masterMusic", (float)scr_soundSettings.MusicVolume[value]);
+		musicMixer.SetFloat("masterMusic", scr_soundSettings.MusicVolume[value]);
 		PlayerPrefs.SetInt("PuppetFever-Music", value);
 
 		menuHandler.PlaySoundClick();
 	}
 
 	private void SoundEffectVolumeChanged(int value) {
-		soundMixer.SetFloat("masterSound", (float)scr_soundSettings.SfxVolume[value]);
+		soundMixer.SetFloat("masterSound", scr_soundSettings.SfxVolume[value]);
 		PlayerPrefs.SetInt("PuppetFever-Sound", value);
 
 		menuHandler.PlaySoundClick();
@@ -95,8 +95,8 @@ public class scr_panelOptions : scr_baseMenuPanel {
 	#endregion
 	#region BUTTONS
 	public void SetDefault() {
-		musicMixer.SetFloat("masterMusic", (float)scr_soundSettings.MusicVolume[10]);
-		soundMixer.SetFloat("masterSound", (float)scr_soundSettings.SfxVolume[10]);
+		musicMixer.SetFloat("masterMusic", scr_soundSettings.MusicVolume[10]);
+		soundMixer.SetFloat("masterSound", scr_soundSettings.SfxVolume[10]);
 
 		musicRange.Initialize(1f);
 		effectRange.Initialize(1f);
