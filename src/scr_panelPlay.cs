@@ -87,21 +87,21 @@ public class scr_panelPlay : scr_baseMenuPanel {
     #endregion
     #region BUTTON EITHERS
 
-    private void ButtonStudio_onHoverLeave(scr_button obj) {
+    private void ButtonStudio_onHoverLeave(scr_button button) {
 		if (!isActive || !menuHandler.IsActive()) {
 			return;
 		}
 		studioAnim.Play("menuStudioIdle");
 	}
 
-	private void ButtonStudio_onHoverEnter(scr_button obj) {
+	private void ButtonStudio_onHoverEnter(scr_button button) {
 		if (!isActive || !menuHandler.IsActive()) {
 			return;
 		}
 		studioAnim.Play("menuStudioActive");
 	}
 
-	private void ButtonMultiplayer_onHoverLeave(scr_button obj) {
+	private void ButtonMultiplayer_onHoverLeave(scr_button button) {
 		if (!isActive || !menuHandler.IsActive()) {
 			return;
 		}
@@ -110,7 +110,7 @@ public class scr_panelPlay : scr_baseMenuPanel {
 		puppetAnim.Play("menuMultiplayerPuppetsIdle");
 	}
 
-	private void ButtonMultiplayer_onHoverEnter(scr_button obj) {
+	private void ButtonMultiplayer_onHoverEnter(scr_button button) {
 		if (!isActive || !menuHandler.IsActive()) {
 			return;
 		}
@@ -119,21 +119,21 @@ public class scr_panelPlay : scr_baseMenuPanel {
 		puppetAnim.Play("menuMultiplayerPuppetsActive");
 	}
 
-	private void ButtonTimeAttack_onHoverLeave(scr_button obj) {
+	private void ButtonTimeAttack_onHoverLeave(scr_button button) {
 		if (!isActive || !menuHandler.IsActive()) {
 			return;
 		}
 		timeAttackAnim.Play("menuTimeAttack_idle");
 	}
 
-	private void ButtonTimeAttack_onHoverEnter(scr_button obj) {
+	private void ButtonTimeAttack_onHoverEnter(scr_button button) {
 		if (!isActive || !menuHandler.IsActive()) {
 			return;
 		}
 		timeAttackAnim.Play("menuTimeAttack_active");
 	}
 	#region PRESSES BUTTONS
-	private void ButtonMultiplayer_onPressed(scr_button obj) {
+	private void ButtonMultiplayer_onPressed(scr_button button) {
 		if (!isActive || !menuHandler.IsActive()) {
 			return;
 		}
@@ -144,7 +144,7 @@ public class scr_panelPlay : scr_baseMenuPanel {
 		menuHandler.SetState(scr_menu.MenuStates.SET_UP);
 	}
 
-	private void ButtonStudio_onPressed(scr_button obj) {
+	private void ButtonStudio_onPressed(scr_button button) {
 		if (!isActive || !menuHandler.IsActive()) {
 			return;
 		}
@@ -153,7 +153,7 @@ public class scr_panelPlay : scr_baseMenuPanel {
 		menuHandler.SetState(scr_menu.MenuStates.STUDIO);
 	}
 
-	private void ButtonTimeAttack_onPressed(scr_button obj) {
+	private void ButtonTimeAttack_onPressed(scr_button button) {
 		if (!isActive || !menuHandler.IsActive()) {
 			return;
 		}
