@@ -38,42 +38,42 @@ public static class scr_input
         if (DoPauseCheck())
             return false;
 
-        bool returner = false;
+        bool pressed = false;
 
         if ((h & Hand.LEFT) == Hand.LEFT)
         {
             if (Player.GetButton(action + "Left"))
-                returner = true;
+                pressed = true;
         }
 
         if ((h & Hand.RIGHT) == Hand.RIGHT)
         {
             if (Player.GetButton(action + "Right"))
-                returner = true;
+                pressed = true;
         }
 
-        return returner;
+        return pressed;
     }
     public static bool GetDown(string action, Hand h)
     {
         if (DoPauseCheck())
             return false;
 
-        bool returner = false;
+        bool pressed = false;
 
         if ((h & Hand.LEFT) == Hand.LEFT)
         {
             if (Player.GetButtonDown(action + "Left"))
-                returner = true;
+                pressed = true;
         }
 
         if ((h & Hand.RIGHT) == Hand.RIGHT)
         {
             if (Player.GetButtonDown(action + "Right"))
-                returner = true;
+                pressed = true;
         }
 
-        return returner;
+        return pressed;
     }
     #region Action Button
     public static bool GetActionButton(Hand h)
