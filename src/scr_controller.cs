@@ -563,16 +563,16 @@ public class scr_controller : MonoBehaviour
             return;
         }
               
-        var mat = controllerHandle.materials;
+        var materials = controllerHandle.materials;
         if (handIndex == Hand.LEFT)
         {
-            mat[1] = characterMaterial[index];
+            materials[1] = characterMaterial[index];
         }
         else
         {
-            mat[0] = characterMaterial[index];
+            materials[0] = characterMaterial[index];
         }
-        controllerHandle.materials = mat;
+        controllerHandle.materials = materials;
         
         if(onCharacterChanged!=null)
         {
