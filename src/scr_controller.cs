@@ -481,14 +481,14 @@ public class scr_controller : MonoBehaviour
         audio.Play();        
     }
 
-    public void PlaySoundEffectSize(string str)
+    public void PlaySoundEffectSize(string sign)
     {
-        if (str == "+")
+        if (sign == "+")
         {
             scaleSize++;
             if(onScaleChange != null) { onScaleChange(this, true); }
         }
-        else if (str == "-")
+        else if (sign == "-")
         {
             scaleSize--;
             if (onScaleChange != null) { onScaleChange(this, false); }
