@@ -13,7 +13,7 @@ public class scr_panelGroup : MonoBehaviour {
 
     public GroupOrientation panelOrientation;
 
-    scr_controlHandler controllers;
+    scr_controlHandler controlHandler;
 
     scr_inventoryPanel activePanel;
 
@@ -25,7 +25,7 @@ public class scr_panelGroup : MonoBehaviour {
     bool groupIsActive = true;
 
     void Start () {
-        controllers = FindObjectOfType<scr_controlHandler>();
+        controlHandler = FindObjectOfType<scr_controlHandler>();
         mainCamera = Camera.main;
 
         groupCollider = GetComponent<Collider>();
@@ -60,7 +60,7 @@ public class scr_panelGroup : MonoBehaviour {
         for (int i = 0; i < panels.Length; i++) {
             scr_controller controller = null;
 
-            if (controllers.IsControllerPointingAt(panels[i].gameObject, out controller)) {
+            if (controlHandler.IsControllerPointingAt(panels[i].gameObject, out controller)) {
                 if (!controller.IsInUse()) {
                     panels[i].SetHover(true, controller.handIndex);
                 }
@@ -75,9 +75,9 @@ public class scr_panelGroup : MonoBehaviour {
     void CheckForDeactivation () {
         bool hitBackground = false;
 
-        for (int i = 0; i < controllers.controllers.Length; i++) {
-            if (!controllers.controllers[i].IsInUse()) {
-                RaycastHit[] hits = Physics.RaycastAll(controllers.controllers[i].GetRay());
+        for (int i = 0; i < controlHandler.controllers.Length; i++) {
+            if (!controlHandler.controllers[i].IsInUse()) {
+                RaycastHit[] hits = Physics.RaycastAll(controlHandler.controllers[i].GetRay());
 
                 for (int j = 0; j < hits.Length; j++) {
                     if (hits[j].collider == activePanel.GetBackgroundCollider()) {
