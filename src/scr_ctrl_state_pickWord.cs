@@ -94,8 +94,6 @@ public class scr_ctrl_state_pickWord : scr_controllerState
 
     private void UpdateAttachment()
     {
-        Transform attachedTransform = this.attachedObject.transform;
-        
         RaycastHit rayhit;
         if (Physics.Raycast(this.controller.aimPoint.position, this.controller.aimPoint.forward, out rayhit, 9999, (1 << 10)))
         {
