@@ -39,8 +39,8 @@ public class scr_menuSceneHandler : MonoBehaviour {
 		// Initialize OculusHandler
 		
 		if (scr_oculusHandler.Instance == null) {
-			scr_oculusHandler ovrHand = Resources.Load<scr_oculusHandler>("OculusHandler");
-			Instantiate<scr_oculusHandler>(ovrHand).SetShouldPauseFromHeadset(true);
+			scr_oculusHandler oculusHandlerPrefab = Resources.Load<scr_oculusHandler>("OculusHandler");
+			Instantiate<scr_oculusHandler>(oculusHandlerPrefab).SetShouldPauseFromHeadset(true);
 		} else {
 			scr_oculusHandler.Instance.SetShouldPauseFromHeadset(true);
 		}
