@@ -81,7 +81,7 @@ public class scr_controller : MonoBehaviour
         stateWord = new scr_ctrl_state_pickWord(controlHandler, this, (int)ControllerStates.PICKING_WORD);
 
         stateMachine = new scr_finiteStateMachine(statePuppet, statePuppet, stateCard, stateWord);
-        stateMachine.onChangestate += OnStateChanged;
+        stateMachine.onChangeState += OnStateChanged;
 
         //update mesh render
         if (PuppetFeverVR.isOculus)
@@ -311,7 +311,7 @@ public class scr_controller : MonoBehaviour
     {
         if (currentState == ControllerStates.PICKING_WORD)
         {
-            stateWord.DettachWord();
+            stateWord.DetachWord();
         }
     }
 
@@ -481,14 +481,14 @@ public class scr_controller : MonoBehaviour
         audio.Play();        
     }
 
-    public void PlaySoundEffectSize(string str)
+    public void PlaySoundEffectSize(string sign)
     {
-        if (str == "+")
+        if (sign == "+")
         {
             scaleSize++;
             if(onScaleChange != null) { onScaleChange(this, true); }
         }
-        else if (str == "-")
+        else if (sign == "-")
         {
             scaleSize--;
             if (onScaleChange != null) { onScaleChange(this, false); }
@@ -563,16 +563,16 @@ public class scr_controller : MonoBehaviour
             return;
         }
               
-        var mat = controllerHandle.materials;
+        var materials = controllerHandle.materials;
         if (handIndex == Hand.LEFT)
         {
-            mat[1] = characterMaterial[index];
+            materials[1] = characterMaterial[index];
         }
         else
         {
-            mat[0] = characterMaterial[index];
+            materials[0] = characterMaterial[index];
         }
-        controllerHandle.materials = mat;
+        controllerHandle.materials = materials;
         
         if(onCharacterChanged!=null)
         {

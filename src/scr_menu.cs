@@ -78,19 +78,19 @@ public class scr_menu : MonoBehaviour
 
     private InfoPanel activeInfoPanel;
 
-    private scr_menu_buttonSetActive buttonPlayActive, buttonOptionsActive, buttonAccountActive, buttonCreditsActive;
+    private scr_menu_buttonSetActive buttonPlayActive, buttonOptionsActive, buttonStoreActive, buttonCreditsActive;
 
     // Use this for initialization
     private void Start()
     {
         buttonPlay.pressedEvent.AddListener(PressedPlay);
         buttonOptions.pressedEvent.AddListener(PressedOptions);
-        buttonStore.pressedEvent.AddListener(PressedAccounts);
+        buttonStore.pressedEvent.AddListener(PressedStore);
         buttonCredits.pressedEvent.AddListener(PressedCredits);
 
         buttonPlayActive = buttonPlay.GetComponentInParent<scr_menu_buttonSetActive>();
         buttonOptionsActive = buttonOptions.GetComponentInParent<scr_menu_buttonSetActive>();
-        buttonAccountActive = buttonStore.GetComponentInParent<scr_menu_buttonSetActive>();
+        buttonStoreActive = buttonStore.GetComponentInParent<scr_menu_buttonSetActive>();
         buttonCreditsActive = buttonCredits.GetComponentInParent<scr_menu_buttonSetActive>();
 
         switch (currentState)
@@ -112,9 +112,9 @@ public class scr_menu : MonoBehaviour
                 break;
         }
 
-        int index = PlayerPrefs.GetInt("PuppetFever-WelcomePrompt", 0);
+        int welcomePromptShown = PlayerPrefs.GetInt("PuppetFever-WelcomePrompt", 0);
 
-        if (index == 0)
+        if (welcomePromptShown == 0)
         {
             firstTimePanel = true;
             ActivateInfoPanel(InfoPanel.SET_UP);
@@ -136,27 +136,27 @@ public class scr_menu : MonoBehaviour
 
     private IEnumerator ActivateMenu()
     {
-        float add = 0.0f;
+        float extraDelay = 0.0f;
 
         if (delayMenu)
         {
             delayMenu = false;
-            add = 0.3f;
+            extraDelay = 0.3f;
         }
 
         scr_tweenCanvasElement playTween = buttonPlay.GetComponentInParent<scr_tweenCanvasElement>();
         scr_tweenCanvasElement optionsTween = buttonOptions.GetComponentInParent<scr_tweenCanvasElement>();
-        scr_tweenCanvasElement accountsTween = buttonStore.GetComponentInParent<scr_tweenCanvasElement>();
+        scr_tweenCanvasElement storeTween = buttonStore.GetComponentInParent<scr_tweenCanvasElement>();
         scr_tweenCanvasElement creditsTween = buttonCredits.GetComponentInParent<scr_tweenCanvasElement>();
 
-        playTween.ScaleFrom(new Vector3(0, 0, 1), 0.3f, 0.1f + add, iTween.EaseType.easeOutBack);
-        accountsTween.ScaleFrom(new Vector3(0, 0, 1), 0.3f, 0.2f + add, iTween.EaseType.easeOutBack);
-        optionsTween.ScaleFrom(new Vector3(0, 0, 1), 0.3f, 0.3f + add, iTween.EaseType.easeOutBack);
-        creditsTween.ScaleFrom(new Vector3(0, 0, 1), 0.3f, 0.4f + add, iTween.EaseType.easeOutBack);
+        playTween.ScaleFrom(new Vector3(0, 0, 1), 0.3f, 0.1f + extraDelay, iTween.EaseType.easeOutBack);
+        storeTween.ScaleFrom(new Vector3(0, 0, 1), 0.3f, 0.2f + extraDelay, iTween.EaseType.easeOutBack);
+        optionsTween.ScaleFrom(new Vector3(0, 0, 1), 0.3f, 0.3f + extraDelay, iTween.EaseType.easeOutBack);
+        creditsTween.ScaleFrom(new Vector3(0, 0, 1), 0.3f, 0.4f + extraDelay, iTween.EaseType.easeOutBack);
 
-        yield return new WaitForSeconds(add);
+        yield return new WaitForSeconds(extraDelay);
 
-        activePanel.Actviate();
+        activePanel.Activate();
         yield return new WaitForSeconds(0.4f);
         buttonPlayActive.SetActive(true);
 
@@ -180,7 +180,7 @@ public class scr_menu : MonoBehaviour
         SetState(MenuStates.OPTIONS);
     }
 
-    private void PressedAccounts()
+    private void PressedStore()
     {
         if (!menuIsActive) return;
         snapMenuMain.TransitionTo(0.5f);
@@ -204,7 +204,7 @@ public class scr_menu : MonoBehaviour
         if (activePanel != null)
         {
             sndClose.Play();
-            activePanel.Deactviate();
+            activePanel.Deactivate();
         }
 
         switch (currentState)
@@ -212,28 +212,28 @@ public class scr_menu : MonoBehaviour
             case MenuStates.PLAY:
                 buttonPlayActive.SetActive(true);
                 buttonOptionsActive.SetActive(false);
-                buttonAccountActive.SetActive(false);
+                buttonStoreActive.SetActive(false);
                 buttonCreditsActive.SetActive(false);
                 break;
 
             case MenuStates.OPTIONS:
                 buttonPlayActive.SetActive(false);
                 buttonOptionsActive.SetActive(true);
-                buttonAccountActive.SetActive(false);
+                buttonStoreActive.SetActive(false);
                 buttonCreditsActive.SetActive(false);
                 break;
 
             case MenuStates.STORE:
                 buttonPlayActive.SetActive(false);
                 buttonOptionsActive.SetActive(false);
-                buttonAccountActive.SetActive(true);
+                buttonStoreActive.SetActive(true);
                 buttonCreditsActive.SetActive(false);
                 break;
 
             case MenuStates.CREDITS:
                 buttonPlayActive.SetActive(false);
                 buttonOptionsActive.SetActive(false);
-                buttonAccountActive.SetActive(false);
+                buttonStoreActive.SetActive(false);
                 buttonCreditsActive.SetActive(true);
                 break;
         }
@@ -271,7 +271,7 @@ public class scr_menu : MonoBehaviour
 
         sndOpen.Play();
 
-        activePanel.Actviate();
+        activePanel.Activate();
     }
 
     public void ActivateInfoSetUp()
@@ -308,7 +308,7 @@ public class scr_menu : MonoBehaviour
         if (!firstTimePanel)
         {
             infoLastActivePanel = activePanel;
-            activePanel.Deactviate();
+            activePanel.Deactivate();
         }
 
         popUpIsActive = true;
@@ -418,30 +418,30 @@ public class scr_menu : MonoBehaviour
         yield return new WaitForSeconds(0.3f);
         mainMenuObject.SetActive(true);
         sndOpen.Play();
-        infoLastActivePanel.Actviate();
+        infoLastActivePanel.Activate();
     }
 
     public void ActivateTwitterPopUp(string twitterUrl)
     {
         if (popUpIsActive) return;
-        activePanel.Deactviate();
+        activePanel.Deactivate();
         sndOpen.Play();
 
         popUpIsActive = true;
         mainMenuObject.SetActive(false);
 
-        popUpTwitter.Actviate();
+        popUpTwitter.Activate();
         popUpTwitter.SetTwitterUrl(twitterUrl);
     }
 
     public void DeactivateTwitterPopUp()
     {
         if (!popUpIsActive) return;
-        activePanel.Actviate();
+        activePanel.Activate();
         sndOpen.Play();
 
         popUpIsActive = false;
-        popUpTwitter.Deactviate();
+        popUpTwitter.Deactivate();
 
         mainMenuObject.SetActive(true);
     }
@@ -449,28 +449,28 @@ public class scr_menu : MonoBehaviour
     public void ActivateStorePopUp(string sku)
     {
         if (popUpIsActive) return;
-        activePanel.Deactviate();
+        activePanel.Deactivate();
         sndOpen.Play();
 
         popUpIsActive = true;
         mainMenuObject.SetActive(false);
 
-        popUpStore.Actviate();
+        popUpStore.Activate();
         popUpStore.MakePurchase(sku);
     }
 
     public void DeactivateStorePopUp()
     {
         if (!popUpIsActive) return;
-        activePanel.Deactviate();
+        activePanel.Deactivate();
         sndOpen.Play();
 
         popUpIsActive = false;
-        popUpStore.Deactviate();
+        popUpStore.Deactivate();
 
         mainMenuObject.SetActive(true);
 
-        panelStore.Actviate();
+        panelStore.Activate();
     }
 
     public void ChangeScene(string scene)

@@ -27,14 +27,14 @@ public class scr_menuTwitterPopUp : scr_baseMenuPanel {
         buttonWebsite.pressedEvent.AddListener(OpenWebsite);
     }
 
-    public override void Actviate() {
-        base.Actviate();
+    public override void Activate() {
+        base.Activate();
         pinText.text = "- - - - - - -";
         doingConfirm = false;
     }
 
-    public override void Deactviate() {
-        base.Deactviate();
+    public override void Deactivate() {
+        base.Deactivate();
     }
 
     private void OpenWebsite() {

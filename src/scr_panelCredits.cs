@@ -14,15 +14,15 @@ public class scr_panelCredits : scr_baseMenuPanel {
 	}
 
 
-	public override void Actviate() {
-		base.Actviate();
+	public override void Activate() {
+		base.Activate();
 		currentTime = 0f;
 		currentScreen = 0;
 		SetActiveScreen(0, false);
 	}
 
-	public override void Deactviate() {
-		base.Deactviate();
+	public override void Deactivate() {
+		base.Deactivate();
 	}
 	#endregion
 	#region UPDATE CALLS

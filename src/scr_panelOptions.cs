@@ -42,12 +42,12 @@ public class scr_panelOptions : scr_baseMenuPanel {
 		graphicsDropdown.AddOptions(new List<string>(qualitySettings));
 		int graphicsOption = PlayerPrefs.GetInt("PuppetFever-Quality", 0);
 		graphicsDropdown.value = graphicsOption;
-		int mValue = PlayerPrefs.GetInt("PuppetFever-Music", 10);
-		int seValue = PlayerPrefs.GetInt("PuppetFever-Sound", 10);
+		int musicValue = PlayerPrefs.GetInt("PuppetFever-Music", 10);
+		int soundValue = PlayerPrefs.GetInt("PuppetFever-Sound", 10);
 		explicitToggle.Value = PlayerPrefs.GetInt("PuppetFever-Explicit", 1) == 1 ? true : false;
 		// Set up sound preferences
-		musicRange.Initialize(mValue);
-		effectRange.Initialize(seValue);
+		musicRange.Initialize(musicValue);
+		effectRange.Initialize(soundValue);
 
 		// Set up listeners
 		musicRange.onValueChanged += MusicVolumeChanged;
@@ -67,14 +67,14 @@ public class scr_panelOptions : scr_baseMenuPanel {
 	}
 	
 	private void MusicVolumeChanged(int value) {
-		musicMixer.SetFloat("masterMusic", (float)scr_soundSettings.MusicVolume[value]);
+		musicMixer.SetFloat("masterMusic", scr_soundSettings.MusicVolume[value]);
 		PlayerPrefs.SetInt("PuppetFever-Music", value);
 
 		menuHandler.PlaySoundClick();
 	}
 
 	private void SoundEffectVolumeChanged(int value) {
-		soundMixer.SetFloat("masterSound", (float)scr_soundSettings.SfxVolume[value]);
+		soundMixer.SetFloat("masterSound", scr_soundSettings.SfxVolume[value]);
 		PlayerPrefs.SetInt("PuppetFever-Sound", value);
 
 		menuHandler.PlaySoundClick();
@@ -85,18 +85,18 @@ public class scr_panelOptions : scr_baseMenuPanel {
 	}
 
 
-	public override void Actviate() {
-		base.Actviate();
+	public override void Activate() {
+		base.Activate();
 	}
 
-	public override void Deactviate() {
-		base.Deactviate();
+	public override void Deactivate() {
+		base.Deactivate();
 	}
 	#endregion
 	#region BUTTONS
 	public void SetDefault() {
-		musicMixer.SetFloat("masterMusic", (float)scr_soundSettings.MusicVolume[10]);
-		soundMixer.SetFloat("masterSound", (float)scr_soundSettings.SfxVolume[10]);
+		musicMixer.SetFloat("masterMusic", scr_soundSettings.MusicVolume[10]);
+		soundMixer.SetFloat("masterSound", scr_soundSettings.SfxVolume[10]);
 
 		musicRange.Initialize(1f);
 		effectRange.Initialize(1f);
@@ -118,7 +118,7 @@ public class scr_panelOptions : scr_baseMenuPanel {
 	}
 
 
-	public void ChangeLangugeToEnglish() {
+	public void ChangeLanguageToEnglish() {
 		SetMarkerToEnglish();
 		LocalizationManager.CurrentLanguage = "English";
 		PlayerPrefs.SetString("PuppetFever-Language", LocalizationManager.CurrentLanguage);
@@ -129,7 +129,7 @@ public class scr_panelOptions : scr_baseMenuPanel {
 	}
 
 
-	public void ChangeLangugeToChinese() {
+	public void ChangeLanguageToChinese() {
 		SetMarkerToChinese();
 		LocalizationManager.CurrentLanguage = "Chinese";
 		PlayerPrefs.SetString("PuppetFever-Language", LocalizationManager.CurrentLanguage);
@@ -139,7 +139,7 @@ public class scr_panelOptions : scr_baseMenuPanel {
 		menuHandler.PlaySoundClick();
 	}
 
-	public void ChangeLangugeToSwedish() {
+	public void ChangeLanguageToSwedish() {
 		SetMarkerToSwedish();
 		LocalizationManager.CurrentLanguage = "Swedish";
 		PlayerPrefs.SetString("PuppetFever-Language", LocalizationManager.CurrentLanguage);

@@ -19,7 +19,7 @@ public class scr_panelSetUp : scr_baseMenuPanel
 
         for (int i = 0; i < panels.Length; i++)
         {
-            panels[i].Intialize(this);
+            panels[i].Initialize(this);
             panels[i].SetDefault();
         }
     }
@@ -29,17 +29,17 @@ public class scr_panelSetUp : scr_baseMenuPanel
         
     }
 
-    public override void Actviate()
+    public override void Activate()
     {
-        base.Actviate();
+        base.Activate();
         currentPanel = 0;
         SetDefault();
         panels[currentPanel].Activate(false);
     }
 
-    public override void Deactviate()
+    public override void Deactivate()
     {
-        base.Deactviate();
+        base.Deactivate();
         panels[currentPanel].Deactivate();
         currentPanel = -1;
     }

@@ -105,7 +105,7 @@ public class scr_recenter : MonoBehaviour
     }
 
     System.Action startFadeOutCallback, recenteredCallback;
-    public void Inititalize(Transform vrPlayer, OVRScreenFade fade, bool isStartUp, string nextPlayerName, bool shouldFade, System.Action finishedRecenter, System.Action fadeOutStart = null)
+    public void Initialize(Transform vrPlayer, OVRScreenFade fade, bool isStartUp, string nextPlayerName, bool shouldFade, System.Action finishedRecenter, System.Action fadeOutStart = null)
     {
         if (recenterActive)
             return;
@@ -144,16 +144,16 @@ public class scr_recenter : MonoBehaviour
             DoWaitForInput();
         }
 
-        if (checkForRecentedPosition)
+        if (checkForRecenteredPosition)
             CheckForRecenterPosition();
     }
 
-    bool checkForRecentedPosition = false;
+    bool checkForRecenteredPosition = false;
     void CheckForRecenterPosition()
     {
         if (PlayerIsCentered())
         {
-            checkForRecentedPosition = false;
+            checkForRecenteredPosition = false;
 
             questRecenterInstructions.SetActive(false);
             vrFade.StartFadeOut(EndFadedOut);
@@ -446,7 +446,7 @@ public class scr_recenter : MonoBehaviour
             removeHeadsetInstruction.SetActive(false);
             questRecenterInstructions.SetActive(true);
 
-            checkForRecentedPosition = true;
+            checkForRecenteredPosition = true;
         }
     }
 
