@@ -25,7 +25,7 @@ public class scr_clientCompanionUI : MonoBehaviour
         exitButton = exitButtonTween.GetComponent<Button>();
         exitButton.enabled = false;
         exitButtonTween.RectTransform.localScale = Vector3.zero;
-        clientMenu.OnMenuSuccefullyConnected += OnConnectedToGame;
+        clientMenu.OnMenuSuccessfullyConnected += OnConnectedToGame;
     }
 
     private void OnConnectedToGame()

@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class scr_clientMenuHandler : MonoBehaviour
 {
-    public event Action OnMenuSuccefullyConnected;
+    public event Action OnMenuSuccessfullyConnected;
 
     public scr_clientBaseMenu[] menuScreens;
 
@@ -97,9 +97,9 @@ public class scr_clientMenuHandler : MonoBehaviour
 
     public void ConnectedToGame()
     {
-        if (OnMenuSuccefullyConnected != null)
+        if (OnMenuSuccessfullyConnected != null)
         {
-            OnMenuSuccefullyConnected();
+            OnMenuSuccessfullyConnected();
         }
 
         DisableMenu();
