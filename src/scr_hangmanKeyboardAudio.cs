@@ -8,7 +8,7 @@ public class scr_hangmanKeyboardAudio : MonoBehaviour {
 
     public AudioSource
         sfxKeyPress,
-        sfxErease,
+        sfxErase,
         sfxCorrect,
         sfxSkipped,
         sfxLetterDissapear;
@@ -47,7 +47,7 @@ public class scr_hangmanKeyboardAudio : MonoBehaviour {
     }
 
     public void PlayErease(){
-        if(!this.sfxErease.isPlaying) this.sfxErease.Play();
+        if(!this.sfxErase.isPlaying) this.sfxErase.Play();
         
         // Reset pitch
         this.keyPitch = START_KEY_PITCH;
