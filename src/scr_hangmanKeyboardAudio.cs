@@ -46,7 +46,7 @@ public class scr_hangmanKeyboardAudio : MonoBehaviour {
         this.IncreaseKeyPitch();
     }
 
-    public void PlayErease(){
+    public void PlayErase(){
         if(!this.sfxErase.isPlaying) this.sfxErase.Play();
         
         // Reset pitch

@@ -319,7 +319,7 @@ public class scr_hangmanUI : MonoBehaviour
 
         if (eraseSuccess)
         {
-            hangmanAudio.PlayErease();
+            hangmanAudio.PlayErase();
         }
 
         CheckIfWordIsFilled();
