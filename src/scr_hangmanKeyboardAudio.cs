@@ -11,7 +11,7 @@ public class scr_hangmanKeyboardAudio : MonoBehaviour {
         sfxErase,
         sfxCorrect,
         sfxSkipped,
-        sfxLetterDissapear;
+        sfxLetterDisappear;
 
     private float keyPitchTimer;
     private float keyPitch = 1f;
@@ -62,11 +62,11 @@ public class scr_hangmanKeyboardAudio : MonoBehaviour {
     }
 
     public void ResetLetterPitch(){
-        this.sfxLetterDissapear.pitch = START_KEY_PITCH;
+        this.sfxLetterDisappear.pitch = START_KEY_PITCH;
     }
 
     public void PlayLetterDissappear(){
-        this.sfxLetterDissapear.PlayOneShot(this.sfxLetterDissapear.clip);
-        this.sfxLetterDissapear.pitch += 0.05f;
+        this.sfxLetterDisappear.PlayOneShot(this.sfxLetterDisappear.clip);
+        this.sfxLetterDisappear.pitch += 0.05f;
     }
 }
