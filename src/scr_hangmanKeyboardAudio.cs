@@ -65,7 +65,7 @@ public class scr_hangmanKeyboardAudio : MonoBehaviour {
         this.sfxLetterDisappear.pitch = START_KEY_PITCH;
     }
 
-    public void PlayLetterDissappear(){
+    public void PlayLetterDisappear(){
         this.sfxLetterDisappear.PlayOneShot(this.sfxLetterDisappear.clip);
         this.sfxLetterDisappear.pitch += 0.05f;
     }

@@ -201,7 +201,7 @@ public class scr_hangmanUI : MonoBehaviour
 
     private void PlayLetterAppearSfx()
     {
-        hangmanAudio.PlayLetterDissappear();
+        hangmanAudio.PlayLetterDisappear();
     }
 
     private bool DoesWordFit(string word, float currentX)
@@ -571,7 +571,7 @@ public class scr_hangmanUI : MonoBehaviour
         {
             scr_tweenCanvasElement tween = tile.GetTweener();
             tween.ScaleTo(new Vector3(0, 0, 0), 0.3f, 0, iTween.EaseType.easeInBack);
-            hangmanAudio.PlayLetterDissappear();
+            hangmanAudio.PlayLetterDisappear();
             yield return new WaitForSeconds(0.05f);
         }
         yield return new WaitForSeconds(0.26f);
