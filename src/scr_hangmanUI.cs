@@ -143,10 +143,10 @@ public class scr_hangmanUI : MonoBehaviour
 
         Vector3 pointer = new Vector3(TILE_START_X, TILE_START_Y, TILE_START_Z);
 
-        string[] wordsInSentnce = currentWord.Split(' ');
+        string[] wordsInSentence = currentWord.Split(' ');
 
         float audioCount = 0;
-        foreach (string word in wordsInSentnce)
+        foreach (string word in wordsInSentence)
         {
             if (DoesWordFit(word, pointer.x))
             {
@@ -450,9 +450,9 @@ public class scr_hangmanUI : MonoBehaviour
         {
             Vector3 pointer = new Vector3(TILE_START_X, TILE_START_Y, TILE_START_Z);
 
-            string[] wordsInSentnce = currentWord.Split(' ');
+            string[] wordsInSentence = currentWord.Split(' ');
 
-            foreach (string wordString in wordsInSentnce)
+            foreach (string wordString in wordsInSentence)
             {
                 if (DoesWordFit(wordString,pointer.x))
                 {

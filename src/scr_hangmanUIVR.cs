@@ -43,10 +43,10 @@ public class scr_hangmanUiVR : MonoBehaviour
 
         Vector2 pointer = Vector2.zero;
 
-        string[] wordsInSentnce = currentWord.Split(' ');
+        string[] wordsInSentence = currentWord.Split(' ');
 
         float audioCount = 0;
-        foreach (string word in wordsInSentnce)
+        foreach (string word in wordsInSentence)
         {
             foreach (char c in word)
             {
@@ -174,9 +174,9 @@ public class scr_hangmanUiVR : MonoBehaviour
         {
             Vector2 pointer = Vector2.zero;
 
-            string[] wordsInSentnce = currentWord.Split(' ');
+            string[] wordsInSentence = currentWord.Split(' ');
 
-            foreach (string wordString in wordsInSentnce)
+            foreach (string wordString in wordsInSentence)
             {
                 foreach (char c in wordString)
                 {
