@@ -417,7 +417,7 @@ public class scr_hangmanUI : MonoBehaviour
             return;
         }
 
-        StartCoroutine(DoCorrectAnimtion(currentWord, TileType.GOLD,score,isGoldWord));
+        StartCoroutine(DoCorrectAnimation(currentWord, TileType.GOLD,score,isGoldWord));
     }
 
     public void StartSkipAnimation(string currentWord)
@@ -427,7 +427,7 @@ public class scr_hangmanUI : MonoBehaviour
             return;
         }
 
-        StartCoroutine(DoCorrectAnimtion(currentWord, TileType.FAILED));
+        StartCoroutine(DoCorrectAnimation(currentWord, TileType.FAILED));
     }
 
     private enum TileType
@@ -436,7 +436,7 @@ public class scr_hangmanUI : MonoBehaviour
         FAILED
     }
 
-    private IEnumerator DoCorrectAnimtion(string currentWord, TileType tileType, int score = 0,bool goldWord=false)
+    private IEnumerator DoCorrectAnimation(string currentWord, TileType tileType, int score = 0,bool goldWord=false)
     {
         isAnimating = true;
         hangmanAudio.ResetLetterPitch();

@@ -146,7 +146,7 @@ public class scr_hangmanUiVR : MonoBehaviour
             return;
         }
 
-        StartCoroutine(DoCorrectAnimtion(currentWord, TileType.GOLD));
+        StartCoroutine(DoCorrectAnimation(currentWord, TileType.GOLD));
     }
 
     public void StartSkipAnimation(string currentWord)
@@ -156,7 +156,7 @@ public class scr_hangmanUiVR : MonoBehaviour
             return;
         }
 
-        StartCoroutine(DoCorrectAnimtion(currentWord, TileType.FAILED));
+        StartCoroutine(DoCorrectAnimation(currentWord, TileType.FAILED));
     }
 
     private enum TileType
@@ -165,7 +165,7 @@ public class scr_hangmanUiVR : MonoBehaviour
         FAILED
     }
 
-    private IEnumerator DoCorrectAnimtion(string currentWord, TileType tileType)
+    private IEnumerator DoCorrectAnimation(string currentWord, TileType tileType)
     {
         isAnimating = true;
         animationTiles = new List<scr_hangmanLetterTile>();
