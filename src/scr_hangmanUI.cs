@@ -123,9 +123,9 @@ public class scr_hangmanUI : MonoBehaviour
 
     public void ShowTimePenalty(string time)
     {
-        scr_timePenaltyPromptCanvas penaltyPromt = Instantiate(timePenalty, this.transform);
-        penaltyPromt.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(-210, 120, 0);
-        penaltyPromt.Init(time);
+        scr_timePenaltyPromptCanvas penaltyPrompt = Instantiate(timePenalty, this.transform);
+        penaltyPrompt.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(-210, 120, 0);
+        penaltyPrompt.Init(time);
     }
 
     public void CreateWord(string currentWord)
