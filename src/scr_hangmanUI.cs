@@ -145,7 +145,7 @@ public class scr_hangmanUI : MonoBehaviour
 
         string[] wordsInSentence = currentWord.Split(' ');
 
-        float audioCount = 0;
+        float appearDelay = 0;
         foreach (string word in wordsInSentence)
         {
             if (DoesWordFit(word, pointer.x))
@@ -172,8 +172,8 @@ public class scr_hangmanUI : MonoBehaviour
 
                 tileRect.anchoredPosition =  pointer;
 
-                audioCount += 0.05f;
-                newTile.ScaleIn(audioCount,gameObject,"PlayLetterAppearSfx");
+                appearDelay += 0.05f;
+                newTile.ScaleIn(appearDelay,gameObject,"PlayLetterAppearSfx");
                 
                 if (special)
                 {

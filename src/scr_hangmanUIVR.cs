@@ -45,7 +45,7 @@ public class scr_hangmanUiVR : MonoBehaviour
 
         string[] wordsInSentence = currentWord.Split(' ');
 
-        float audioCount = 0;
+        float appearDelay = 0;
         foreach (string word in wordsInSentence)
         {
             foreach (char c in word)
@@ -66,8 +66,8 @@ public class scr_hangmanUiVR : MonoBehaviour
                 RectTransform tileRect = newTile.GetComponent<RectTransform>();
 
                 tileRect.anchoredPosition = pointer;
-                audioCount += 0.05f;
-                newTile.ScaleIn(audioCount);
+                appearDelay += 0.05f;
+                newTile.ScaleIn(appearDelay);
 
                 if (special)
                 {
