@@ -276,17 +276,17 @@ public class scr_hangmanUI : MonoBehaviour
 
     private void CheckIfWordIsFilled()
     {
-        bool tFilled = true;
+        bool isFilled = true;
         foreach (scr_hangmanLetterTile tile in currentTiles)
         {
             if (!tile.HaveText())
             {
-                tFilled = false;
+                isFilled = false;
                 break;
             }
         }
 
-        filledWord = tFilled;
+        filledWord = isFilled;
     }
 
     public void EraseLetter()
