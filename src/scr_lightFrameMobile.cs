@@ -18,7 +18,7 @@ public class scr_lightFrameMobile : MonoBehaviour
 	public List<LightGroup> lightGroups;
 
 	int currentPercentage = 0;
-	int lightUpdatePrecentage = 0;
+	int lightUpdatePercentage = 0;
 
 	int previousLight = 0;
 
@@ -26,7 +26,7 @@ public class scr_lightFrameMobile : MonoBehaviour
 
 	void Start()
 	{
-		lightUpdatePrecentage =  100 / lightGroups.Count;
+		lightUpdatePercentage =  100 / lightGroups.Count;
 	}
 
 	public void UpdateLights(float percentage)
@@ -34,7 +34,7 @@ public class scr_lightFrameMobile : MonoBehaviour
 		currentPercentage = (int)(percentage * 100);
 		currentPercentage = Mathf.Clamp(currentPercentage, 0, 100);
 
-		int lightToBeOn = Mathf.Min(currentPercentage  / lightUpdatePrecentage, lightGroups.Count);
+		int lightToBeOn = Mathf.Min(currentPercentage  / lightUpdatePercentage, lightGroups.Count);
 
 		if(previousLight != lightToBeOn)
 		{
