@@ -15,7 +15,7 @@ public class scr_loadingSphere : MonoBehaviour
         screenFade = theScreenFade;
     }
 
-    public void Inititalize(string scene)
+    public void Initialize(string scene)
     {
         if (isLoading)
             return;

@@ -477,7 +477,7 @@ public class scr_menu : MonoBehaviour
     {
         if (isChangingScene) return;
         isChangingScene = true;
-        loadingSphere.Inititalize(scene);
+        loadingSphere.Initialize(scene);
     }
 
     private void OutsideCameraFaded()

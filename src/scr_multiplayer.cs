@@ -744,7 +744,7 @@ public class scr_multiplayer : MonoBehaviour
         }
 
         loadingSphere.SetUp(puppetMasterRig.transform, puppetMasterRig.screenFade);
-        loadingSphere.Inititalize("s_menu");
+        loadingSphere.Initialize("s_menu");
     }
 
     IEnumerator DoRestartScene()
@@ -768,7 +768,7 @@ public class scr_multiplayer : MonoBehaviour
 
         string scene = SceneManager.GetActiveScene().name;
         loadingSphere.SetUp(puppetMasterRig.transform, puppetMasterRig.screenFade);
-        loadingSphere.Inititalize(scene);
+        loadingSphere.Initialize(scene);
     }
 
     public int GetCurrenWordDifficulty()

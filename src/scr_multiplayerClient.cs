@@ -217,7 +217,7 @@ public class scr_multiplayerClient : MonoBehaviour
             {
                 // Set up the loading sphere.
                 loadingSphere.SetUp(currentCamera.transform, fade);
-                loadingSphere.Inititalize(SceneManager.GetActiveScene().name);
+                loadingSphere.Initialize(SceneManager.GetActiveScene().name);
             }
         }
     }

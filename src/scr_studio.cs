@@ -128,7 +128,7 @@ public class scr_studio : MonoBehaviour {
     void ExitPromptYes()
     {
         loadingSphere.SetUp(cameraRig.transform, cameraRig.screenFade);
-        loadingSphere.Inititalize("s_menu");
+        loadingSphere.Initialize("s_menu");
     }
 
     void ExitPromptOutsideFaded()
