@@ -9,7 +9,7 @@ public class scr_rangeSelection : MonoBehaviour
     public scr_button increase, decrease;
 
     public scr_button[] range;
-    public Text precentage;
+    public Text percentage;
 
     public event System.Action<int> onValueChanged;
     public event System.Action<float> onValueChangedPrecentage;
@@ -139,9 +139,9 @@ public class scr_rangeSelection : MonoBehaviour
             }
         }
 
-        if(precentage != null)
+        if(percentage != null)
         {
-            precentage.text = (GetCurrentPrecentage() * 100.0f).ToString() + "%";
+            percentage.text = (GetCurrentPrecentage() * 100.0f).ToString() + "%";
         }
     }
 
