@@ -12,7 +12,7 @@ public class scr_rangeSelection : MonoBehaviour
     public Text percentage;
 
     public event System.Action<int> onValueChanged;
-    public event System.Action<float> onValueChangedPrecentage;
+    public event System.Action<float> onValueChangedPercentage;
 
     private int currentValue;
     private bool haveInitialized = false;
@@ -70,9 +70,9 @@ public class scr_rangeSelection : MonoBehaviour
             currentValue = to;
             UpdateRange();
 
-            if(onValueChangedPrecentage != null)
+            if(onValueChangedPercentage != null)
             {
-                onValueChangedPrecentage(GetCurrentPrecentage());
+                onValueChangedPercentage(GetCurrentPrecentage());
             }
 
             if (onValueChanged != null)
@@ -92,9 +92,9 @@ public class scr_rangeSelection : MonoBehaviour
             currentValue = to;
             UpdateRange();
 
-            if (onValueChangedPrecentage != null)
+            if (onValueChangedPercentage != null)
             {
-                onValueChangedPrecentage(GetCurrentPrecentage());
+                onValueChangedPercentage(GetCurrentPrecentage());
             }
 
             if (onValueChanged != null)
@@ -113,9 +113,9 @@ public class scr_rangeSelection : MonoBehaviour
             currentValue = _to;
             UpdateRange();
 
-            if (onValueChangedPrecentage != null)
+            if (onValueChangedPercentage != null)
             {
-                onValueChangedPrecentage(GetCurrentPrecentage());
+                onValueChangedPercentage(GetCurrentPrecentage());
             }
 
             if (onValueChanged != null)
