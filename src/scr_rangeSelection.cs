@@ -72,7 +72,7 @@ public class scr_rangeSelection : MonoBehaviour
 
             if(onValueChangedPercentage != null)
             {
-                onValueChangedPercentage(GetCurrentPrecentage());
+                onValueChangedPercentage(GetCurrentPercentage());
             }
 
             if (onValueChanged != null)
@@ -94,7 +94,7 @@ public class scr_rangeSelection : MonoBehaviour
 
             if (onValueChangedPercentage != null)
             {
-                onValueChangedPercentage(GetCurrentPrecentage());
+                onValueChangedPercentage(GetCurrentPercentage());
             }
 
             if (onValueChanged != null)
@@ -115,7 +115,7 @@ public class scr_rangeSelection : MonoBehaviour
 
             if (onValueChangedPercentage != null)
             {
-                onValueChangedPercentage(GetCurrentPrecentage());
+                onValueChangedPercentage(GetCurrentPercentage());
             }
 
             if (onValueChanged != null)
@@ -141,7 +141,7 @@ public class scr_rangeSelection : MonoBehaviour
 
         if(percentage != null)
         {
-            percentage.text = (GetCurrentPrecentage() * 100.0f).ToString() + "%";
+            percentage.text = (GetCurrentPercentage() * 100.0f).ToString() + "%";
         }
     }
 
@@ -150,7 +150,7 @@ public class scr_rangeSelection : MonoBehaviour
         return currentValue;
     }
 
-    public float GetCurrentPrecentage()
+    public float GetCurrentPercentage()
     {
         if (currentValue == 0 || range.Length <= 1)
         {
