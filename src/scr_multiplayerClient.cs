@@ -74,7 +74,7 @@ public class scr_multiplayerClient : MonoBehaviour
     private string hangmanSlowWord = string.Empty;
 
     public event System.Action<Camera, ClientCameras> OnChangeCamera;
-    public event System.Action OnRecievedGameSettings;
+    public event System.Action OnReceivedGameSettings;
 
     private void Start()
     {
@@ -565,9 +565,9 @@ public class scr_multiplayerClient : MonoBehaviour
             objectSofa.gameObject.SetActive(true);
         }
 
-        if(OnRecievedGameSettings != null)
+        if(OnReceivedGameSettings != null)
         {
-            OnRecievedGameSettings();
+            OnReceivedGameSettings();
         }
     }
 

@@ -4,10 +4,10 @@ public class scr_state_client_start : scr_clientState
 
     public scr_state_client_start(scr_multiplayerClient client, int stateID) : base(client, stateID)
     {
-        client.OnRecievedGameSettings += OnRecievedGameSettings;
+        client.OnReceivedGameSettings += OnReceivedGameSettings;
     }
 
-    private void OnRecievedGameSettings()
+    private void OnReceivedGameSettings()
     {
         gotGameSettings = true;
     }
