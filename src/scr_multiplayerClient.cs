@@ -361,7 +361,7 @@ public class scr_multiplayerClient : MonoBehaviour
         return gameSettings.timeAttackInput == InputType.VOICE;
     }
 
-    public bool HangmanGotTimePenlaty()
+    public bool HangmanGotTimePenalty()
     {
         return gameSettings.timeAttackPenalty;
     }

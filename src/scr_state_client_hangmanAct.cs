@@ -208,7 +208,7 @@ public class scr_state_client_hangmanAct : scr_clientState
  
 	public void OnHostSkippedWord(NetworkMessage msg)
 	{
-		if(multiplayerClient.HangmanGotTimePenlaty())
+		if(multiplayerClient.HangmanGotTimePenalty())
 		{
 			hangmanUI.ShowTimePenalty((30f).ToString("00"));
 			actTimer += 30f;
