@@ -58,7 +58,7 @@ public class scr_multiplayerClient : MonoBehaviour
 
     private bool haveRegisteredMessages = false;
     private const float RESET_PAUSED_GAME_DURATION = 150f;
-    private const float PAUSE_DISCONNET_TIME = 30f;
+    private const float PAUSE_DISCONNECT_TIME = 30f;
     private const float PAUSE_RECONNECT_INTERVALS = 1f;
 
     private bool haveRestarted = false;
