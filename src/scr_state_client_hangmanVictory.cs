@@ -21,7 +21,7 @@ public class scr_state_client_hangmanVictory : scr_clientState
 	private AudioClip fanfare;
 	private scr_hangmanFinalScore scoring;
  
-	private bool recievedHostOK;
+	private bool receivedHostOK;
 	private bool finishedVictorySequence;
 	private bool fadedOut;
  
@@ -74,7 +74,7 @@ public class scr_state_client_hangmanVictory : scr_clientState
 	public override void Exit()
 	{
 		// clears transition-based flags
-		recievedHostOK = false;
+		receivedHostOK = false;
 		fadedOut = false;
  
 		if(banner != null) Destroy(banner.gameObject);
@@ -88,7 +88,7 @@ public class scr_state_client_hangmanVictory : scr_clientState
 	//MESSAGE HANDLERS
 	public void OnMsgVictoryFinished(NetworkMessage msg)
 	{
-		recievedHostOK = true;
+		receivedHostOK = true;
 		CheckAndDoFadeOut();
 	}
  
@@ -197,7 +197,7 @@ public class scr_state_client_hangmanVictory : scr_clientState
  
 	private void CheckAndDoFadeOut()
 	{
-		if(finishedVictorySequence && recievedHostOK && !fadedOut)
+		if(finishedVictorySequence && receivedHostOK && !fadedOut)
 		{
 			victoryFade.StartFadeOut(FadedOut);
 		}

@@ -11,7 +11,7 @@ public class scr_state_client_victory : scr_clientState
     private GameObject winnerParent;
 
     private bool finishedVictorySequence;
-    private bool recievedHostOK;
+    private bool receivedHostOK;
     private bool isFadingOut;
     private bool fadedOut;
 
@@ -25,7 +25,7 @@ public class scr_state_client_victory : scr_clientState
     public override void Enter()
     {
         finishedVictorySequence = false;
-        recievedHostOK = false;
+        receivedHostOK = false;
         isFadingOut = false;
         fadedOut = false;
 
@@ -92,7 +92,7 @@ public class scr_state_client_victory : scr_clientState
     //Both have shown the winners: answer the host and leave for the gallery.
     private void CheckAndDoFadeOut()
     {
-        if (finishedVictorySequence && recievedHostOK && !isFadingOut)
+        if (finishedVictorySequence && receivedHostOK && !isFadingOut)
         {
             isFadingOut = true;
             NetworkManager.singleton.client.Send((short)scr_puppetFeverMsgTypes.MsgTypes.PUPPET_FEVER_VICTORY, new MsgEmpty());
@@ -118,7 +118,7 @@ public class scr_state_client_victory : scr_clientState
 
     public void OnMsgVictoryFinished(NetworkMessage msg)
     {
-        recievedHostOK = true;
+        receivedHostOK = true;
         CheckAndDoFadeOut();
     }
 }
