@@ -87,10 +87,10 @@ public class scr_multiplayerClient : MonoBehaviour
         ServiceProvider.Instance.RegisterService<scr_players>(playerHandler);
         ServiceProvider.Instance.RegisterService<scr_screenshotHandler>(screenshotTaker);
 
-        GameObject obj = scr_cbUtility.FindIncludingInactive("MultiplayerUI");
-        if (obj != null)
+        GameObject uiObject = scr_cbUtility.FindIncludingInactive("MultiplayerUI");
+        if (uiObject != null)
         {
-            ui = obj.GetComponent<scr_multiplayerUI>();
+            ui = uiObject.GetComponent<scr_multiplayerUI>();
             ServiceProvider.Instance.RegisterService<scr_multiplayerUI>(ui);
         }
         else
