@@ -253,16 +253,16 @@ public class scr_state_client_acting : scr_clientState
     }
 
     private int scoringTarget;
-    private void SetTargetScoring(int character)
+    private void SetTargetScoring(int playerIndex)
     {
-        scoringTarget = character;
+        scoringTarget = playerIndex;
 
         var hasATarget = false;
         Transform target = null;
 
-        if (character > 0)
+        if (playerIndex > 0)
         {
-            var player = multiplayerClient.GetPlayer(character);
+            var player = multiplayerClient.GetPlayer(playerIndex);
             if (player != null)
             {
                 hasATarget = true;
