@@ -185,7 +185,7 @@ public class scr_multiplayerClient : MonoBehaviour
             {
                 // Let the server know the client has quit the game.
                 // Sending empty message so if it fails hopefuly client has already disconnected.
-                NetworkManager.singleton.client.Send((short)1040, new MsgEmpty());
+                NetworkManager.singleton.client.Send((short)MsgTypes.CLIENT_DISCONNECT, new MsgEmpty());
 
                 // Sending all of the data that is in the channels.
                 foreach (var con in NetworkServer.connections)
@@ -227,14 +227,14 @@ public class scr_multiplayerClient : MonoBehaviour
         if (haveRegisteredMessages)
             return;
 
-        NetworkManager.singleton.client.RegisterHandler((short)1005, OnMsgGameSettings);
+        NetworkManager.singleton.client.RegisterHandler((short)MsgTypes.GameSettings, OnMsgGameSettings);
         NetworkManager.singleton.client.RegisterHandler((short)1010, OnMsgGameSetPuppetMaster);
-        NetworkManager.singleton.client.RegisterHandler((short)1015, OnMsgGameChangeStage);
+        NetworkManager.singleton.client.RegisterHandler((short)MsgTypes.ChangeBackground, OnMsgGameChangeStage);
         NetworkManager.singleton.client.RegisterHandler((short)1020, OnMsgGameCurtainClose);
         NetworkManager.singleton.client.RegisterHandler((short)1025, OnMsgGameCurtainOpen);
         NetworkManager.singleton.client.RegisterHandler((short)1030, OnMsgGamePaused);
         NetworkManager.singleton.client.RegisterHandler((short)1035, OnMsgGameResumed);
-        NetworkManager.singleton.client.RegisterHandler((short)1040, OnMsgGameDisconnected);
+        NetworkManager.singleton.client.RegisterHandler((short)MsgTypes.CLIENT_DISCONNECT, OnMsgGameDisconnected);
         NetworkManager.singleton.client.RegisterHandler((short)1045, OnMsgGameAlivePing);
 
         NetworkManager.singleton.client.RegisterHandler((short)2005, OnMsgLobbyEnterName);
@@ -243,7 +243,7 @@ public class scr_multiplayerClient : MonoBehaviour
         NetworkManager.singleton.client.RegisterHandler((short)2020, OnMsgLobbyAddedPlayer);
         NetworkManager.singleton.client.RegisterHandler((short)2025, OnMsgLobbyRemovedPlayer);
         NetworkManager.singleton.client.RegisterHandler((short)2030, OnMsgLobbyChangeMask);
-        NetworkManager.singleton.client.RegisterHandler((short)2035, OnMsgLobbyGameStarted);
+        NetworkManager.singleton.client.RegisterHandler((short)MsgTypes.LOBBY_START_GAME_MOB, OnMsgLobbyGameStarted);
         NetworkManager.singleton.client.RegisterHandler((short)2040, OnMsgLobbyOK);
 
         NetworkManager.singleton.client.RegisterHandler((short)3005, OnMsgWordHostReady);
@@ -624,7 +624,7 @@ public class scr_multiplayerClient : MonoBehaviour
 
     private void OnMsgGameAlivePing(NetworkMessage msg)
     {
-        NetworkManager.singleton.client.Send((short)1050, new MsgEmpty());
+        NetworkManager.singleton.client.Send((short)MsgTypes.ALIVE_RESPONSE, new MsgEmpty());
     }
 
     private void OnMsgLobbyEnterName(NetworkMessage msg)

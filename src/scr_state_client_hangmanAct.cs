@@ -79,7 +79,7 @@ public class scr_state_client_hangmanAct : scr_clientState
  
 	private void OnClientSkipped()
 	{
-		NetworkManager.singleton.client.Send(12035, new MsgEmpty());
+		NetworkManager.singleton.client.Send((short)MsgTypes.HANGMAN_CLIENT_SKIPPED, new MsgEmpty());
 	}
  
 	public override void Update()
@@ -131,7 +131,7 @@ public class scr_state_client_hangmanAct : scr_clientState
 		}
  
 		currentAnswer = hangmanUI.GetCompareText();
-		NetworkManager.singleton.client.Send(12010, hangmanUI.GetHangmanGuess());
+		NetworkManager.singleton.client.Send((short)MsgTypes.HANGMAN_UPDATE_WORD, hangmanUI.GetHangmanGuess());
  
 		if(currentAnswer == wordCompare)
 		{
@@ -141,7 +141,7 @@ public class scr_state_client_hangmanAct : scr_clientState
  
 			keyboard.DisableKeyboard();
 			hangmanUI.StartCorrectAnimation(correctWord, score, isGoldWord);
-			NetworkManager.singleton.client.Send(12005, new MsgEmpty());
+			NetworkManager.singleton.client.Send((short)MsgTypes.HANGMAN_ACT_DONE, new MsgEmpty());
 			hangmanUI.DeactivateSkipButton();
 		}
 	}

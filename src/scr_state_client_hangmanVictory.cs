@@ -190,7 +190,7 @@ public class scr_state_client_hangmanVictory : scr_clientState
 		// the point of the following lines is simply to avoid potential deadlocks
 		// elsewhere in the system, so there is never any wait period once the actual
 		// game has ended and the users are just watching their victory sequence
-		NetworkManager.singleton.client.Send(8015, new MsgEmpty());
+		NetworkManager.singleton.client.Send((short)MsgTypes.PUPPET_FEVER_VICTORY, new MsgEmpty());
 		finishedVictorySequence = true;
 		CheckAndDoFadeOut();
 	}
