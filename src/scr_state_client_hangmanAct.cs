@@ -210,8 +210,8 @@ public class scr_state_client_hangmanAct : scr_clientState
 	{
 		if(multiplayerClient.HangmanGotTimePenalty())
 		{
-			hangmanUI.ShowTimePenalty((30f).ToString("00"));
-			actTimer += 30f;
+			hangmanUI.ShowTimePenalty(scr_mp_state_hangman.SKIP_TIME_PENALTY.ToString("00"));
+			actTimer += scr_mp_state_hangman.SKIP_TIME_PENALTY;
 			float fillAmount = actTimer / multiplayerClient.GetActingDuration();
 			lightFrame.UpdateLights(fillAmount);
 		}
