@@ -41,18 +41,12 @@ public class scr_state_client_gallery : scr_clientState
 		zoomScale = photoZoomObj.transform.localScale; // real value
  
 		photoPositions = new Transform[PHOTOS_PER_PAGE];
-		Transform photoPos1 = GameObject.Find("Photo 1").transform;
-		Transform photoPos2 = GameObject.Find("Photo 2").transform;
-		Transform photoPos3 = GameObject.Find("Photo 3").transform;
-		Transform photoPos4 = GameObject.Find("Photo 4").transform;
-		Transform photoPos5 = GameObject.Find("Photo 5").transform;
-		Transform photoPos6 = GameObject.Find("Photo 6").transform;
-		photoPositions[0] = photoPos1;
-		photoPositions[1] = photoPos2;
-		photoPositions[2] = photoPos3;
-		photoPositions[3] = photoPos4;
-		photoPositions[4] = photoPos5;
-		photoPositions[5] = photoPos6;
+		photoPositions[0] = GameObject.Find("Photo 1").transform;
+		photoPositions[1] = GameObject.Find("Photo 2").transform;
+		photoPositions[2] = GameObject.Find("Photo 3").transform;
+		photoPositions[3] = GameObject.Find("Photo 4").transform;
+		photoPositions[4] = GameObject.Find("Photo 5").transform;
+		photoPositions[5] = GameObject.Find("Photo 6").transform;
 	}
  
 	public override void Enter()

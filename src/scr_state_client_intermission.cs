@@ -45,14 +45,10 @@ public class scr_state_client_intermission : scr_clientState
         sofa = GameObject.Find("Sofa");
 
         IntermissionPositions = new Transform[4];
-        Transform P1 = GameObject.Find("IP 1").transform;
-        Transform P2 = GameObject.Find("IP 2").transform;
-        Transform P3 = GameObject.Find("IP 3").transform;
-        Transform P4 = GameObject.Find("IP 4").transform;
-        IntermissionPositions[0] = P1;
-        IntermissionPositions[1] = P2;
-        IntermissionPositions[2] = P3;
-        IntermissionPositions[3] = P4;
+        IntermissionPositions[0] = GameObject.Find("IP 1").transform;
+        IntermissionPositions[1] = GameObject.Find("IP 2").transform;
+        IntermissionPositions[2] = GameObject.Find("IP 3").transform;
+        IntermissionPositions[3] = GameObject.Find("IP 4").transform;
         playerConfetti = new ParticleSystem[IntermissionPositions.Length];
         for (int i = 0; i < playerConfetti.Length; i++)
         {
