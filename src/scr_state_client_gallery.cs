@@ -121,13 +121,12 @@ public class scr_state_client_gallery : scr_clientState
 		int start = Mathf.Max(0, currentPage * PHOTOS_PER_PAGE);
 		int end = Mathf.Min(photos.Count, start + PHOTOS_PER_PAGE);
  
-		Transform[] positions = this.photoPositions;
 		int positionIndex = 0;
  
 		for(int i=start; i<end; i++)
 		{
 			scr_soundhandlerMP.Instance.sndShowCard.Play();
-			photos[i].transform.position = positions[positionIndex].position;
+			photos[i].transform.position = photoPositions[positionIndex].position;
 			++positionIndex;
  
 			iTween.ScaleFrom(photos[i].gameObject, iTween.Hash("scale", Vector3.zero, "time", 0.2f, "easetype", iTween.EaseType.easeOutBack));
