@@ -60,7 +60,7 @@ public class scr_clientMenuHandler : MonoBehaviour
         }
     }
 
-    public void ChangeToWelome()
+    public void ChangeToWelcome()
     {
         ChangeScreen(ClientMenuType.WELCOME);
     }
