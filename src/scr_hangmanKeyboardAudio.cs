@@ -8,10 +8,10 @@ public class scr_hangmanKeyboardAudio : MonoBehaviour {
 
     public AudioSource
         sfxKeyPress,
-        sfxErease,
+        sfxErase,
         sfxCorrect,
         sfxSkipped,
-        sfxLetterDissapear;
+        sfxLetterDisappear;
 
     private float keyPitchTimer;
     private float keyPitch = 1f;
@@ -46,8 +46,8 @@ public class scr_hangmanKeyboardAudio : MonoBehaviour {
         this.IncreaseKeyPitch();
     }
 
-    public void PlayErease(){
-        if(!this.sfxErease.isPlaying) this.sfxErease.Play();
+    public void PlayErase(){
+        if(!this.sfxErase.isPlaying) this.sfxErase.Play();
         
         // Reset pitch
         this.keyPitch = START_KEY_PITCH;
@@ -62,11 +62,11 @@ public class scr_hangmanKeyboardAudio : MonoBehaviour {
     }
 
     public void ResetLetterPitch(){
-        this.sfxLetterDissapear.pitch = START_KEY_PITCH;
+        this.sfxLetterDisappear.pitch = START_KEY_PITCH;
     }
 
-    public void PlayLetterDissappear(){
-        this.sfxLetterDissapear.PlayOneShot(this.sfxLetterDissapear.clip);
-        this.sfxLetterDissapear.pitch += 0.05f;
+    public void PlayLetterDisappear(){
+        this.sfxLetterDisappear.PlayOneShot(this.sfxLetterDisappear.clip);
+        this.sfxLetterDisappear.pitch += 0.05f;
     }
 }

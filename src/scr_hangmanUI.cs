@@ -123,9 +123,9 @@ public class scr_hangmanUI : MonoBehaviour
 
     public void ShowTimePenalty(string time)
     {
-        scr_timePenaltyPromptCanvas penaltyPromt = Instantiate(timePenalty, this.transform);
-        penaltyPromt.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(-210, 120, 0);
-        penaltyPromt.Init(time);
+        scr_timePenaltyPromptCanvas penaltyPrompt = Instantiate(timePenalty, this.transform);
+        penaltyPrompt.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(-210, 120, 0);
+        penaltyPrompt.Init(time);
     }
 
     public void CreateWord(string currentWord)
@@ -143,10 +143,10 @@ public class scr_hangmanUI : MonoBehaviour
 
         Vector3 pointer = new Vector3(TILE_START_X, TILE_START_Y, TILE_START_Z);
 
-        string[] wordsInSentnce = currentWord.Split(' ');
+        string[] wordsInSentence = currentWord.Split(' ');
 
-        float audioCount = 0;
-        foreach (string word in wordsInSentnce)
+        float appearDelay = 0;
+        foreach (string word in wordsInSentence)
         {
             if (DoesWordFit(word, pointer.x))
             {
@@ -172,8 +172,8 @@ public class scr_hangmanUI : MonoBehaviour
 
                 tileRect.anchoredPosition =  pointer;
 
-                audioCount += 0.05f;
-                newTile.ScaleIn(audioCount,gameObject,"PlayLetterAppearSfx");
+                appearDelay += 0.05f;
+                newTile.ScaleIn(appearDelay,gameObject,"PlayLetterAppearSfx");
                 
                 if (special)
                 {
@@ -201,7 +201,7 @@ public class scr_hangmanUI : MonoBehaviour
 
     private void PlayLetterAppearSfx()
     {
-        hangmanAudio.PlayLetterDissappear();
+        hangmanAudio.PlayLetterDisappear();
     }
 
     private bool DoesWordFit(string word, float currentX)
@@ -276,17 +276,17 @@ public class scr_hangmanUI : MonoBehaviour
 
     private void CheckIfWordIsFilled()
     {
-        bool tFilled = true;
+        bool isFilled = true;
         foreach (scr_hangmanLetterTile tile in currentTiles)
         {
             if (!tile.HaveText())
             {
-                tFilled = false;
+                isFilled = false;
                 break;
             }
         }
 
-        filledWord = tFilled;
+        filledWord = isFilled;
     }
 
     public void EraseLetter()
@@ -319,7 +319,7 @@ public class scr_hangmanUI : MonoBehaviour
 
         if (eraseSuccess)
         {
-            hangmanAudio.PlayErease();
+            hangmanAudio.PlayErase();
         }
 
         CheckIfWordIsFilled();
@@ -417,7 +417,7 @@ public class scr_hangmanUI : MonoBehaviour
             return;
         }
 
-        StartCoroutine(DoCorrectAnimtion(currentWord, TileType.GOLD,score,isGoldWord));
+        StartCoroutine(DoCorrectAnimation(currentWord, TileType.GOLD,score,isGoldWord));
     }
 
     public void StartSkipAnimation(string currentWord)
@@ -427,7 +427,7 @@ public class scr_hangmanUI : MonoBehaviour
             return;
         }
 
-        StartCoroutine(DoCorrectAnimtion(currentWord, TileType.FAILED));
+        StartCoroutine(DoCorrectAnimation(currentWord, TileType.FAILED));
     }
 
     private enum TileType
@@ -436,7 +436,7 @@ public class scr_hangmanUI : MonoBehaviour
         FAILED
     }
 
-    private IEnumerator DoCorrectAnimtion(string currentWord, TileType tileType, int score = 0,bool goldWord=false)
+    private IEnumerator DoCorrectAnimation(string currentWord, TileType tileType, int score = 0,bool goldWord=false)
     {
         isAnimating = true;
         hangmanAudio.ResetLetterPitch();
@@ -450,9 +450,9 @@ public class scr_hangmanUI : MonoBehaviour
         {
             Vector3 pointer = new Vector3(TILE_START_X, TILE_START_Y, TILE_START_Z);
 
-            string[] wordsInSentnce = currentWord.Split(' ');
+            string[] wordsInSentence = currentWord.Split(' ');
 
-            foreach (string wordString in wordsInSentnce)
+            foreach (string wordString in wordsInSentence)
             {
                 if (DoesWordFit(wordString,pointer.x))
                 {
@@ -571,7 +571,7 @@ public class scr_hangmanUI : MonoBehaviour
         {
             scr_tweenCanvasElement tween = tile.GetTweener();
             tween.ScaleTo(new Vector3(0, 0, 0), 0.3f, 0, iTween.EaseType.easeInBack);
-            hangmanAudio.PlayLetterDissappear();
+            hangmanAudio.PlayLetterDisappear();
             yield return new WaitForSeconds(0.05f);
         }
         yield return new WaitForSeconds(0.26f);

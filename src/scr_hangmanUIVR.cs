@@ -43,10 +43,10 @@ public class scr_hangmanUiVR : MonoBehaviour
 
         Vector2 pointer = Vector2.zero;
 
-        string[] wordsInSentnce = currentWord.Split(' ');
+        string[] wordsInSentence = currentWord.Split(' ');
 
-        float audioCount = 0;
-        foreach (string word in wordsInSentnce)
+        float appearDelay = 0;
+        foreach (string word in wordsInSentence)
         {
             foreach (char c in word)
             {
@@ -66,8 +66,8 @@ public class scr_hangmanUiVR : MonoBehaviour
                 RectTransform tileRect = newTile.GetComponent<RectTransform>();
 
                 tileRect.anchoredPosition = pointer;
-                audioCount += 0.05f;
-                newTile.ScaleIn(audioCount);
+                appearDelay += 0.05f;
+                newTile.ScaleIn(appearDelay);
 
                 if (special)
                 {
@@ -146,7 +146,7 @@ public class scr_hangmanUiVR : MonoBehaviour
             return;
         }
 
-        StartCoroutine(DoCorrectAnimtion(currentWord, TileType.GOLD));
+        StartCoroutine(DoCorrectAnimation(currentWord, TileType.GOLD));
     }
 
     public void StartSkipAnimation(string currentWord)
@@ -156,7 +156,7 @@ public class scr_hangmanUiVR : MonoBehaviour
             return;
         }
 
-        StartCoroutine(DoCorrectAnimtion(currentWord, TileType.FAILED));
+        StartCoroutine(DoCorrectAnimation(currentWord, TileType.FAILED));
     }
 
     private enum TileType
@@ -165,7 +165,7 @@ public class scr_hangmanUiVR : MonoBehaviour
         FAILED
     }
 
-    private IEnumerator DoCorrectAnimtion(string currentWord, TileType tileType)
+    private IEnumerator DoCorrectAnimation(string currentWord, TileType tileType)
     {
         isAnimating = true;
         animationTiles = new List<scr_hangmanLetterTile>();
@@ -174,9 +174,9 @@ public class scr_hangmanUiVR : MonoBehaviour
         {
             Vector2 pointer = Vector2.zero;
 
-            string[] wordsInSentnce = currentWord.Split(' ');
+            string[] wordsInSentence = currentWord.Split(' ');
 
-            foreach (string wordString in wordsInSentnce)
+            foreach (string wordString in wordsInSentence)
             {
                 foreach (char c in wordString)
                 {

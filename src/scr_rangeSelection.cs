@@ -9,10 +9,10 @@ public class scr_rangeSelection : MonoBehaviour
     public scr_button increase, decrease;
 
     public scr_button[] range;
-    public Text precentage;
+    public Text percentage;
 
     public event System.Action<int> onValueChanged;
-    public event System.Action<float> onValueChangedPrecentage;
+    public event System.Action<float> onValueChangedPercentage;
 
     private int currentValue;
     private bool haveInitialized = false;
@@ -70,9 +70,9 @@ public class scr_rangeSelection : MonoBehaviour
             currentValue = to;
             UpdateRange();
 
-            if(onValueChangedPrecentage != null)
+            if(onValueChangedPercentage != null)
             {
-                onValueChangedPrecentage(GetCurrentPrecentage());
+                onValueChangedPercentage(GetCurrentPercentage());
             }
 
             if (onValueChanged != null)
@@ -92,9 +92,9 @@ public class scr_rangeSelection : MonoBehaviour
             currentValue = to;
             UpdateRange();
 
-            if (onValueChangedPrecentage != null)
+            if (onValueChangedPercentage != null)
             {
-                onValueChangedPrecentage(GetCurrentPrecentage());
+                onValueChangedPercentage(GetCurrentPercentage());
             }
 
             if (onValueChanged != null)
@@ -113,9 +113,9 @@ public class scr_rangeSelection : MonoBehaviour
             currentValue = _to;
             UpdateRange();
 
-            if (onValueChangedPrecentage != null)
+            if (onValueChangedPercentage != null)
             {
-                onValueChangedPrecentage(GetCurrentPrecentage());
+                onValueChangedPercentage(GetCurrentPercentage());
             }
 
             if (onValueChanged != null)
@@ -139,9 +139,9 @@ public class scr_rangeSelection : MonoBehaviour
             }
         }
 
-        if(precentage != null)
+        if(percentage != null)
         {
-            precentage.text = (GetCurrentPrecentage() * 100.0f).ToString() + "%";
+            percentage.text = (GetCurrentPercentage() * 100.0f).ToString() + "%";
         }
     }
 
@@ -150,7 +150,7 @@ public class scr_rangeSelection : MonoBehaviour
         return currentValue;
     }
 
-    public float GetCurrentPrecentage()
+    public float GetCurrentPercentage()
     {
         if (currentValue == 0 || range.Length <= 1)
         {

@@ -21,7 +21,7 @@ public class scr_state_client_hangmanVictory : scr_clientState
 	private AudioClip fanfare;
 	private scr_hangmanFinalScore scoring;
  
-	private bool recievedHostOK;
+	private bool receivedHostOK;
 	private bool finishedVictorySequence;
 	private bool fadedOut;
  
@@ -74,7 +74,7 @@ public class scr_state_client_hangmanVictory : scr_clientState
 	public override void Exit()
 	{
 		// clears transition-based flags
-		recievedHostOK = false;
+		receivedHostOK = false;
 		fadedOut = false;
  
 		if(banner != null) Destroy(banner.gameObject);
@@ -88,7 +88,7 @@ public class scr_state_client_hangmanVictory : scr_clientState
 	//MESSAGE HANDLERS
 	public void OnMsgVictoryFinished(NetworkMessage msg)
 	{
-		recievedHostOK = true;
+		receivedHostOK = true;
 		CheckAndDoFadeOut();
 	}
  
@@ -190,14 +190,14 @@ public class scr_state_client_hangmanVictory : scr_clientState
 		// the point of the following lines is simply to avoid potential deadlocks
 		// elsewhere in the system, so there is never any wait period once the actual
 		// game has ended and the users are just watching their victory sequence
-		NetworkManager.singleton.client.Send(8015, new MsgEmpty());
+		NetworkManager.singleton.client.Send((short)MsgTypes.PUPPET_FEVER_VICTORY, new MsgEmpty());
 		finishedVictorySequence = true;
 		CheckAndDoFadeOut();
 	}
  
 	private void CheckAndDoFadeOut()
 	{
-		if(finishedVictorySequence && recievedHostOK && !fadedOut)
+		if(finishedVictorySequence && receivedHostOK && !fadedOut)
 		{
 			victoryFade.StartFadeOut(FadedOut);
 		}
