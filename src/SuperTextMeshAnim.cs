@@ -42,7 +42,7 @@ public class STMWaveScaleControl {
 [System.Serializable]
 public class STMTextContainer {
     /*
-     * Formatted text container used in the Scene Text Module.
+     * Formatted text container used in Super Text Mesh.
     */
 
     public string text;
