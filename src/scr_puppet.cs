@@ -72,7 +72,7 @@ public class scr_puppet : MonoBehaviour
     bool havePhysics;
     scr_ballPhysics ballPhysics;
 
-    Transform meshTransfrom;
+    Transform meshTransform;
     Transform mirrorPuppet;
 
     bool effectHaveShake;
@@ -141,21 +141,21 @@ public class scr_puppet : MonoBehaviour
             GameObject skinnedMeshObject = Instantiate(data.skinnedMeshObject, transform);
 
             skinnedMeshObject.name = "mesh";
-            meshTransfrom = skinnedMeshObject.transform;
+            meshTransform = skinnedMeshObject.transform;
 
-            meshTransfrom.localPosition = Vector3.zero;
-            meshTransfrom.localEulerAngles = Vector3.zero;
+            meshTransform.localPosition = Vector3.zero;
+            meshTransform.localEulerAngles = Vector3.zero;
 
-            for (int i = 0; i < meshTransfrom.childCount; i++)
+            for (int i = 0; i < meshTransform.childCount; i++)
             {
-                meshTransfrom.GetChild(i).transform.localPosition = Vector3.zero;
+                meshTransform.GetChild(i).transform.localPosition = Vector3.zero;
             }
 
-            skinnedMeshRender = meshTransfrom.GetComponentInChildren<SkinnedMeshRenderer>();
+            skinnedMeshRender = meshTransform.GetComponentInChildren<SkinnedMeshRenderer>();
             skinnedMeshRender.sharedMaterials = data.materials.ToArray();
             skinnedMeshRender.gameObject.AddComponent<scr_puppetColors>();
 
-            meshAnimator = meshTransfrom.GetComponentInChildren<Animator>();
+            meshAnimator = meshTransform.GetComponentInChildren<Animator>();
             meshAnimator.runtimeAnimatorController = data.animationController;
 
             behaviour_setIdleIndex state = meshAnimator.GetBehaviour<behaviour_setIdleIndex>();
@@ -209,10 +209,10 @@ public class scr_puppet : MonoBehaviour
         else
         {
             //Find mesh child
-            meshTransfrom = transform.Find("mesh");
+            meshTransform = transform.Find("mesh");
 
-            meshRender = meshTransfrom.GetComponent<MeshRenderer>();
-            meshFilter = meshTransfrom.GetComponent<MeshFilter>();
+            meshRender = meshTransform.GetComponent<MeshRenderer>();
+            meshFilter = meshTransform.GetComponent<MeshFilter>();
             meshFilter.mesh = data.mesh;
 
             if (data.mesh != null && data.mesh.subMeshCount == 1)
@@ -250,7 +250,7 @@ public class scr_puppet : MonoBehaviour
         if (data.customMeshCollider == null)
         {
             if (isNewType)
-                newCollider.sharedMesh = meshTransfrom.GetComponentInChildren<SkinnedMeshRenderer>().sharedMesh;
+                newCollider.sharedMesh = meshTransform.GetComponentInChildren<SkinnedMeshRenderer>().sharedMesh;
             else
                 newCollider.sharedMesh = data.mesh;
         }
@@ -332,9 +332,9 @@ public class scr_puppet : MonoBehaviour
             puppetEmotion = GetComponent<scr_puppetEmotions>();
             if (puppetEmotion != null)
             {
-                puppetEmotion.SetUp(this, new Renderer[] { meshTransfrom.GetComponentInChildren<SkinnedMeshRenderer>(), mirrorPuppet.GetComponentInChildren<SkinnedMeshRenderer>() });
+                puppetEmotion.SetUp(this, new Renderer[] { meshTransform.GetComponentInChildren<SkinnedMeshRenderer>(), mirrorPuppet.GetComponentInChildren<SkinnedMeshRenderer>() });
 
-                scr_puppetEmotionsMsg communicator = meshTransfrom.gameObject.AddComponent<scr_puppetEmotionsMsg>();
+                scr_puppetEmotionsMsg communicator = meshTransform.gameObject.AddComponent<scr_puppetEmotionsMsg>();
                 communicator.SetUp(puppetEmotion);
 
                 scr_puppetEmotionsMsg copyCommunicator = mirrorPuppet.gameObject.AddComponent<scr_puppetEmotionsMsg>();
@@ -624,11 +624,11 @@ public class scr_puppet : MonoBehaviour
     {
         offset += childOffset;
 
-        if (meshTransfrom != null)
+        if (meshTransform != null)
         {
-            Vector3 meshOffset = meshTransfrom.localPosition;
+            Vector3 meshOffset = meshTransform.localPosition;
 
-            meshTransfrom.localPosition = new Vector3(meshOffset.x, meshOffset.y, offset);
+            meshTransform.localPosition = new Vector3(meshOffset.x, meshOffset.y, offset);
         }
 
         if (mirrorPuppet != null)
@@ -1123,7 +1123,7 @@ public class scr_puppet : MonoBehaviour
 
     public Transform GetPuppetMeshTransform()
     {
-        return meshTransfrom;
+        return meshTransform;
     }
 
     public Collider GetCollider()
