@@ -91,7 +91,7 @@ public partial class scr_attachmentPoint : MonoBehaviour
 
         scr_puppet basePuppet = childGroup.GetBasePuppet();
 
-        if ((basePuppet.GetAttachestTo() & attachmentType) != attachmentType)
+        if ((basePuppet.GetAttachesTo() & attachmentType) != attachmentType)
             return;
 
         DestroyAttachedPuppet();
@@ -132,7 +132,7 @@ public partial class scr_attachmentPoint : MonoBehaviour
 
         if(attachmentType == AttachmentType.VEHICLE || attachmentType == AttachmentType.BACK)
         {
-            if (owner.IsParented() && owner.GetAttachestTo() == AttachmentType.VEHICLE && basePuppet.GetAttachestTo() == AttachmentType.BACK)
+            if (owner.IsParented() && owner.GetAttachesTo() == AttachmentType.VEHICLE && basePuppet.GetAttachesTo() == AttachmentType.BACK)
             {
                 modifier -= 2.2e-05f;
             }
@@ -141,7 +141,7 @@ public partial class scr_attachmentPoint : MonoBehaviour
         }
         else if(owner.IsParented())
         {
-            AttachmentType ownerAttachment = owner.GetAttachestTo();
+            AttachmentType ownerAttachment = owner.GetAttachesTo();
             if(ownerAttachment == AttachmentType.VEHICLE)
             {
                 modifier += -3.7e-05f;
@@ -170,7 +170,7 @@ public partial class scr_attachmentPoint : MonoBehaviour
         if (!haveInitialized)
             return;
 
-        if ((childPuppet.GetAttachestTo() & attachmentType) != attachmentType)
+        if ((childPuppet.GetAttachesTo() & attachmentType) != attachmentType)
             return;
 
         DestroyAttachedPuppet();
@@ -211,7 +211,7 @@ public partial class scr_attachmentPoint : MonoBehaviour
 
         if (attachmentType == AttachmentType.VEHICLE || attachmentType == AttachmentType.BACK)
         {
-            if (owner.IsParented() && owner.GetAttachestTo() == AttachmentType.VEHICLE && childPuppet.GetAttachestTo() == AttachmentType.BACK)
+            if (owner.IsParented() && owner.GetAttachesTo() == AttachmentType.VEHICLE && childPuppet.GetAttachesTo() == AttachmentType.BACK)
             {
                 modifier -= 2.2e-05f;
             }
@@ -220,7 +220,7 @@ public partial class scr_attachmentPoint : MonoBehaviour
         }
         else if (owner.IsParented())
         {
-            AttachmentType ownerAttachment = owner.GetAttachestTo();
+            AttachmentType ownerAttachment = owner.GetAttachesTo();
             if (ownerAttachment == AttachmentType.VEHICLE)
             {
                 modifier += -3.7e-05f;
@@ -249,7 +249,7 @@ public partial class scr_attachmentPoint : MonoBehaviour
         if (attachedPuppet == null)
             return;
 
-        if(attachedPuppet.GetAttachestTo() == AttachmentType.VEHICLE)
+        if(attachedPuppet.GetAttachesTo() == AttachmentType.VEHICLE)
         {
             scr_puppetGroup group = attachedPuppet.GetGroup();
             group.ModifyOffsetToChildsOf(attachedPuppet, 3.7e-05f);

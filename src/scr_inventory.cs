@@ -937,10 +937,10 @@ public class scr_inventory : MonoBehaviour
 						continue;
 					}
 
-					if(attachmentPoints[j].CanBeAttached(attachedPuppets[i].GetAttachestTo()))
+					if(attachmentPoints[j].CanBeAttached(attachedPuppets[i].GetAttachesTo()))
 					{
 						//Check for lhand and rhand
-						if(attachedPuppets[i].GetAttachestTo() == AttachmentType.HAND)
+						if(attachedPuppets[i].GetAttachesTo() == AttachmentType.HAND)
 						{
 							if(attachedPuppets[i].IsAttachedToLeftHand())
 							{
@@ -1187,7 +1187,7 @@ public class scr_inventory : MonoBehaviour
 	public void CheckForAttachments(scr_puppetGroup group)
 	{
 		scr_puppet puppet = group.GetPuppet();
-		AttachmentType attachestTo = puppet.GetAttachestTo();
+		AttachmentType attachestTo = puppet.GetAttachesTo();
 		
 		// No attachment item, skip
 		if(attachestTo == AttachmentType.NONE)
@@ -1258,7 +1258,7 @@ public class scr_inventory : MonoBehaviour
 	{
 		List<scr_puppet> possiblePuppets = new List<scr_puppet>();
 		scr_puppet puppet = group.GetPuppet();
-		AttachmentType attachestTo = puppet.GetAttachestTo();
+		AttachmentType attachestTo = puppet.GetAttachesTo();
 		
 		// No attachment item or props, skip
 		if(attachestTo == AttachmentType.NONE || puppet.GetPuppetType() == PuppetType.PROPS)
@@ -1297,7 +1297,7 @@ public class scr_inventory : MonoBehaviour
 	{
 		List<scr_puppet> possiblePuppets = new List<scr_puppet>();
 		scr_puppet puppet = groupOne.GetPuppet();
-		AttachmentType attachestTo = puppet.GetAttachestTo();
+		AttachmentType attachestTo = puppet.GetAttachesTo();
 		
 		// No attachment item, skip
 		if(attachestTo == AttachmentType.NONE)
@@ -1326,7 +1326,7 @@ public class scr_inventory : MonoBehaviour
 	public bool InParentRange(scr_puppetGroup group, scr_puppet puppet)
 	{
 		scr_puppet childPuppet = group.GetPuppet();
-		AttachmentType attachestTo = childPuppet.GetAttachestTo();
+		AttachmentType attachestTo = childPuppet.GetAttachesTo();
 		
 		// No attachment item, skip
 		if(attachestTo == AttachmentType.NONE)

@@ -1161,7 +1161,7 @@ public class scr_puppet : MonoBehaviour
         return group;
     }
 
-    public AttachmentType GetAttachestTo()
+    public AttachmentType GetAttachesTo()
     {
         return attachesTo;
     }

@@ -27,7 +27,7 @@ public class PuppetTests
         scr_puppet[] onKnights = Object.FindObjectsOfType<scr_puppet>().Where(p => p.GetParent() != null && p.GetParent().GetPuppetData().puppetName == "Knight").ToArray();
         foreach (AttachmentType point in new[] { AttachmentType.HAT, AttachmentType.FACE, AttachmentType.HAND, AttachmentType.LOWER_FACE, AttachmentType.MAKE_UP, AttachmentType.BACK })
         {
-            Assert.Contains(onKnights, p => p.GetParentedAttachmentPoint().attachmentType == point && p.GetAttachestTo() == point);
+            Assert.Contains(onKnights, p => p.GetParentedAttachmentPoint().attachmentType == point && p.GetAttachesTo() == point);
         }
         foreach (PuppetData data in Resources.LoadAll<PuppetData>("Puppets"))
         {
