@@ -1187,10 +1187,10 @@ public class scr_inventory : MonoBehaviour
 	public void CheckForAttachments(scr_puppetGroup group)
 	{
 		scr_puppet puppet = group.GetPuppet();
-		AttachmentType attachestTo = puppet.GetAttachesTo();
+		AttachmentType attachesTo = puppet.GetAttachesTo();
 		
 		// No attachment item, skip
-		if(attachestTo == AttachmentType.NONE)
+		if(attachesTo == AttachmentType.NONE)
 		{
 			return;
 		}
@@ -1217,7 +1217,7 @@ public class scr_inventory : MonoBehaviour
 					continue;
 				}
 
-				if(pGroup[j].HaveAttachmentPointType(attachestTo))
+				if(pGroup[j].HaveAttachmentPointType(attachesTo))
 				{
 					buffer.AddRange(pGroup[j].GetAttachmentPoints());
 				}
@@ -1228,7 +1228,7 @@ public class scr_inventory : MonoBehaviour
 			Transform tr = puppet.GetTransform();
 			for(int j = 0; j < buffer.Count; j++)
 			{
-				if((attachestTo & buffer[j].attachmentType) == buffer[j].attachmentType)
+				if((attachesTo & buffer[j].attachmentType) == buffer[j].attachmentType)
 				{
 					//Check if it is within range
 					Vector3 aP = buffer[j].transform.position;
@@ -1258,10 +1258,10 @@ public class scr_inventory : MonoBehaviour
 	{
 		List<scr_puppet> possiblePuppets = new List<scr_puppet>();
 		scr_puppet puppet = group.GetPuppet();
-		AttachmentType attachestTo = puppet.GetAttachesTo();
+		AttachmentType attachesTo = puppet.GetAttachesTo();
 		
 		// No attachment item or props, skip
-		if(attachestTo == AttachmentType.NONE || puppet.GetPuppetType() == PuppetType.PROPS)
+		if(attachesTo == AttachmentType.NONE || puppet.GetPuppetType() == PuppetType.PROPS)
 		{
 			return possiblePuppets;
 		}
@@ -1283,7 +1283,7 @@ public class scr_inventory : MonoBehaviour
 					continue;
 				}
 				
-				if(pGroup[j].HaveAttachmentPointType(attachestTo))
+				if(pGroup[j].HaveAttachmentPointType(attachesTo))
 				{
 					possiblePuppets.Add(pGroup[j]);
 				}
@@ -1297,10 +1297,10 @@ public class scr_inventory : MonoBehaviour
 	{
 		List<scr_puppet> possiblePuppets = new List<scr_puppet>();
 		scr_puppet puppet = groupOne.GetPuppet();
-		AttachmentType attachestTo = puppet.GetAttachesTo();
+		AttachmentType attachesTo = puppet.GetAttachesTo();
 		
 		// No attachment item, skip
-		if(attachestTo == AttachmentType.NONE)
+		if(attachesTo == AttachmentType.NONE)
 		{
 			return possiblePuppets;
 		}
@@ -1314,7 +1314,7 @@ public class scr_inventory : MonoBehaviour
 				continue;
 			}
 			
-			if(pGroup[j].HaveAttachmentPointType(attachestTo))
+			if(pGroup[j].HaveAttachmentPointType(attachesTo))
 			{
 				possiblePuppets.Add(pGroup[j]);
 			}
@@ -1326,15 +1326,15 @@ public class scr_inventory : MonoBehaviour
 	public bool InParentRange(scr_puppetGroup group, scr_puppet puppet)
 	{
 		scr_puppet childPuppet = group.GetPuppet();
-		AttachmentType attachestTo = childPuppet.GetAttachesTo();
+		AttachmentType attachesTo = childPuppet.GetAttachesTo();
 		
 		// No attachment item, skip
-		if(attachestTo == AttachmentType.NONE)
+		if(attachesTo == AttachmentType.NONE)
 		{
 			return false;
 		}
 		
-		if(!puppet.HaveAttachmentPointType(attachestTo))
+		if(!puppet.HaveAttachmentPointType(attachesTo))
 		{
 			return false;
 		}
@@ -1351,7 +1351,7 @@ public class scr_inventory : MonoBehaviour
 		
 		for(int i = 0; i < attachmentPoints.Length; i++)
 		{
-			if(attachmentPoints[i].attachmentType != attachestTo)
+			if(attachmentPoints[i].attachmentType != attachesTo)
 			{
 				continue;
 			}
