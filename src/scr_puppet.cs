@@ -1181,7 +1181,7 @@ public class scr_puppet : MonoBehaviour
         return transform.localScale.x < 0;
     }
 
-    public bool SnapToGroud()
+    public bool SnapToGround()
     {
         return snapToGround;
     }

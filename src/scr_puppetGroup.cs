@@ -146,7 +146,7 @@ public partial class scr_puppetGroup : MonoBehaviour, scr_ISceneSortable
 
         if (isInteractedWith)
         {
-            if (basePuppet.SnapToGroud())
+            if (basePuppet.SnapToGround())
             {
 
                 bool haveIntersection = false;
@@ -855,7 +855,7 @@ public partial class scr_puppetGroup : MonoBehaviour, scr_ISceneSortable
                 puppets[i].DoGroundEffect();
         }
 
-        if (isGrounded && basePuppet.SnapToGroud())
+        if (isGrounded && basePuppet.SnapToGround())
         {
             Vector3 p = transform.position;
             p.y = GROUND;
