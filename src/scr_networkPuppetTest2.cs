@@ -35,7 +35,7 @@ public class scr_networkPuppetTest2 : NetworkTransform
 		skinTone = owner.GetSkinTone();
 		SetWorldScale(follow.lossyScale);
 
-		owner.AssaignNetworkPuppet(this);
+		owner.AssignNetworkPuppet(this);
 		owner.onStartPlayingAnimation += OnOwnerPlayedAnimation;
 		owner.onSkinToneChanged += OnOwnerChangedSkinTone;
 		owner.onPuppetPickUpEvent += OnOwnerPickedUp;

@@ -1335,7 +1335,7 @@ public class scr_puppet : MonoBehaviour
         }
     }
 
-    public void AssaignNetworkPuppet(scr_networkPuppetTest2 netPuppet)
+    public void AssignNetworkPuppet(scr_networkPuppetTest2 netPuppet)
     {
         networkPuppet = netPuppet;
     }
