@@ -146,7 +146,7 @@ public partial class PuppetData : ScriptableObject
         return ID;
     }
 
-    public void AssaignID(int id)
+    public void AssignID(int id)
     {
         ID = id;
     }
