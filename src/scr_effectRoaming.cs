@@ -23,7 +23,7 @@ public class scr_effectRoaming : scr_baseEffect
 	public override void Activate(scr_puppetGroup groupCaller, bool fromInventory)
 	{
 		base.Activate(groupCaller, fromInventory);
-		Initalize();
+		Initialize();
 
 		isRoaming = true;
 		startX = effectGroupOwner.GetTransform().position.x;
@@ -44,7 +44,7 @@ public class scr_effectRoaming : scr_baseEffect
 		}
 	}
 
-	void Initalize()
+	void Initialize()
 	{
 		if (initialized)
 		{

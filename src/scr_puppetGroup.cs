@@ -887,7 +887,7 @@ public partial class scr_puppetGroup : MonoBehaviour, scr_ISceneSortable
                 }
 
                 particlePuppet = basePuppet.gameObject.AddComponent<scr_puppetParticle>();
-                particlePuppet.Initalize(primaryMeshTransform.localScale.x);
+                particlePuppet.Initialize(primaryMeshTransform.localScale.x);
 
                 createdParticles = true;
 

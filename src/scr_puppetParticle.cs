@@ -4,7 +4,7 @@ public class scr_puppetParticle : MonoBehaviour {
 
     ParticleSystem[] particleSystems;
 
-    public void Initalize(float scale) {
+    public void Initialize(float scale) {
         particleSystems = GetComponentsInChildren<ParticleSystem>();
         ChangeScale(scale);
     }
