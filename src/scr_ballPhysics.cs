@@ -19,7 +19,7 @@ public class scr_ballPhysics : MonoBehaviour
 		body.isKinematic = false;
 	}
 
-	public void Deactive()
+	public void Deactivate()
 	{
 		body.isKinematic = true;
 	}

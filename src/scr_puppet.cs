@@ -358,7 +358,7 @@ public class scr_puppet : MonoBehaviour
         {
             havePhysics = true;
             ballPhysics = gameObject.AddComponent<scr_ballPhysics>();
-            ballPhysics.Deactive();
+            ballPhysics.Deactivate();
         }
 
         //initilize effects
@@ -1048,7 +1048,7 @@ public class scr_puppet : MonoBehaviour
     {
         if (havePhysics)
         {
-            ballPhysics.Deactive();
+            ballPhysics.Deactivate();
         }
     }
 
