@@ -12,10 +12,10 @@ public partial class scr_puppetGroup : MonoBehaviour, scr_ISceneSortable
     private const float POKE_TIME = 0.15f;
 
     // highlight colors
-    public Color highightColor = Color.green; // POINT
-    public Color highightColorCombine = Color.green; // COMBINE
-    public Color highightColorParent = Color.green; // PARENT
-    public Color highightColorConfirm = Color.green; // CONFIRM
+    public Color highlightColor = Color.green; // POINT
+    public Color highlightColorCombine = Color.green; // COMBINE
+    public Color highlightColorParent = Color.green; // PARENT
+    public Color highlightColorConfirm = Color.green; // CONFIRM
 
     #region fields
     // refrences
@@ -1182,10 +1182,10 @@ public class scr_puppetGroupHighlighter : MonoBehaviour
 
 public class scr_puppetHighlight : MonoBehaviour
 {
-    public Color highightColor = Color.green; // POINT
-    public Color highightColorCombine = Color.green; // COMBINE
-    public Color highightColorParent = Color.green; // PARENT
-    public Color highightColorConfirm = Color.green; // CONFIRM
+    public Color highlightColor = Color.green; // POINT
+    public Color highlightColorCombine = Color.green; // COMBINE
+    public Color highlightColorParent = Color.green; // PARENT
+    public Color highlightColorConfirm = Color.green; // CONFIRM
 
     private HighlightingSystem.Highlighter highlighter;
 
@@ -1203,19 +1203,19 @@ public class scr_puppetHighlight : MonoBehaviour
         switch (GetDominantState())
         {
             case HighlightState.POINT:
-                highlighter.On(highightColor);
+                highlighter.On(highlightColor);
                 highlighterOn = true;
                 break;
             case HighlightState.PARENT:
-                highlighter.On(highightColorParent);
+                highlighter.On(highlightColorParent);
                 highlighterOn = true;
                 break;
             case HighlightState.COMBINE:
-                highlighter.On(highightColorCombine);
+                highlighter.On(highlightColorCombine);
                 highlighterOn = true;
                 break;
             case HighlightState.CONFIRM:
-                highlighter.On(highightColorConfirm);
+                highlighter.On(highlightColorConfirm);
                 highlighterOn = true;
                 break;
             case HighlightState.NONE:
