@@ -783,7 +783,7 @@ public partial class scr_puppetGroup : MonoBehaviour, scr_ISceneSortable
     {
     }
 
-    public void PlayAnimaionOnAll(string animation)
+    public void PlayAnimationOnAll(string animation)
     {
         for (int i = 0; i < puppets.Count; i++)
         {
