@@ -1006,7 +1006,7 @@ public class scr_puppetGroupHighlighter : MonoBehaviour
         }
 
         scr_inventory.Instance.onPuppetAdded += OnPuppetAdded;
-        scr_inventory.Instance.onPuppetRemoved += OnPupperRemoved;
+        scr_inventory.Instance.onPuppetRemoved += OnPuppetRemoved;
 
         owner.onPuppetRemoved += OnPuppetDeparented;
         owner.onPuppetAdded += OnPuppetAdded;
@@ -1041,7 +1041,7 @@ public class scr_puppetGroupHighlighter : MonoBehaviour
         puppetsDeparenting.Clear();
 
         scr_inventory.Instance.onPuppetAdded -= OnPuppetAdded;
-        scr_inventory.Instance.onPuppetRemoved -= OnPupperRemoved;
+        scr_inventory.Instance.onPuppetRemoved -= OnPuppetRemoved;
 
         owner.onPuppetRemoved -= OnPuppetDeparented;
         owner.onPuppetAdded -= OnPuppetAdded;
@@ -1152,7 +1152,7 @@ public class scr_puppetGroupHighlighter : MonoBehaviour
         puppetsDeparenting.Add(puppet);
     }
 
-    private void OnPupperRemoved(scr_puppetGroup puppetGroup)
+    private void OnPuppetRemoved(scr_puppetGroup puppetGroup)
     {
         if (puppetGroup == owner)
             return;
