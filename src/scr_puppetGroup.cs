@@ -1157,16 +1157,16 @@ public class scr_puppetGroupHighlighter : MonoBehaviour
         if (puppetGroup == owner)
             return;
 
-        scr_puppet[] effectedPuppets = puppetGroup.GetPuppetsInGroup();
+        scr_puppet[] affectedPuppets = puppetGroup.GetPuppetsInGroup();
 
-        for (int i = 0; i < effectedPuppets.Length; i++)
+        for (int i = 0; i < affectedPuppets.Length; i++)
         {
-            puppetsCombine.Remove(effectedPuppets[i]);
+            puppetsCombine.Remove(affectedPuppets[i]);
         }
 
-        for (int i = 0; i < effectedPuppets.Length; i++)
+        for (int i = 0; i < affectedPuppets.Length; i++)
         {
-            puppetsParenting.Remove(effectedPuppets[i]);
+            puppetsParenting.Remove(affectedPuppets[i]);
         }
     }
 
