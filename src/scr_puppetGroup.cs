@@ -571,9 +571,9 @@ public partial class scr_puppetGroup : MonoBehaviour, scr_ISceneSortable
     {
         for (int i = 0; i < puppets.Count; i++)
         {
-            Collider puppetCollier = puppets[i].GetCollider();
+            Collider puppetCollider = puppets[i].GetCollider();
 
-            if (puppetCollier == collider)
+            if (puppetCollider == collider)
                 return true;
         }
 
@@ -584,9 +584,9 @@ public partial class scr_puppetGroup : MonoBehaviour, scr_ISceneSortable
     {
         for (int i = 0; i < puppets.Count; i++)
         {
-            Collider puppetCollier = puppets[i].GetCollider();
+            Collider puppetCollider = puppets[i].GetCollider();
 
-            if (puppetCollier == collider)
+            if (puppetCollider == collider)
                 return puppets[i];
         }
 
