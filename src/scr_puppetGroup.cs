@@ -1115,16 +1115,16 @@ public class scr_puppetGroupHighlighter : MonoBehaviour
 
             for (int i = 0; i < puppetsDeparenting.Count; i++)
             {
-                scr_controller oc = controlHandler.GetOppositeController(controller.handIndex);
+                scr_controller oppositeController = controlHandler.GetOppositeController(controller.handIndex);
 
-                if (oc.IsInUse())
+                if (oppositeController.IsInUse())
                 {
                     puppetsDeparenting[i].SetHighlightState(HighlightState.NONE, hand);
 
                     continue;
                 }
 
-                Ray ray = oc.GetRay();
+                Ray ray = oppositeController.GetRay();
                 RaycastHit hit;
 
                 if (puppetsDeparenting[i].GetPuppetData().canBePickedUp && puppetsDeparenting[i].GetCollider().Raycast(ray, out hit, 999f))
