@@ -510,10 +510,10 @@ public partial class scr_puppetGroup : MonoBehaviour, scr_ISceneSortable
     #region Get/Set Methods
     public void DoFlip()
     {
-        float s = basePuppet.ToggleFlip();
+        float scaleX = basePuppet.ToggleFlip();
 
         if (onFlipped != null)
-            onFlipped(s < 0f);
+            onFlipped(scaleX < 0f);
     }
 
     public void ChangeScale(Direction direction)
