@@ -734,7 +734,7 @@ public class scr_inventory : MonoBehaviour
 		return puppetGroup;
 	}
 	
-	public scr_puppetGroup CreatePuppet(int puppetID, Vector3 position, Vector3 euluer, int scaleIndex, bool doDropCheck = true)
+	public scr_puppetGroup CreatePuppet(int puppetID, Vector3 position, Vector3 euler, int scaleIndex, bool doDropCheck = true)
 	{
 		PuppetData data = null;
 		
@@ -752,7 +752,7 @@ public class scr_inventory : MonoBehaviour
 			return null;
 		}
 
-		Quaternion euRot = Quaternion.Euler(euluer);
+		Quaternion euRot = Quaternion.Euler(euler);
 
 		scr_puppet puppet = null;
 		if(data.type == PuppetType.CHARACTERS || data.type == PuppetType.CLOTHING)
@@ -791,7 +791,7 @@ public class scr_inventory : MonoBehaviour
 		return puppetGroup;
 	}
 	
-	public scr_puppetGroup CreateImpact(int puppetID, Vector3 position, Vector3 euluer, int scaleIndex, scr_puppet impactOwner)
+	public scr_puppetGroup CreateImpact(int puppetID, Vector3 position, Vector3 euler, int scaleIndex, scr_puppet impactOwner)
 	{
 		PuppetData data = null;
 		
@@ -809,7 +809,7 @@ public class scr_inventory : MonoBehaviour
 			return null;
 		}
 		
-		Quaternion euRot = Quaternion.Euler(euluer);
+		Quaternion euRot = Quaternion.Euler(euler);
 
 		scr_puppet puppet = null;
 		if(data.type == PuppetType.CHARACTERS || data.type == PuppetType.CLOTHING)
