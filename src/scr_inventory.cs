@@ -1028,7 +1028,7 @@ public class scr_inventory : MonoBehaviour
 		}
 		
 		//Fetch the highest puppet
-		int indexOnCloset = 0;
+		int closestIndex = 0;
 		int sortIndex = 99999;
 		for(int i = 0; i < possiblePuppets.Count; i++)
 		{
@@ -1036,11 +1036,11 @@ public class scr_inventory : MonoBehaviour
 			if(puppetGroupSortIndex < sortIndex)
 			{
 				sortIndex = puppetGroupSortIndex;
-				indexOnCloset = i;
+				closestIndex = i;
 			}
 		}
 		
-		return combineHandler.CheckAndExecute(group.GetBasePuppetID(), group, possiblePuppets[indexOnCloset].GetID(), possiblePuppets[indexOnCloset].GetGroup(), possiblePuppets[indexOnCloset]);
+		return combineHandler.CheckAndExecute(group.GetBasePuppetID(), group, possiblePuppets[closestIndex].GetID(), possiblePuppets[closestIndex].GetGroup(), possiblePuppets[closestIndex]);
 	}
 	
 	public List<scr_puppet> GetPossibleCombinationPuppets(scr_puppetGroup group)
@@ -1145,7 +1145,7 @@ public class scr_inventory : MonoBehaviour
 		}
 		
 		//Fetch the highest puppet
-		int indexOnCloset = 0;
+		int closestIndex = 0;
 		int sortIndex = 99999;
 		for(int i = 0; i < possiblePuppets.Count; i++)
 		{
@@ -1153,11 +1153,11 @@ public class scr_inventory : MonoBehaviour
 			if(puppetGroupSortIndex < sortIndex)
 			{
 				sortIndex = puppetGroupSortIndex;
-				indexOnCloset = i;
+				closestIndex = i;
 			}
 		}
 		
-		hit = possiblePuppets[indexOnCloset];
+		hit = possiblePuppets[closestIndex];
 		return true;
 	}
 
