@@ -866,7 +866,7 @@ public class scr_inventory : MonoBehaviour
 
 		bool flipped = targetPuppet.GetTransform().lossyScale.x < 0;
 
-		int goodIndex = scr_sorting.Instance.GetSortIndexOfObject(puppetGroup);
+		int sortIndex = scr_sorting.Instance.GetSortIndexOfObject(puppetGroup);
 		scr_puppetGroup replacedPuppetGroup = null;
 		scr_puppet[] attachedPuppets = null;
 
@@ -975,7 +975,7 @@ public class scr_inventory : MonoBehaviour
 			}
 		}
 
-		scr_sorting.Instance.MoveToIndex(replacedPuppetGroup, goodIndex);
+		scr_sorting.Instance.MoveToIndex(replacedPuppetGroup, sortIndex);
 		return replacedPuppetGroup;
 	}
 	
