@@ -1208,18 +1208,18 @@ public class scr_inventory : MonoBehaviour
 			}
 
 			var buffer = new List<scr_attachmentPoint>();
-			var pGroup = activePuppets[i].GetPuppetsInGroup();
-			for(int j = 0; j < pGroup.Length; j++)
+			var groupPuppets = activePuppets[i].GetPuppetsInGroup();
+			for(int j = 0; j < groupPuppets.Length; j++)
 			{
 				//get equipment exceptions
-				if(pGroup[j].IsInEquipExceptions(puppet.GetID()))
+				if(groupPuppets[j].IsInEquipExceptions(puppet.GetID()))
 				{
 					continue;
 				}
 
-				if(pGroup[j].HaveAttachmentPointType(attachesTo))
+				if(groupPuppets[j].HaveAttachmentPointType(attachesTo))
 				{
-					buffer.AddRange(pGroup[j].GetAttachmentPoints());
+					buffer.AddRange(groupPuppets[j].GetAttachmentPoints());
 				}
 			}
 
@@ -1274,18 +1274,18 @@ public class scr_inventory : MonoBehaviour
 				continue;
 			}
 
-			var pGroup = activePuppets[i].GetPuppetsInGroup();
-			for(int j = 0; j < pGroup.Length; j++)
+			var groupPuppets = activePuppets[i].GetPuppetsInGroup();
+			for(int j = 0; j < groupPuppets.Length; j++)
 			{
 				//get equipment exceptions
-				if(pGroup[j].IsInEquipExceptions(puppet.GetID()))
+				if(groupPuppets[j].IsInEquipExceptions(puppet.GetID()))
 				{
 					continue;
 				}
 				
-				if(pGroup[j].HaveAttachmentPointType(attachesTo))
+				if(groupPuppets[j].HaveAttachmentPointType(attachesTo))
 				{
-					possiblePuppets.Add(pGroup[j]);
+					possiblePuppets.Add(groupPuppets[j]);
 				}
 			}
 		}
@@ -1305,18 +1305,18 @@ public class scr_inventory : MonoBehaviour
 			return possiblePuppets;
 		}
 
-		var pGroup = groupTwo.GetPuppetsInGroup();
-		for(int j = 0; j < pGroup.Length; j++)
+		var groupPuppets = groupTwo.GetPuppetsInGroup();
+		for(int j = 0; j < groupPuppets.Length; j++)
 		{
 			//get equipment exceptions
-			if(pGroup[j].IsInEquipExceptions(puppet.GetID()))
+			if(groupPuppets[j].IsInEquipExceptions(puppet.GetID()))
 			{
 				continue;
 			}
 			
-			if(pGroup[j].HaveAttachmentPointType(attachesTo))
+			if(groupPuppets[j].HaveAttachmentPointType(attachesTo))
 			{
-				possiblePuppets.Add(pGroup[j]);
+				possiblePuppets.Add(groupPuppets[j]);
 			}
 		}
 
