@@ -558,13 +558,13 @@ public class scr_inventory : MonoBehaviour
 			onPuppetRemoved(puppet);
 		}
 		
-		bool prevStat = ReachedPuppetLimit();
+		bool prevLimit = ReachedPuppetLimit();
 		scr_sorting.Instance.RemoveObject(puppet);
 		activePuppets.Remove(puppet);
 		UnityEngine.Object.Destroy(puppet.gameObject);
 		RecalculateActivePuppetCount();
 		
-		if(prevStat && !ReachedPuppetLimit())
+		if(prevLimit && !ReachedPuppetLimit())
 		{
 			BrightenInventoryIcons();
 		}
@@ -616,7 +616,7 @@ public class scr_inventory : MonoBehaviour
 			return;
 		}
 		
-		bool prevStat = ReachedPuppetLimit();
+		bool prevLimit = ReachedPuppetLimit();
 		
 		for(int i = activePuppets.Count -1; i >=0; i--)
 		{
@@ -632,7 +632,7 @@ public class scr_inventory : MonoBehaviour
 		
 		RecalculateActivePuppetCount();
 		
-		if(prevStat && !ReachedPuppetLimit())
+		if(prevLimit && !ReachedPuppetLimit())
 		{
 			BrightenInventoryIcons();
 		}
@@ -640,7 +640,7 @@ public class scr_inventory : MonoBehaviour
 	
 	IEnumerator DestroyInSequence()
 	{
-		bool prevStat = ReachedPuppetLimit();
+		bool prevLimit = ReachedPuppetLimit();
 		var toDestroy = new List<scr_puppetGroup>();
 		
 		for(int i = 0; i < activePuppets.Count; i++)
@@ -669,7 +669,7 @@ public class scr_inventory : MonoBehaviour
 		
 		RecalculateActivePuppetCount();
 		
-		if(prevStat && !ReachedPuppetLimit())
+		if(prevLimit && !ReachedPuppetLimit())
 		{
 			BrightenInventoryIcons();
 		}
@@ -1627,12 +1627,12 @@ public class scr_inventory : MonoBehaviour
 			onPuppetRemoved(puppet);
 		}
 		
-		bool prevStat = ReachedPuppetLimit();
+		bool prevLimit = ReachedPuppetLimit();
 		activePuppets.Remove(puppet);
 		scr_sorting.Instance.RemoveObject(puppet);
 		RecalculateActivePuppetCount();
 		
-		if(prevStat && !ReachedPuppetLimit())
+		if(prevLimit && !ReachedPuppetLimit())
 		{
 			BrightenInventoryIcons();
 		}
