@@ -60,9 +60,9 @@ public partial class scr_attachmentPoint : MonoBehaviour
         {
             Vector3 newPos = follow.position;
             newPos.z = transform.position.z;
-            float ySclae = owner.GetTransform().lossyScale.y;
+            float yScale = owner.GetTransform().lossyScale.y;
 
-            newPos += follow.up.normalized * (positionOffset.y * ySclae);
+            newPos += follow.up.normalized * (positionOffset.y * yScale);
 
             float xSclae = owner.GetTransform().lossyScale.x;
             newPos += follow.right.normalized * (positionOffset.x * xSclae);
