@@ -64,8 +64,8 @@ public partial class scr_attachmentPoint : MonoBehaviour
 
             newPos += follow.up.normalized * (positionOffset.y * yScale);
 
-            float xSclae = owner.GetTransform().lossyScale.x;
-            newPos += follow.right.normalized * (positionOffset.x * xSclae);
+            float xScale = owner.GetTransform().lossyScale.x;
+            newPos += follow.right.normalized * (positionOffset.x * xScale);
             
             transform.position = newPos;
             transform.localPosition = new Vector3(transform.localPosition.x, transform.localPosition.y, 0);
