@@ -24,7 +24,7 @@ public partial class scr_backdropLib : MonoBehaviour
 
         for (int i = 0; i < backdropBtns.Count; i++)
         {
-            backdropBtns[i].onPressed += maskButtonPressed;
+            backdropBtns[i].onPressed += backdropButtonPressed;
             backdropBtns[i].GetComponentInParent<Animator>().Play("BackdropPinIdle", -1, UnityEngine.Random.Range(0f, 1f));
         }
 
@@ -43,7 +43,7 @@ public partial class scr_backdropLib : MonoBehaviour
         ChangeBg(defaultIndex);
     }
 
-    private void maskButtonPressed(scr_button btn)
+    private void backdropButtonPressed(scr_button btn)
     {
         int index = backdropBtns.IndexOf(btn);
         ChangeBg(index);
