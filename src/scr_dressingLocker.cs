@@ -191,7 +191,7 @@ public partial class scr_dressingLocker : MonoBehaviour
         
     }
 
-    public void ActivateDefaulTheater()
+    public void ActivateDefaultTheater()
     {
         retiredFront.SetActive(false);
 

@@ -82,7 +82,7 @@ public class Scr_mp_state_hangmanVictory : scr_multiplayerState
         sphere.SetUp(multiplayer.puppetMasterRig.transform, multiplayer.insideFade);
 
         scr_dressingLocker dressingLocker = UnityEngine.Object.FindObjectOfType<scr_dressingLocker>();
-        dressingLocker.ActivateDefaulTheater();
+        dressingLocker.ActivateDefaultTheater();
 
 
         multiplayer.AbortRecenter();
