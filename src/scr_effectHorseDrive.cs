@@ -7,7 +7,7 @@ public class scr_effectHorseDrive : scr_baseEffect
 	public float wrapRight;
 
 	private bool horseIsMoving = false;
-	private bool intialized = false;
+	private bool initialized = false;
 	private bool isFlipped = false;
 	private bool onGround = false;
 	private bool scared = false;
@@ -73,7 +73,7 @@ public class scr_effectHorseDrive : scr_baseEffect
 	// has multiple effects
 	void Initialize()
 	{
-		if (intialized)
+		if (initialized)
 		{
 			return;
 		}
@@ -83,7 +83,7 @@ public class scr_effectHorseDrive : scr_baseEffect
 		effectGroupOwner.onPuppetRemoved += OnPuppetRemoved;
 		effectGroupOwner.onFlipped += OnFlipped;
 
-		intialized = true;
+		initialized = true;
 	}
 
 	private void OnDestroy()
