@@ -7,12 +7,12 @@ public partial class scr_body : MonoBehaviour {
 
     public Transform parent;
     public float speed;
-    public bool doRoatation;
+    public bool doRotation;
 
     public scr_body()
     {
         bodyOffset = new Vector3(0, 0, 0);
-        doRoatation = true;
+        doRotation = true;
     }
 
 	// Use this for initialization
@@ -24,7 +24,7 @@ public partial class scr_body : MonoBehaviour {
 	void LateUpdate () {
         transform.localPosition = Vector3.Lerp(transform.localPosition, parent.localPosition + bodyOffset, speed * Time.deltaTime);
 
-        if (doRoatation)
+        if (doRotation)
         {
             float newX = parent.localEulerAngles.x;
             newX = newX > 180 ? newX - 360 : newX;
