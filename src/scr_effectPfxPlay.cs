@@ -21,7 +21,7 @@ public class scr_effectPfxPlay : scr_baseEffect
 	{
 		base.Activate(owner, fromInventory);
 		theOwner = owner;
-		Transform maleGroupTransform = owner.GetPuppetTransform();
+		Transform puppetTransform = owner.GetPuppetTransform();
 		Transform femaleGroupTransform = owner.GetMirrorTransform();
 
 		// The mirrored fx should spawn at the position of the outside version
@@ -31,7 +31,7 @@ public class scr_effectPfxPlay : scr_baseEffect
 
 		// The actual particle should spawn at the position of the inside version
 		pos = transformInside.position;
-		pos.z = maleGroupTransform.position.z;
+		pos.z = puppetTransform.position.z;
 		transformInside.position = pos;
 
 		particleOutside.Play();
