@@ -22,11 +22,11 @@ public class scr_effectPfxPlay : scr_baseEffect
 		base.Activate(owner, fromInventory);
 		theOwner = owner;
 		Transform puppetTransform = owner.GetPuppetTransform();
-		Transform femaleGroupTransform = owner.GetMirrorTransform();
+		Transform mirrorTransform = owner.GetMirrorTransform();
 
 		// The mirrored fx should spawn at the position of the outside version
 		Vector3 pos = transformOutside.position;
-		pos.z = femaleGroupTransform.position.z;
+		pos.z = mirrorTransform.position.z;
 		transformOutside.position = pos;
 
 		// The actual particle should spawn at the position of the inside version
