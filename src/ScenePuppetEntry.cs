@@ -39,7 +39,7 @@ public class ScenePuppetEntry
 		this.layerIndex = layerIndex;
 		this.attachmentIndex = attachmentIndex;
 
-		SceneDataAttachment[] attachments = puppet.GetsceneDataAttachments();
+		SceneDataAttachment[] attachments = puppet.GetSceneDataAttachments();
 
 		for (int i = 0; i < attachments.Length; i++)
 		{

@@ -253,7 +253,7 @@ public partial class scr_sceneDataPuppet : MonoBehaviour, scr_ISceneSortable
         transform.localPosition = pos;
     }
 
-    public SceneDataAttachment[] GetsceneDataAttachments()
+    public SceneDataAttachment[] GetSceneDataAttachments()
     {
         return attachments.ToArray();
     }
