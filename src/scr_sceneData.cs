@@ -11,7 +11,7 @@ public class scr_sceneData : MonoBehaviour
     /// </summary>
     public StorySceneData currentData;
 
-    private SortingLayer backgroungLayer;
+    private SortingLayer backgroundLayer;
     private SortingLayer foregroundLayer;
 
     private scr_sceneDataPuppet basePuppet;
@@ -33,7 +33,7 @@ public class scr_sceneData : MonoBehaviour
         baseRegion = Resources.Load<scr_sceneRegionData>("SceneDataRegion");
 
         foregroundLayer = new SortingLayer(0.0001f, 0.000035f, 0);
-        backgroungLayer = new SortingLayer(-0.0002f, 0.000025f, 999);
+        backgroundLayer = new SortingLayer(-0.0002f, 0.000025f, 999);
 
         inEditMode = true;
 
@@ -67,7 +67,7 @@ public class scr_sceneData : MonoBehaviour
                 }
                 else
                 {
-                    index = backgroungLayer.GetIndex(puppets[Ax]);
+                    index = backgroundLayer.GetIndex(puppets[Ax]);
                 }
 
                 ScenePuppetEntry entry = new ScenePuppetEntry(puppets[Ax], index, -1);
@@ -171,7 +171,7 @@ public class scr_sceneData : MonoBehaviour
         }
         else
         {
-            backgroungLayer.RemoveObject(puppet);
+            backgroundLayer.RemoveObject(puppet);
         }
 
         if (puppets != null)
@@ -215,7 +215,7 @@ public class scr_sceneData : MonoBehaviour
         }
         else
         {
-            backgroungLayer.AddObject(sortable);
+            backgroundLayer.AddObject(sortable);
         }
     }
 
@@ -227,7 +227,7 @@ public class scr_sceneData : MonoBehaviour
         }
         else
         {
-            backgroungLayer.MoveObjectForward(sortable);
+            backgroundLayer.MoveObjectForward(sortable);
         }
     }
 
@@ -239,7 +239,7 @@ public class scr_sceneData : MonoBehaviour
         }
         else
         {
-            backgroungLayer.MoveObjectBackward(sortable);
+            backgroundLayer.MoveObjectBackward(sortable);
         }
     }
 
@@ -251,7 +251,7 @@ public class scr_sceneData : MonoBehaviour
         }
         else
         {
-            backgroungLayer.MoveToFront(sortable);
+            backgroundLayer.MoveToFront(sortable);
         }
     }
 
@@ -263,7 +263,7 @@ public class scr_sceneData : MonoBehaviour
         }
         else
         {
-            backgroungLayer.MoveToBack(sortable);
+            backgroundLayer.MoveToBack(sortable);
         }
     }
 
@@ -275,7 +275,7 @@ public class scr_sceneData : MonoBehaviour
         }
         else
         {
-            backgroungLayer.RemoveObject(sortable);
+            backgroundLayer.RemoveObject(sortable);
         }
 
         if (to == SortingLayerTypes.SCENE)
@@ -284,7 +284,7 @@ public class scr_sceneData : MonoBehaviour
         }
         else
         {
-            backgroungLayer.AddObject(sortable);
+            backgroundLayer.AddObject(sortable);
         }
     }
 
@@ -296,7 +296,7 @@ public class scr_sceneData : MonoBehaviour
         }
         else
         {
-            backgroungLayer.RemoveObject(sortable);
+            backgroundLayer.RemoveObject(sortable);
         }
     }
 }
