@@ -22,7 +22,7 @@ public class scr_sceneData : MonoBehaviour
 
     private bool inEditMode;
 
-    public void StarEditorMode()
+    public void StartEditorMode()
     {
         if(inEditMode)
         {
