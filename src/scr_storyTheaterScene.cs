@@ -6,11 +6,11 @@ public class scr_storyTheaterScene : MonoBehaviour {
     public scr_puppet basePuppet;
     public scr_puppetGroup baseMaster;
     public Transform puppetPlane;
-    List<scr_puppet> currentPupppets;
+    List<scr_puppet> currentPuppets;
     StorySceneData currentSceneData;
 
     void Start () {
-        currentPupppets = new List<scr_puppet>();
+        currentPuppets = new List<scr_puppet>();
 	}
 	
     public void SetUpScene(StorySceneData scene)
