@@ -251,7 +251,7 @@ public class scr_studioGallery : MonoBehaviour
 
         yield return new WaitForSeconds(0.5f);
         currentKeyboard.canType = true;
-        currentKeyboard.OnVRKeyboardBtnClick += ProccessKeyboard;
+        currentKeyboard.OnVRKeyboardBtnClick += ProcessKeyboard;
     }
 
     IEnumerator HideKeyboard()
@@ -259,7 +259,7 @@ public class scr_studioGallery : MonoBehaviour
         VRKeyboardPuppetFever currentKeyboard = keyboard.GetCurrentKeyboard();
         if (currentKeyboard != null)
         {
-            currentKeyboard.OnVRKeyboardBtnClick -= ProccessKeyboard;
+            currentKeyboard.OnVRKeyboardBtnClick -= ProcessKeyboard;
         }
         
         keyboard.RemoveCurrentKeyboard(true);
@@ -278,7 +278,7 @@ public class scr_studioGallery : MonoBehaviour
         isTyping = false;
     }
 
-    void ProccessKeyboard(string value)
+    void ProcessKeyboard(string value)
     {
         if (value == "BACK")
         {
