@@ -132,11 +132,11 @@ public class scr_puppetTestScene : MonoBehaviour {
         NewRow();
         for (int i = 0; i < allPuppets.Count; i++)
         {
-            PuppetType type2 = allPuppets[i].type;
+            PuppetType puppetType = allPuppets[i].type;
             if (allPuppets[i].attachmentPoints.Count == 0 ||
-                type2 == PuppetType.PROPS || 
-                type2 == PuppetType.SOCIAL ||
-                type2 == PuppetType.ITEMS)
+                puppetType == PuppetType.PROPS || 
+                puppetType == PuppetType.SOCIAL ||
+                puppetType == PuppetType.ITEMS)
             {
                 continue;
             }
