@@ -178,12 +178,12 @@ public class scr_puppet : MonoBehaviour
                 newObject.transform.localEulerAngles = new Vector3(0, 0, points[i].rotation);
                 newObject.transform.localScale = new Vector3(points[i].scale, points[i].scale, 1);
 
-                scr_attachmentPoint test = newObject.AddComponent<scr_attachmentPoint>();
-                test.Initialize(this, i);
+                scr_attachmentPoint attachmentPoint = newObject.AddComponent<scr_attachmentPoint>();
+                attachmentPoint.Initialize(this, i);
 
-                test.attachmentType = points[i].attachmentType;
-                attachPoints.Add(test);
-                test.onAttachedPuppet += OnAttachedPuppet;
+                attachmentPoint.attachmentType = points[i].attachmentType;
+                attachPoints.Add(attachmentPoint);
+                attachmentPoint.onAttachedPuppet += OnAttachedPuppet;
 
                 if (points[i].useOffset)
                 {
@@ -197,12 +197,12 @@ public class scr_puppet : MonoBehaviour
 
                     Vector3 newOffset = new Vector3(X, Y, 0);
 
-                    test.SetFollowTarget(theBone, newOffset);
+                    attachmentPoint.SetFollowTarget(theBone, newOffset);
                 }
                 else
                 {
                     Transform theBone = skinnedMeshRender.bones[points[i].boneIndex];
-                    test.SetFollowTarget(theBone, Vector3.zero);
+                    attachmentPoint.SetFollowTarget(theBone, Vector3.zero);
                 }
             }
         }
@@ -234,12 +234,12 @@ public class scr_puppet : MonoBehaviour
                 newObject.transform.localEulerAngles = new Vector3(0, 0, points[i].rotation);
                 newObject.transform.localScale = new Vector3(points[i].scale, points[i].scale, 1);
 
-                scr_attachmentPoint test = newObject.AddComponent<scr_attachmentPoint>();
-                test.Initialize(this, i);
+                scr_attachmentPoint attachmentPoint = newObject.AddComponent<scr_attachmentPoint>();
+                attachmentPoint.Initialize(this, i);
 
-                test.attachmentType = points[i].attachmentType;
-                attachPoints.Add(test);
-                test.onAttachedPuppet += OnAttachedPuppet;
+                attachmentPoint.attachmentType = points[i].attachmentType;
+                attachPoints.Add(attachmentPoint);
+                attachmentPoint.onAttachedPuppet += OnAttachedPuppet;
             }
         }
 
