@@ -376,10 +376,10 @@ public class scr_puppet : MonoBehaviour
                     if (effectDropContainer == null)
                         effectDropContainer = new List<scr_baseEffect>();
 
-                    scr_baseEffect inGeffect = Instantiate(effect, transform);
-                    inGeffect.Initialize(this);
-                    inGeffect.transform.localPosition = data.effectDrop.spawnPoint;
-                    effectDropContainer.Add(inGeffect);
+                    scr_baseEffect effectInstance = Instantiate(effect, transform);
+                    effectInstance.Initialize(this);
+                    effectInstance.transform.localPosition = data.effectDrop.spawnPoint;
+                    effectDropContainer.Add(effectInstance);
                 }
             }
         }
@@ -397,10 +397,10 @@ public class scr_puppet : MonoBehaviour
                     if (effectGroundContainer == null)
                         effectGroundContainer = new List<scr_baseEffect>();
 
-                    scr_baseEffect inGeffect = Instantiate(effect, transform);
-                    inGeffect.Initialize(this);
-                    inGeffect.transform.localPosition = data.effectGround.spawnPoint;
-                    effectGroundContainer.Add(inGeffect);
+                    scr_baseEffect effectInstance = Instantiate(effect, transform);
+                    effectInstance.Initialize(this);
+                    effectInstance.transform.localPosition = data.effectGround.spawnPoint;
+                    effectGroundContainer.Add(effectInstance);
                 }
             }
         }
@@ -419,10 +419,10 @@ public class scr_puppet : MonoBehaviour
                     if (effectPokeContainer == null)
                         effectPokeContainer = new List<scr_baseEffect>();
 
-                    scr_baseEffect inGeffect = Instantiate(effect, transform);
-                    inGeffect.Initialize(this);
-                    inGeffect.transform.localPosition = data.effectPoke.spawnPoint;
-                    effectPokeContainer.Add(inGeffect);
+                    scr_baseEffect effectInstance = Instantiate(effect, transform);
+                    effectInstance.Initialize(this);
+                    effectInstance.transform.localPosition = data.effectPoke.spawnPoint;
+                    effectPokeContainer.Add(effectInstance);
                 }
             }
         }
@@ -440,10 +440,10 @@ public class scr_puppet : MonoBehaviour
                     if (effectStartContainer == null)
                         effectStartContainer = new List<scr_baseEffect>();
 
-                    scr_baseEffect inGeffect = Instantiate(effect, transform);
-                    inGeffect.Initialize(this);
-                    inGeffect.transform.localPosition = data.effectStart.spawnPoint;
-                    effectStartContainer.Add(inGeffect);
+                    scr_baseEffect effectInstance = Instantiate(effect, transform);
+                    effectInstance.Initialize(this);
+                    effectInstance.transform.localPosition = data.effectStart.spawnPoint;
+                    effectStartContainer.Add(effectInstance);
                 }
             }
         }
@@ -461,10 +461,10 @@ public class scr_puppet : MonoBehaviour
                     if (effectShakeContainer == null)
                         effectShakeContainer = new List<scr_baseEffect>();
 
-                    scr_baseEffect inGeffect = Instantiate(effect, transform);
-                    inGeffect.Initialize(this);
-                    inGeffect.transform.localPosition = data.effectShake.spawnPoint;
-                    effectShakeContainer.Add(inGeffect);
+                    scr_baseEffect effectInstance = Instantiate(effect, transform);
+                    effectInstance.Initialize(this);
+                    effectInstance.transform.localPosition = data.effectShake.spawnPoint;
+                    effectShakeContainer.Add(effectInstance);
                 }
             }
         }
@@ -482,10 +482,10 @@ public class scr_puppet : MonoBehaviour
                     if (effectPickUpContainer == null)
                         effectPickUpContainer = new List<scr_baseEffect>();
 
-                    scr_baseEffect inGeffect = Instantiate(effect, transform);
-                    inGeffect.Initialize(this);
-                    inGeffect.transform.localPosition = data.effectPickUp.spawnPoint;
-                    effectPickUpContainer.Add(inGeffect);
+                    scr_baseEffect effectInstance = Instantiate(effect, transform);
+                    effectInstance.Initialize(this);
+                    effectInstance.transform.localPosition = data.effectPickUp.spawnPoint;
+                    effectPickUpContainer.Add(effectInstance);
                 }
             }
         }
@@ -503,10 +503,10 @@ public class scr_puppet : MonoBehaviour
                     if (effectEquipContainer == null)
                         effectEquipContainer = new List<scr_baseEffect>();
 
-                    scr_baseEffect inGeffect = Instantiate(effect, transform);
-                    inGeffect.Initialize(this);
-                    inGeffect.transform.localPosition = data.effectEquip.spawnPoint;
-                    effectEquipContainer.Add(inGeffect);
+                    scr_baseEffect effectInstance = Instantiate(effect, transform);
+                    effectInstance.Initialize(this);
+                    effectInstance.transform.localPosition = data.effectEquip.spawnPoint;
+                    effectEquipContainer.Add(effectInstance);
                 }
             }
         }
@@ -524,10 +524,10 @@ public class scr_puppet : MonoBehaviour
                     if (effectChildContainer == null)
                         effectChildContainer = new List<scr_baseEffect>();
 
-                    scr_baseEffect inGeffect = Instantiate(effect, transform);
-                    inGeffect.Initialize(this);
-                    inGeffect.transform.localPosition = data.effectChild.spawnPoint;
-                    effectChildContainer.Add(inGeffect);
+                    scr_baseEffect effectInstance = Instantiate(effect, transform);
+                    effectInstance.Initialize(this);
+                    effectInstance.transform.localPosition = data.effectChild.spawnPoint;
+                    effectChildContainer.Add(effectInstance);
                 }
             }
         }
@@ -545,10 +545,10 @@ public class scr_puppet : MonoBehaviour
                     if (effectImpactContainer == null)
                         effectImpactContainer = new List<scr_baseEffect>();
 
-                    scr_baseEffect inGeffect = Instantiate(effect, transform);
-                    inGeffect.Initialize(this);
-                    inGeffect.transform.localPosition = data.effectImpact.spawnPoint;
-                    effectImpactContainer.Add(inGeffect);
+                    scr_baseEffect effectInstance = Instantiate(effect, transform);
+                    effectInstance.Initialize(this);
+                    effectInstance.transform.localPosition = data.effectImpact.spawnPoint;
+                    effectImpactContainer.Add(effectInstance);
                 }
             }
         }
