@@ -1057,17 +1057,17 @@ public class scr_puppet : MonoBehaviour
         if (puppetTags == -1)
             return true;
 
-        int tagIndex = 0;
+        int tagBit = 0;
         if (tag == 0)
         {
-            tagIndex++;
+            tagBit++;
         }
         else
         {
-            tagIndex = (int)Mathf.Pow(2f, tag);
+            tagBit = (int)Mathf.Pow(2f, tag);
         }
 
-        return (puppetTags & tagIndex) != 0;
+        return (puppetTags & tagBit) != 0;
     }
 
     public bool HaveTag(string tagName)
@@ -1080,17 +1080,17 @@ public class scr_puppet : MonoBehaviour
         if (puppetTags == -1)
             return true;
 
-        int tag = 0;
+        int tagBit = 0;
         if (tagIndex == 0)
         {
-            tag++;
+            tagBit++;
         }
         else
         {
-            tag = (int)Mathf.Pow(2f, tagIndex);
+            tagBit = (int)Mathf.Pow(2f, tagIndex);
         }
 
-        return (puppetTags & tag) != 0;
+        return (puppetTags & tagBit) != 0;
     }
 
     public void SetParent(scr_puppet theParent, scr_attachmentPoint point, int index)
