@@ -13,9 +13,9 @@ public class scr_effectRayGun : scr_baseEffect
 	// Use this for initialization
 	void Start()
 	{
-		int id = Random.Range(0, rayMaterials.Length);
-		rayInside.material = rayMaterials[id];
-		rayOutside.material = rayMaterials[id];
+		int materialIndex = Random.Range(0, rayMaterials.Length);
+		rayInside.material = rayMaterials[materialIndex];
+		rayOutside.material = rayMaterials[materialIndex];
 		source = GetComponent<AudioSource>();
 	}
 
