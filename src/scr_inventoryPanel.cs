@@ -332,9 +332,9 @@ public class scr_inventoryPanel : scr_baseInventoryPanel {
         }
     }   
 
-    public void SetHover (bool to, Hand index) {
+    public void SetHover (bool to, Hand hand) {
         if (!isHovering && to) {
-            hoveringHand = index;
+            hoveringHand = hand;
             puppetBox.Play("Jank");
             puppetBox.SetBool("Hover", to);
             isHovering = to;
