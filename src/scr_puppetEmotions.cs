@@ -10,7 +10,7 @@ public class scr_puppetEmotions : MonoBehaviour
 								HAPPY,
                                 BLASTED,
                                 DIZZY }
-	private EmotionType current = 0;
+	private EmotionType current = EmotionType.DEFAULT;
 	
 	public Material Outline;
 	public Material PuppetMaterialDefault;
