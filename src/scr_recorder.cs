@@ -377,7 +377,7 @@ public class scr_recorder : MonoBehaviour
         }
 
         ActionDataBytes ac = new ActionDataBytes();
-        ac.actionID = 1;
+        ac.actionID = (ushort)ActionType.CREATE_OBJECT;
         ac.data = data;
         frameActions.Add(ac);
     }
@@ -424,7 +424,7 @@ public class scr_recorder : MonoBehaviour
         }
 
         ActionDataBytes ac = new ActionDataBytes();
-        ac.actionID = 2;
+        ac.actionID = (ushort)ActionType.CREATE_PUPPET;
         ac.data = data;
         frameActions.Add(ac);
     }
