@@ -11,7 +11,7 @@ public class scr_effectPersistentParticles : scr_baseEffect
 	{
 		base.Initialize(owner);
 
-		float scale = 1.6f;
+		float scale = scr_puppet.PUPPET_SCALE_MEDIUM;
 		for (int i = 0; i < childParticleSystems.Count; ++i)
 		{
 			childParticleSystems[i].localScale = new Vector3(scale, scale, 1f);
