@@ -43,7 +43,7 @@ public class scr_quickInventoryPanel : scr_baseInventoryPanel {
         if (slotOne != null) {
             scr_panelItemIcon icon = Instantiate(baseIcon, positionOne);
             icon.transform.localPosition = new Vector3(0, 0, -0.01f);
-            icon.Initialize(slotOne, (Vector2)colliderSize, this, panelOrientation == GroupOrientation.LEFT, puppetSize, null);
+            icon.Initialize(slotOne, colliderSize, this, panelOrientation == GroupOrientation.LEFT, puppetSize, null);
 
             icons.Add(icon);
         }
@@ -51,7 +51,7 @@ public class scr_quickInventoryPanel : scr_baseInventoryPanel {
         if (slotTwo != null) {
             scr_panelItemIcon icon = Instantiate(baseIcon, positionTwo);
             icon.transform.localPosition = new Vector3(0, 0, -0.01f);
-            icon.Initialize(slotTwo, (Vector2)colliderSize, this, panelOrientation == GroupOrientation.LEFT, puppetSize, null);
+            icon.Initialize(slotTwo, colliderSize, this, panelOrientation == GroupOrientation.LEFT, puppetSize, null);
 
             icons.Add(icon);
         }
@@ -59,7 +59,7 @@ public class scr_quickInventoryPanel : scr_baseInventoryPanel {
         if (slotThree != null) {
             scr_panelItemIcon icon = Instantiate(baseIcon, positionThree);
             icon.transform.localPosition = new Vector3(0, 0, -0.01f);
-            icon.Initialize(slotThree, (Vector2)colliderSize, this, panelOrientation == GroupOrientation.LEFT, puppetSize, null);
+            icon.Initialize(slotThree, colliderSize, this, panelOrientation == GroupOrientation.LEFT, puppetSize, null);
 
             icons.Add(icon);
         }
