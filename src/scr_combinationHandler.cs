@@ -75,7 +75,7 @@ public class scr_combinationHandler : MonoBehaviour
         switch(rule.changeType)
         {
             case CombinationRuleType.CHANGE_PUPPET:
-                scr_puppetGroup newGroup = scr_inventory.Instance.ReplacePuppet(rule.result, subjectPuppet);
+                scr_inventory.Instance.ReplacePuppet(rule.result, subjectPuppet);
                 break;
             case CombinationRuleType.CREATE_PUPPET:
                 int scaleIndex = subjectGroup.GetBasePuppet().GetScaleIndex();

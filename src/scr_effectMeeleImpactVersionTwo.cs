@@ -113,7 +113,6 @@ public class scr_effectMeeleImpactVersionTwo : scr_baseEffect
 	private void OnDrawGizmosSelected()
 	{
 		Gizmos.color = Color.red;
-		Transform traceTransform = puppetOwner.GetTransform();
 		Gizmos.DrawWireSphere(transform.position, hitRadius);
 
 		Gizmos.color = Color.white;

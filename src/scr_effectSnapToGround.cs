@@ -11,8 +11,6 @@ public class scr_effectSnapToGround : scr_baseEffect
 		Vector3 newPosition = owner.GetTransform().position;
 		newPosition.y = groundPosition;
 
-		scr_puppet basePuppet = owner.GetBasePuppet();
-
 		owner.GetTransform().position = newPosition;
 		owner.GetTransform().eulerAngles = Vector3.zero;
 	}

@@ -273,7 +273,6 @@ public partial class scr_puppetGroup : MonoBehaviour, scr_ISceneSortable
         {
             if (puppets[i] == exclude)
             {
-                Vector3 localPos = puppets[i].GetTransform().localPosition;
                 scr_attachmentPoint ap = puppets[i].GetParentedAttachmentPoint();
                 ap.DetachPuppet();
 
