@@ -22,8 +22,7 @@ public class CombinationRule
     
     public CombinationRule()
     {
-        System.Guid theid = System.Guid.NewGuid();
-        id = theid.ToString();
+        id = System.Guid.NewGuid().ToString();
     }
 
     public CombinationRule Copy()
