@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class scr_particleSfx : MonoBehaviour {
 	public bool isMirror;
-	public AudioClip[] ac; //The sound source, at the moment it's to be used a single audioclip for each particle particleEmitter
+	public AudioClip[] audioClips; //The sound source, at the moment it's to be used a single audioclip for each particle particleEmitter
 	private AudioSource audios;
 	[Range(0,1)]
 	public float volume = 1; //The volume of the sound, default on.
@@ -13,7 +13,7 @@ public class scr_particleSfx : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		
-		if (ac != null && ac.Length > 0 && isMirror == false) {
+		if (audioClips != null && audioClips.Length > 0 && isMirror == false) {
 			//init the sound
 			//create the new AudioSource component
 			audios = gameObject.AddComponent<AudioSource>();
@@ -22,9 +22,9 @@ public class scr_particleSfx : MonoBehaviour {
 			
 			//Fetch a random audio clip from the set of desired clips.
 			int clipIndex;
-			clipIndex = UnityEngine.Random.Range(0,ac.Length);
+			clipIndex = UnityEngine.Random.Range(0,audioClips.Length);
 			
-			audios.clip = ac[clipIndex];
+			audios.clip = audioClips[clipIndex];
 			audios.volume = volume;
 			audios.pitch = UnityEngine.Random.Range(minPitch,maxPitch);
 			audios.Play();
