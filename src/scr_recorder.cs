@@ -294,10 +294,10 @@ public class scr_recorder : MonoBehaviour
             data = new byte[0];
         }
 
-        ActionDataBytes ac = new ActionDataBytes();
-        ac.actionID = (ushort)action;
-        ac.data = data;
-        frameActions.Add(ac);
+        ActionDataBytes actionData = new ActionDataBytes();
+        actionData.actionID = (ushort)action;
+        actionData.data = data;
+        frameActions.Add(actionData);
     }
 
     public void RecordAction(ActionType action,int id,params ushort[] arguments)
@@ -329,10 +329,10 @@ public class scr_recorder : MonoBehaviour
             data = stream.ToArray();
         }
 
-        ActionDataBytes ac = new ActionDataBytes();
-        ac.actionID = (ushort)action;
-        ac.data = data;
-        frameActions.Add(ac);
+        ActionDataBytes actionData = new ActionDataBytes();
+        actionData.actionID = (ushort)action;
+        actionData.data = data;
+        frameActions.Add(actionData);
     }
 
     public void RecordCreateObject(int id,int objectID, Vector3 pos, Vector3 rot, Vector3 scl)
@@ -376,10 +376,10 @@ public class scr_recorder : MonoBehaviour
             data = stream.ToArray();
         }
 
-        ActionDataBytes ac = new ActionDataBytes();
-        ac.actionID = (ushort)ActionType.CREATE_OBJECT;
-        ac.data = data;
-        frameActions.Add(ac);
+        ActionDataBytes actionData = new ActionDataBytes();
+        actionData.actionID = (ushort)ActionType.CREATE_OBJECT;
+        actionData.data = data;
+        frameActions.Add(actionData);
     }
 
     public void RecordCreatePuppet(int id, int puppetID, Vector3 pos, Vector3 rot, Vector3 scl)
@@ -423,10 +423,10 @@ public class scr_recorder : MonoBehaviour
             data = stream.ToArray();
         }
 
-        ActionDataBytes ac = new ActionDataBytes();
-        ac.actionID = (ushort)ActionType.CREATE_PUPPET;
-        ac.data = data;
-        frameActions.Add(ac);
+        ActionDataBytes actionData = new ActionDataBytes();
+        actionData.actionID = (ushort)ActionType.CREATE_PUPPET;
+        actionData.data = data;
+        frameActions.Add(actionData);
     }
 
     #endregion
