@@ -246,9 +246,9 @@ public class scr_inventory : MonoBehaviour
 		int crntInventory = 0;
 		for(int i = 0; i < puppetIDs.Length; i++)
 		{
-			var data0 = null as PuppetData;
-			var data1 = null as PuppetData;
-			var data2 = null as PuppetData;
+			PuppetData data0 = null;
+			PuppetData data1 = null;
+			PuppetData data2 = null;
 			
 			data0 = GetPuppetFromID(puppetIDs[i]);
 			
