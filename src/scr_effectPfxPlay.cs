@@ -21,17 +21,17 @@ public class scr_effectPfxPlay : scr_baseEffect
 	{
 		base.Activate(owner, fromInventory);
 		theOwner = owner;
-		Transform maleGroupTransform = owner.GetPuppetTransform();
-		Transform femaleGroupTransform = owner.GetMirrorTransform();
+		Transform puppetTransform = owner.GetPuppetTransform();
+		Transform mirrorTransform = owner.GetMirrorTransform();
 
 		// The mirrored fx should spawn at the position of the outside version
 		Vector3 pos = transformOutside.position;
-		pos.z = femaleGroupTransform.position.z;
+		pos.z = mirrorTransform.position.z;
 		transformOutside.position = pos;
 
 		// The actual particle should spawn at the position of the inside version
 		pos = transformInside.position;
-		pos.z = maleGroupTransform.position.z;
+		pos.z = puppetTransform.position.z;
 		transformInside.position = pos;
 
 		particleOutside.Play();

@@ -246,9 +246,9 @@ public class scr_inventory : MonoBehaviour
 		int crntInventory = 0;
 		for(int i = 0; i < puppetIDs.Length; i++)
 		{
-			var data0 = null as PuppetData;
-			var data1 = null as PuppetData;
-			var data2 = null as PuppetData;
+			PuppetData data0 = null;
+			PuppetData data1 = null;
+			PuppetData data2 = null;
 			
 			data0 = GetPuppetFromID(puppetIDs[i]);
 			
@@ -558,13 +558,13 @@ public class scr_inventory : MonoBehaviour
 			onPuppetRemoved(puppet);
 		}
 		
-		bool prevStat = ReachedPuppetLimit();
+		bool prevLimit = ReachedPuppetLimit();
 		scr_sorting.Instance.RemoveObject(puppet);
 		activePuppets.Remove(puppet);
 		UnityEngine.Object.Destroy(puppet.gameObject);
 		RecalculateActivePuppetCount();
 		
-		if(prevStat && !ReachedPuppetLimit())
+		if(prevLimit && !ReachedPuppetLimit())
 		{
 			BrightenInventoryIcons();
 		}
@@ -616,7 +616,7 @@ public class scr_inventory : MonoBehaviour
 			return;
 		}
 		
-		bool prevStat = ReachedPuppetLimit();
+		bool prevLimit = ReachedPuppetLimit();
 		
 		for(int i = activePuppets.Count -1; i >=0; i--)
 		{
@@ -632,7 +632,7 @@ public class scr_inventory : MonoBehaviour
 		
 		RecalculateActivePuppetCount();
 		
-		if(prevStat && !ReachedPuppetLimit())
+		if(prevLimit && !ReachedPuppetLimit())
 		{
 			BrightenInventoryIcons();
 		}
@@ -640,7 +640,7 @@ public class scr_inventory : MonoBehaviour
 	
 	IEnumerator DestroyInSequence()
 	{
-		bool prevStat = ReachedPuppetLimit();
+		bool prevLimit = ReachedPuppetLimit();
 		var toDestroy = new List<scr_puppetGroup>();
 		
 		for(int i = 0; i < activePuppets.Count; i++)
@@ -669,7 +669,7 @@ public class scr_inventory : MonoBehaviour
 		
 		RecalculateActivePuppetCount();
 		
-		if(prevStat && !ReachedPuppetLimit())
+		if(prevLimit && !ReachedPuppetLimit())
 		{
 			BrightenInventoryIcons();
 		}
@@ -734,7 +734,7 @@ public class scr_inventory : MonoBehaviour
 		return puppetGroup;
 	}
 	
-	public scr_puppetGroup CreatePuppet(int puppetID, Vector3 position, Vector3 euluer, int scaleIndex, bool doDropCheck = true)
+	public scr_puppetGroup CreatePuppet(int puppetID, Vector3 position, Vector3 euler, int scaleIndex, bool doDropCheck = true)
 	{
 		PuppetData data = null;
 		
@@ -752,7 +752,7 @@ public class scr_inventory : MonoBehaviour
 			return null;
 		}
 
-		Quaternion euRot = Quaternion.Euler(euluer);
+		Quaternion euRot = Quaternion.Euler(euler);
 
 		scr_puppet puppet = null;
 		if(data.type == PuppetType.CHARACTERS || data.type == PuppetType.CLOTHING)
@@ -791,7 +791,7 @@ public class scr_inventory : MonoBehaviour
 		return puppetGroup;
 	}
 	
-	public scr_puppetGroup CreateImpact(int puppetID, Vector3 position, Vector3 euluer, int scaleIndex, scr_puppet impactOwner)
+	public scr_puppetGroup CreateImpact(int puppetID, Vector3 position, Vector3 euler, int scaleIndex, scr_puppet impactOwner)
 	{
 		PuppetData data = null;
 		
@@ -809,7 +809,7 @@ public class scr_inventory : MonoBehaviour
 			return null;
 		}
 		
-		Quaternion euRot = Quaternion.Euler(euluer);
+		Quaternion euRot = Quaternion.Euler(euler);
 
 		scr_puppet puppet = null;
 		if(data.type == PuppetType.CHARACTERS || data.type == PuppetType.CLOTHING)
@@ -866,7 +866,7 @@ public class scr_inventory : MonoBehaviour
 
 		bool flipped = targetPuppet.GetTransform().lossyScale.x < 0;
 
-		int goodIndex = scr_sorting.Instance.GetSortIndexOfObject(puppetGroup);
+		int sortIndex = scr_sorting.Instance.GetSortIndexOfObject(puppetGroup);
 		scr_puppetGroup replacedPuppetGroup = null;
 		scr_puppet[] attachedPuppets = null;
 
@@ -937,10 +937,10 @@ public class scr_inventory : MonoBehaviour
 						continue;
 					}
 
-					if(attachmentPoints[j].CanBeAttached(attachedPuppets[i].GetAttachestTo()))
+					if(attachmentPoints[j].CanBeAttached(attachedPuppets[i].GetAttachesTo()))
 					{
 						//Check for lhand and rhand
-						if(attachedPuppets[i].GetAttachestTo() == AttachmentType.HAND)
+						if(attachedPuppets[i].GetAttachesTo() == AttachmentType.HAND)
 						{
 							if(attachedPuppets[i].IsAttachedToLeftHand())
 							{
@@ -975,7 +975,7 @@ public class scr_inventory : MonoBehaviour
 			}
 		}
 
-		scr_sorting.Instance.MoveToIndex(replacedPuppetGroup, goodIndex);
+		scr_sorting.Instance.MoveToIndex(replacedPuppetGroup, sortIndex);
 		return replacedPuppetGroup;
 	}
 	
@@ -1028,7 +1028,7 @@ public class scr_inventory : MonoBehaviour
 		}
 		
 		//Fetch the highest puppet
-		int indexOnCloset = 0;
+		int closestIndex = 0;
 		int sortIndex = 99999;
 		for(int i = 0; i < possiblePuppets.Count; i++)
 		{
@@ -1036,11 +1036,11 @@ public class scr_inventory : MonoBehaviour
 			if(puppetGroupSortIndex < sortIndex)
 			{
 				sortIndex = puppetGroupSortIndex;
-				indexOnCloset = i;
+				closestIndex = i;
 			}
 		}
 		
-		return combineHandler.CheckAndExecute(group.GetBasePuppetID(), group, possiblePuppets[indexOnCloset].GetID(), possiblePuppets[indexOnCloset].GetGroup(), possiblePuppets[indexOnCloset]);
+		return combineHandler.CheckAndExecute(group.GetBasePuppetID(), group, possiblePuppets[closestIndex].GetID(), possiblePuppets[closestIndex].GetGroup(), possiblePuppets[closestIndex]);
 	}
 	
 	public List<scr_puppet> GetPossibleCombinationPuppets(scr_puppetGroup group)
@@ -1145,7 +1145,7 @@ public class scr_inventory : MonoBehaviour
 		}
 		
 		//Fetch the highest puppet
-		int indexOnCloset = 0;
+		int closestIndex = 0;
 		int sortIndex = 99999;
 		for(int i = 0; i < possiblePuppets.Count; i++)
 		{
@@ -1153,11 +1153,11 @@ public class scr_inventory : MonoBehaviour
 			if(puppetGroupSortIndex < sortIndex)
 			{
 				sortIndex = puppetGroupSortIndex;
-				indexOnCloset = i;
+				closestIndex = i;
 			}
 		}
 		
-		hit = possiblePuppets[indexOnCloset];
+		hit = possiblePuppets[closestIndex];
 		return true;
 	}
 
@@ -1187,10 +1187,10 @@ public class scr_inventory : MonoBehaviour
 	public void CheckForAttachments(scr_puppetGroup group)
 	{
 		scr_puppet puppet = group.GetPuppet();
-		AttachmentType attachestTo = puppet.GetAttachestTo();
+		AttachmentType attachesTo = puppet.GetAttachesTo();
 		
 		// No attachment item, skip
-		if(attachestTo == AttachmentType.NONE)
+		if(attachesTo == AttachmentType.NONE)
 		{
 			return;
 		}
@@ -1208,18 +1208,18 @@ public class scr_inventory : MonoBehaviour
 			}
 
 			var buffer = new List<scr_attachmentPoint>();
-			var pGroup = activePuppets[i].GetPuppetsInGroup();
-			for(int j = 0; j < pGroup.Length; j++)
+			var groupPuppets = activePuppets[i].GetPuppetsInGroup();
+			for(int j = 0; j < groupPuppets.Length; j++)
 			{
 				//get equipment exceptions
-				if(pGroup[j].IsInEquipExceptions(puppet.GetID()))
+				if(groupPuppets[j].IsInEquipExceptions(puppet.GetID()))
 				{
 					continue;
 				}
 
-				if(pGroup[j].HaveAttachmentPointType(attachestTo))
+				if(groupPuppets[j].HaveAttachmentPointType(attachesTo))
 				{
-					buffer.AddRange(pGroup[j].GetAttachmentPoints());
+					buffer.AddRange(groupPuppets[j].GetAttachmentPoints());
 				}
 			}
 
@@ -1228,7 +1228,7 @@ public class scr_inventory : MonoBehaviour
 			Transform tr = puppet.GetTransform();
 			for(int j = 0; j < buffer.Count; j++)
 			{
-				if((attachestTo & buffer[j].attachmentType) == buffer[j].attachmentType)
+				if((attachesTo & buffer[j].attachmentType) == buffer[j].attachmentType)
 				{
 					//Check if it is within range
 					Vector3 aP = buffer[j].transform.position;
@@ -1258,10 +1258,10 @@ public class scr_inventory : MonoBehaviour
 	{
 		List<scr_puppet> possiblePuppets = new List<scr_puppet>();
 		scr_puppet puppet = group.GetPuppet();
-		AttachmentType attachestTo = puppet.GetAttachestTo();
+		AttachmentType attachesTo = puppet.GetAttachesTo();
 		
 		// No attachment item or props, skip
-		if(attachestTo == AttachmentType.NONE || puppet.GetPuppetType() == PuppetType.PROPS)
+		if(attachesTo == AttachmentType.NONE || puppet.GetPuppetType() == PuppetType.PROPS)
 		{
 			return possiblePuppets;
 		}
@@ -1274,18 +1274,18 @@ public class scr_inventory : MonoBehaviour
 				continue;
 			}
 
-			var pGroup = activePuppets[i].GetPuppetsInGroup();
-			for(int j = 0; j < pGroup.Length; j++)
+			var groupPuppets = activePuppets[i].GetPuppetsInGroup();
+			for(int j = 0; j < groupPuppets.Length; j++)
 			{
 				//get equipment exceptions
-				if(pGroup[j].IsInEquipExceptions(puppet.GetID()))
+				if(groupPuppets[j].IsInEquipExceptions(puppet.GetID()))
 				{
 					continue;
 				}
 				
-				if(pGroup[j].HaveAttachmentPointType(attachestTo))
+				if(groupPuppets[j].HaveAttachmentPointType(attachesTo))
 				{
-					possiblePuppets.Add(pGroup[j]);
+					possiblePuppets.Add(groupPuppets[j]);
 				}
 			}
 		}
@@ -1297,26 +1297,26 @@ public class scr_inventory : MonoBehaviour
 	{
 		List<scr_puppet> possiblePuppets = new List<scr_puppet>();
 		scr_puppet puppet = groupOne.GetPuppet();
-		AttachmentType attachestTo = puppet.GetAttachestTo();
+		AttachmentType attachesTo = puppet.GetAttachesTo();
 		
 		// No attachment item, skip
-		if(attachestTo == AttachmentType.NONE)
+		if(attachesTo == AttachmentType.NONE)
 		{
 			return possiblePuppets;
 		}
 
-		var pGroup = groupTwo.GetPuppetsInGroup();
-		for(int j = 0; j < pGroup.Length; j++)
+		var groupPuppets = groupTwo.GetPuppetsInGroup();
+		for(int j = 0; j < groupPuppets.Length; j++)
 		{
 			//get equipment exceptions
-			if(pGroup[j].IsInEquipExceptions(puppet.GetID()))
+			if(groupPuppets[j].IsInEquipExceptions(puppet.GetID()))
 			{
 				continue;
 			}
 			
-			if(pGroup[j].HaveAttachmentPointType(attachestTo))
+			if(groupPuppets[j].HaveAttachmentPointType(attachesTo))
 			{
-				possiblePuppets.Add(pGroup[j]);
+				possiblePuppets.Add(groupPuppets[j]);
 			}
 		}
 
@@ -1326,15 +1326,15 @@ public class scr_inventory : MonoBehaviour
 	public bool InParentRange(scr_puppetGroup group, scr_puppet puppet)
 	{
 		scr_puppet childPuppet = group.GetPuppet();
-		AttachmentType attachestTo = childPuppet.GetAttachestTo();
+		AttachmentType attachesTo = childPuppet.GetAttachesTo();
 		
 		// No attachment item, skip
-		if(attachestTo == AttachmentType.NONE)
+		if(attachesTo == AttachmentType.NONE)
 		{
 			return false;
 		}
 		
-		if(!puppet.HaveAttachmentPointType(attachestTo))
+		if(!puppet.HaveAttachmentPointType(attachesTo))
 		{
 			return false;
 		}
@@ -1351,7 +1351,7 @@ public class scr_inventory : MonoBehaviour
 		
 		for(int i = 0; i < attachmentPoints.Length; i++)
 		{
-			if(attachmentPoints[i].attachmentType != attachestTo)
+			if(attachmentPoints[i].attachmentType != attachesTo)
 			{
 				continue;
 			}
@@ -1627,12 +1627,12 @@ public class scr_inventory : MonoBehaviour
 			onPuppetRemoved(puppet);
 		}
 		
-		bool prevStat = ReachedPuppetLimit();
+		bool prevLimit = ReachedPuppetLimit();
 		activePuppets.Remove(puppet);
 		scr_sorting.Instance.RemoveObject(puppet);
 		RecalculateActivePuppetCount();
 		
-		if(prevStat && !ReachedPuppetLimit())
+		if(prevLimit && !ReachedPuppetLimit())
 		{
 			BrightenInventoryIcons();
 		}

@@ -72,7 +72,7 @@ public class scr_puppet : MonoBehaviour
     bool havePhysics;
     scr_ballPhysics ballPhysics;
 
-    Transform meshTransfrom;
+    Transform meshTransform;
     Transform mirrorPuppet;
 
     bool effectHaveShake;
@@ -141,21 +141,21 @@ public class scr_puppet : MonoBehaviour
             GameObject skinnedMeshObject = Instantiate(data.skinnedMeshObject, transform);
 
             skinnedMeshObject.name = "mesh";
-            meshTransfrom = skinnedMeshObject.transform;
+            meshTransform = skinnedMeshObject.transform;
 
-            meshTransfrom.localPosition = Vector3.zero;
-            meshTransfrom.localEulerAngles = Vector3.zero;
+            meshTransform.localPosition = Vector3.zero;
+            meshTransform.localEulerAngles = Vector3.zero;
 
-            for (int i = 0; i < meshTransfrom.childCount; i++)
+            for (int i = 0; i < meshTransform.childCount; i++)
             {
-                meshTransfrom.GetChild(i).transform.localPosition = Vector3.zero;
+                meshTransform.GetChild(i).transform.localPosition = Vector3.zero;
             }
 
-            skinnedMeshRender = meshTransfrom.GetComponentInChildren<SkinnedMeshRenderer>();
+            skinnedMeshRender = meshTransform.GetComponentInChildren<SkinnedMeshRenderer>();
             skinnedMeshRender.sharedMaterials = data.materials.ToArray();
             skinnedMeshRender.gameObject.AddComponent<scr_puppetColors>();
 
-            meshAnimator = meshTransfrom.GetComponentInChildren<Animator>();
+            meshAnimator = meshTransform.GetComponentInChildren<Animator>();
             meshAnimator.runtimeAnimatorController = data.animationController;
 
             behaviour_setIdleIndex state = meshAnimator.GetBehaviour<behaviour_setIdleIndex>();
@@ -178,12 +178,12 @@ public class scr_puppet : MonoBehaviour
                 newObject.transform.localEulerAngles = new Vector3(0, 0, points[i].rotation);
                 newObject.transform.localScale = new Vector3(points[i].scale, points[i].scale, 1);
 
-                scr_attachmentPoint test = newObject.AddComponent<scr_attachmentPoint>();
-                test.Initialize(this, i);
+                scr_attachmentPoint attachmentPoint = newObject.AddComponent<scr_attachmentPoint>();
+                attachmentPoint.Initialize(this, i);
 
-                test.attachmentType = points[i].attachmentType;
-                attachPoints.Add(test);
-                test.onAttachedPuppet += OnAttachedPuppet;
+                attachmentPoint.attachmentType = points[i].attachmentType;
+                attachPoints.Add(attachmentPoint);
+                attachmentPoint.onAttachedPuppet += OnAttachedPuppet;
 
                 if (points[i].useOffset)
                 {
@@ -197,22 +197,22 @@ public class scr_puppet : MonoBehaviour
 
                     Vector3 newOffset = new Vector3(X, Y, 0);
 
-                    test.SetFollowTarget(theBone, newOffset);
+                    attachmentPoint.SetFollowTarget(theBone, newOffset);
                 }
                 else
                 {
                     Transform theBone = skinnedMeshRender.bones[points[i].boneIndex];
-                    test.SetFollowTarget(theBone, Vector3.zero);
+                    attachmentPoint.SetFollowTarget(theBone, Vector3.zero);
                 }
             }
         }
         else
         {
             //Find mesh child
-            meshTransfrom = transform.Find("mesh");
+            meshTransform = transform.Find("mesh");
 
-            meshRender = meshTransfrom.GetComponent<MeshRenderer>();
-            meshFilter = meshTransfrom.GetComponent<MeshFilter>();
+            meshRender = meshTransform.GetComponent<MeshRenderer>();
+            meshFilter = meshTransform.GetComponent<MeshFilter>();
             meshFilter.mesh = data.mesh;
 
             if (data.mesh != null && data.mesh.subMeshCount == 1)
@@ -234,12 +234,12 @@ public class scr_puppet : MonoBehaviour
                 newObject.transform.localEulerAngles = new Vector3(0, 0, points[i].rotation);
                 newObject.transform.localScale = new Vector3(points[i].scale, points[i].scale, 1);
 
-                scr_attachmentPoint test = newObject.AddComponent<scr_attachmentPoint>();
-                test.Initialize(this, i);
+                scr_attachmentPoint attachmentPoint = newObject.AddComponent<scr_attachmentPoint>();
+                attachmentPoint.Initialize(this, i);
 
-                test.attachmentType = points[i].attachmentType;
-                attachPoints.Add(test);
-                test.onAttachedPuppet += OnAttachedPuppet;
+                attachmentPoint.attachmentType = points[i].attachmentType;
+                attachPoints.Add(attachmentPoint);
+                attachmentPoint.onAttachedPuppet += OnAttachedPuppet;
             }
         }
 
@@ -250,7 +250,7 @@ public class scr_puppet : MonoBehaviour
         if (data.customMeshCollider == null)
         {
             if (isNewType)
-                newCollider.sharedMesh = meshTransfrom.GetComponentInChildren<SkinnedMeshRenderer>().sharedMesh;
+                newCollider.sharedMesh = meshTransform.GetComponentInChildren<SkinnedMeshRenderer>().sharedMesh;
             else
                 newCollider.sharedMesh = data.mesh;
         }
@@ -332,9 +332,9 @@ public class scr_puppet : MonoBehaviour
             puppetEmotion = GetComponent<scr_puppetEmotions>();
             if (puppetEmotion != null)
             {
-                puppetEmotion.SetUp(this, new Renderer[] { meshTransfrom.GetComponentInChildren<SkinnedMeshRenderer>(), mirrorPuppet.GetComponentInChildren<SkinnedMeshRenderer>() });
+                puppetEmotion.SetUp(this, new Renderer[] { meshTransform.GetComponentInChildren<SkinnedMeshRenderer>(), mirrorPuppet.GetComponentInChildren<SkinnedMeshRenderer>() });
 
-                scr_puppetEmotionsMsg communicator = meshTransfrom.gameObject.AddComponent<scr_puppetEmotionsMsg>();
+                scr_puppetEmotionsMsg communicator = meshTransform.gameObject.AddComponent<scr_puppetEmotionsMsg>();
                 communicator.SetUp(puppetEmotion);
 
                 scr_puppetEmotionsMsg copyCommunicator = mirrorPuppet.gameObject.AddComponent<scr_puppetEmotionsMsg>();
@@ -358,7 +358,7 @@ public class scr_puppet : MonoBehaviour
         {
             havePhysics = true;
             ballPhysics = gameObject.AddComponent<scr_ballPhysics>();
-            ballPhysics.Deactive();
+            ballPhysics.Deactivate();
         }
 
         //initilize effects
@@ -376,10 +376,10 @@ public class scr_puppet : MonoBehaviour
                     if (effectDropContainer == null)
                         effectDropContainer = new List<scr_baseEffect>();
 
-                    scr_baseEffect inGeffect = Instantiate(effect, transform);
-                    inGeffect.Initialize(this);
-                    inGeffect.transform.localPosition = data.effectDrop.spawnPoint;
-                    effectDropContainer.Add(inGeffect);
+                    scr_baseEffect effectInstance = Instantiate(effect, transform);
+                    effectInstance.Initialize(this);
+                    effectInstance.transform.localPosition = data.effectDrop.spawnPoint;
+                    effectDropContainer.Add(effectInstance);
                 }
             }
         }
@@ -397,10 +397,10 @@ public class scr_puppet : MonoBehaviour
                     if (effectGroundContainer == null)
                         effectGroundContainer = new List<scr_baseEffect>();
 
-                    scr_baseEffect inGeffect = Instantiate(effect, transform);
-                    inGeffect.Initialize(this);
-                    inGeffect.transform.localPosition = data.effectGround.spawnPoint;
-                    effectGroundContainer.Add(inGeffect);
+                    scr_baseEffect effectInstance = Instantiate(effect, transform);
+                    effectInstance.Initialize(this);
+                    effectInstance.transform.localPosition = data.effectGround.spawnPoint;
+                    effectGroundContainer.Add(effectInstance);
                 }
             }
         }
@@ -419,10 +419,10 @@ public class scr_puppet : MonoBehaviour
                     if (effectPokeContainer == null)
                         effectPokeContainer = new List<scr_baseEffect>();
 
-                    scr_baseEffect inGeffect = Instantiate(effect, transform);
-                    inGeffect.Initialize(this);
-                    inGeffect.transform.localPosition = data.effectPoke.spawnPoint;
-                    effectPokeContainer.Add(inGeffect);
+                    scr_baseEffect effectInstance = Instantiate(effect, transform);
+                    effectInstance.Initialize(this);
+                    effectInstance.transform.localPosition = data.effectPoke.spawnPoint;
+                    effectPokeContainer.Add(effectInstance);
                 }
             }
         }
@@ -440,10 +440,10 @@ public class scr_puppet : MonoBehaviour
                     if (effectStartContainer == null)
                         effectStartContainer = new List<scr_baseEffect>();
 
-                    scr_baseEffect inGeffect = Instantiate(effect, transform);
-                    inGeffect.Initialize(this);
-                    inGeffect.transform.localPosition = data.effectStart.spawnPoint;
-                    effectStartContainer.Add(inGeffect);
+                    scr_baseEffect effectInstance = Instantiate(effect, transform);
+                    effectInstance.Initialize(this);
+                    effectInstance.transform.localPosition = data.effectStart.spawnPoint;
+                    effectStartContainer.Add(effectInstance);
                 }
             }
         }
@@ -461,10 +461,10 @@ public class scr_puppet : MonoBehaviour
                     if (effectShakeContainer == null)
                         effectShakeContainer = new List<scr_baseEffect>();
 
-                    scr_baseEffect inGeffect = Instantiate(effect, transform);
-                    inGeffect.Initialize(this);
-                    inGeffect.transform.localPosition = data.effectShake.spawnPoint;
-                    effectShakeContainer.Add(inGeffect);
+                    scr_baseEffect effectInstance = Instantiate(effect, transform);
+                    effectInstance.Initialize(this);
+                    effectInstance.transform.localPosition = data.effectShake.spawnPoint;
+                    effectShakeContainer.Add(effectInstance);
                 }
             }
         }
@@ -482,10 +482,10 @@ public class scr_puppet : MonoBehaviour
                     if (effectPickUpContainer == null)
                         effectPickUpContainer = new List<scr_baseEffect>();
 
-                    scr_baseEffect inGeffect = Instantiate(effect, transform);
-                    inGeffect.Initialize(this);
-                    inGeffect.transform.localPosition = data.effectPickUp.spawnPoint;
-                    effectPickUpContainer.Add(inGeffect);
+                    scr_baseEffect effectInstance = Instantiate(effect, transform);
+                    effectInstance.Initialize(this);
+                    effectInstance.transform.localPosition = data.effectPickUp.spawnPoint;
+                    effectPickUpContainer.Add(effectInstance);
                 }
             }
         }
@@ -503,10 +503,10 @@ public class scr_puppet : MonoBehaviour
                     if (effectEquipContainer == null)
                         effectEquipContainer = new List<scr_baseEffect>();
 
-                    scr_baseEffect inGeffect = Instantiate(effect, transform);
-                    inGeffect.Initialize(this);
-                    inGeffect.transform.localPosition = data.effectEquip.spawnPoint;
-                    effectEquipContainer.Add(inGeffect);
+                    scr_baseEffect effectInstance = Instantiate(effect, transform);
+                    effectInstance.Initialize(this);
+                    effectInstance.transform.localPosition = data.effectEquip.spawnPoint;
+                    effectEquipContainer.Add(effectInstance);
                 }
             }
         }
@@ -524,10 +524,10 @@ public class scr_puppet : MonoBehaviour
                     if (effectChildContainer == null)
                         effectChildContainer = new List<scr_baseEffect>();
 
-                    scr_baseEffect inGeffect = Instantiate(effect, transform);
-                    inGeffect.Initialize(this);
-                    inGeffect.transform.localPosition = data.effectChild.spawnPoint;
-                    effectChildContainer.Add(inGeffect);
+                    scr_baseEffect effectInstance = Instantiate(effect, transform);
+                    effectInstance.Initialize(this);
+                    effectInstance.transform.localPosition = data.effectChild.spawnPoint;
+                    effectChildContainer.Add(effectInstance);
                 }
             }
         }
@@ -545,10 +545,10 @@ public class scr_puppet : MonoBehaviour
                     if (effectImpactContainer == null)
                         effectImpactContainer = new List<scr_baseEffect>();
 
-                    scr_baseEffect inGeffect = Instantiate(effect, transform);
-                    inGeffect.Initialize(this);
-                    inGeffect.transform.localPosition = data.effectImpact.spawnPoint;
-                    effectImpactContainer.Add(inGeffect);
+                    scr_baseEffect effectInstance = Instantiate(effect, transform);
+                    effectInstance.Initialize(this);
+                    effectInstance.transform.localPosition = data.effectImpact.spawnPoint;
+                    effectImpactContainer.Add(effectInstance);
                 }
             }
         }
@@ -624,11 +624,11 @@ public class scr_puppet : MonoBehaviour
     {
         offset += childOffset;
 
-        if (meshTransfrom != null)
+        if (meshTransform != null)
         {
-            Vector3 meshOffset = meshTransfrom.localPosition;
+            Vector3 meshOffset = meshTransform.localPosition;
 
-            meshTransfrom.localPosition = new Vector3(meshOffset.x, meshOffset.y, offset);
+            meshTransform.localPosition = new Vector3(meshOffset.x, meshOffset.y, offset);
         }
 
         if (mirrorPuppet != null)
@@ -1048,7 +1048,7 @@ public class scr_puppet : MonoBehaviour
     {
         if (havePhysics)
         {
-            ballPhysics.Deactive();
+            ballPhysics.Deactivate();
         }
     }
 
@@ -1057,17 +1057,17 @@ public class scr_puppet : MonoBehaviour
         if (puppetTags == -1)
             return true;
 
-        int tagIndex = 0;
+        int tagBit = 0;
         if (tag == 0)
         {
-            tagIndex++;
+            tagBit++;
         }
         else
         {
-            tagIndex = (int)Mathf.Pow(2f, tag);
+            tagBit = (int)Mathf.Pow(2f, tag);
         }
 
-        return (puppetTags & tagIndex) != 0;
+        return (puppetTags & tagBit) != 0;
     }
 
     public bool HaveTag(string tagName)
@@ -1080,17 +1080,17 @@ public class scr_puppet : MonoBehaviour
         if (puppetTags == -1)
             return true;
 
-        int tag = 0;
+        int tagBit = 0;
         if (tagIndex == 0)
         {
-            tag++;
+            tagBit++;
         }
         else
         {
-            tag = (int)Mathf.Pow(2f, tagIndex);
+            tagBit = (int)Mathf.Pow(2f, tagIndex);
         }
 
-        return (puppetTags & tag) != 0;
+        return (puppetTags & tagBit) != 0;
     }
 
     public void SetParent(scr_puppet theParent, scr_attachmentPoint point, int index)
@@ -1123,7 +1123,7 @@ public class scr_puppet : MonoBehaviour
 
     public Transform GetPuppetMeshTransform()
     {
-        return meshTransfrom;
+        return meshTransform;
     }
 
     public Collider GetCollider()
@@ -1161,7 +1161,7 @@ public class scr_puppet : MonoBehaviour
         return group;
     }
 
-    public AttachmentType GetAttachestTo()
+    public AttachmentType GetAttachesTo()
     {
         return attachesTo;
     }
@@ -1181,7 +1181,7 @@ public class scr_puppet : MonoBehaviour
         return transform.localScale.x < 0;
     }
 
-    public bool SnapToGroud()
+    public bool SnapToGround()
     {
         return snapToGround;
     }
@@ -1335,7 +1335,7 @@ public class scr_puppet : MonoBehaviour
         }
     }
 
-    public void AssaignNetworkPuppet(scr_networkPuppetTest2 netPuppet)
+    public void AssignNetworkPuppet(scr_networkPuppetTest2 netPuppet)
     {
         networkPuppet = netPuppet;
     }

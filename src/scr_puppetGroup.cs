@@ -12,10 +12,10 @@ public partial class scr_puppetGroup : MonoBehaviour, scr_ISceneSortable
     private const float POKE_TIME = 0.15f;
 
     // highlight colors
-    public Color highightColor = Color.green; // POINT
-    public Color highightColorCombine = Color.green; // COMBINE
-    public Color highightColorParent = Color.green; // PARENT
-    public Color highightColorConfirm = Color.green; // CONFIRM
+    public Color highlightColor = Color.green; // POINT
+    public Color highlightColorCombine = Color.green; // COMBINE
+    public Color highlightColorParent = Color.green; // PARENT
+    public Color highlightColorConfirm = Color.green; // CONFIRM
 
     #region fields
     // refrences
@@ -146,7 +146,7 @@ public partial class scr_puppetGroup : MonoBehaviour, scr_ISceneSortable
 
         if (isInteractedWith)
         {
-            if (basePuppet.SnapToGroud())
+            if (basePuppet.SnapToGround())
             {
 
                 bool haveIntersection = false;
@@ -273,7 +273,6 @@ public partial class scr_puppetGroup : MonoBehaviour, scr_ISceneSortable
         {
             if (puppets[i] == exclude)
             {
-                Vector3 localPos = puppets[i].GetTransform().localPosition;
                 scr_attachmentPoint ap = puppets[i].GetParentedAttachmentPoint();
                 ap.DetachPuppet();
 
@@ -510,10 +509,10 @@ public partial class scr_puppetGroup : MonoBehaviour, scr_ISceneSortable
     #region Get/Set Methods
     public void DoFlip()
     {
-        float s = basePuppet.ToggleFlip();
+        float scaleX = basePuppet.ToggleFlip();
 
         if (onFlipped != null)
-            onFlipped(s < 0f);
+            onFlipped(scaleX < 0f);
     }
 
     public void ChangeScale(Direction direction)
@@ -571,9 +570,9 @@ public partial class scr_puppetGroup : MonoBehaviour, scr_ISceneSortable
     {
         for (int i = 0; i < puppets.Count; i++)
         {
-            Collider puppetCollier = puppets[i].GetCollider();
+            Collider puppetCollider = puppets[i].GetCollider();
 
-            if (puppetCollier == collider)
+            if (puppetCollider == collider)
                 return true;
         }
 
@@ -584,9 +583,9 @@ public partial class scr_puppetGroup : MonoBehaviour, scr_ISceneSortable
     {
         for (int i = 0; i < puppets.Count; i++)
         {
-            Collider puppetCollier = puppets[i].GetCollider();
+            Collider puppetCollider = puppets[i].GetCollider();
 
-            if (puppetCollier == collider)
+            if (puppetCollider == collider)
                 return puppets[i];
         }
 
@@ -783,7 +782,7 @@ public partial class scr_puppetGroup : MonoBehaviour, scr_ISceneSortable
     {
     }
 
-    public void PlayAnimaionOnAll(string animation)
+    public void PlayAnimationOnAll(string animation)
     {
         for (int i = 0; i < puppets.Count; i++)
         {
@@ -855,7 +854,7 @@ public partial class scr_puppetGroup : MonoBehaviour, scr_ISceneSortable
                 puppets[i].DoGroundEffect();
         }
 
-        if (isGrounded && basePuppet.SnapToGroud())
+        if (isGrounded && basePuppet.SnapToGround())
         {
             Vector3 p = transform.position;
             p.y = GROUND;
@@ -887,7 +886,7 @@ public partial class scr_puppetGroup : MonoBehaviour, scr_ISceneSortable
                 }
 
                 particlePuppet = basePuppet.gameObject.AddComponent<scr_puppetParticle>();
-                particlePuppet.Initalize(primaryMeshTransform.localScale.x);
+                particlePuppet.Initialize(primaryMeshTransform.localScale.x);
 
                 createdParticles = true;
 
@@ -1006,7 +1005,7 @@ public class scr_puppetGroupHighlighter : MonoBehaviour
         }
 
         scr_inventory.Instance.onPuppetAdded += OnPuppetAdded;
-        scr_inventory.Instance.onPuppetRemoved += OnPupperRemoved;
+        scr_inventory.Instance.onPuppetRemoved += OnPuppetRemoved;
 
         owner.onPuppetRemoved += OnPuppetDeparented;
         owner.onPuppetAdded += OnPuppetAdded;
@@ -1041,7 +1040,7 @@ public class scr_puppetGroupHighlighter : MonoBehaviour
         puppetsDeparenting.Clear();
 
         scr_inventory.Instance.onPuppetAdded -= OnPuppetAdded;
-        scr_inventory.Instance.onPuppetRemoved -= OnPupperRemoved;
+        scr_inventory.Instance.onPuppetRemoved -= OnPuppetRemoved;
 
         owner.onPuppetRemoved -= OnPuppetDeparented;
         owner.onPuppetAdded -= OnPuppetAdded;
@@ -1115,16 +1114,16 @@ public class scr_puppetGroupHighlighter : MonoBehaviour
 
             for (int i = 0; i < puppetsDeparenting.Count; i++)
             {
-                scr_controller oc = controlHandler.GetOppositeController(controller.handIndex);
+                scr_controller oppositeController = controlHandler.GetOppositeController(controller.handIndex);
 
-                if (oc.IsInUse())
+                if (oppositeController.IsInUse())
                 {
                     puppetsDeparenting[i].SetHighlightState(HighlightState.NONE, hand);
 
                     continue;
                 }
 
-                Ray ray = oc.GetRay();
+                Ray ray = oppositeController.GetRay();
                 RaycastHit hit;
 
                 if (puppetsDeparenting[i].GetPuppetData().canBePickedUp && puppetsDeparenting[i].GetCollider().Raycast(ray, out hit, 999f))
@@ -1152,21 +1151,21 @@ public class scr_puppetGroupHighlighter : MonoBehaviour
         puppetsDeparenting.Add(puppet);
     }
 
-    private void OnPupperRemoved(scr_puppetGroup puppetGroup)
+    private void OnPuppetRemoved(scr_puppetGroup puppetGroup)
     {
         if (puppetGroup == owner)
             return;
 
-        scr_puppet[] effectedPuppets = puppetGroup.GetPuppetsInGroup();
+        scr_puppet[] affectedPuppets = puppetGroup.GetPuppetsInGroup();
 
-        for (int i = 0; i < effectedPuppets.Length; i++)
+        for (int i = 0; i < affectedPuppets.Length; i++)
         {
-            puppetsCombine.Remove(effectedPuppets[i]);
+            puppetsCombine.Remove(affectedPuppets[i]);
         }
 
-        for (int i = 0; i < effectedPuppets.Length; i++)
+        for (int i = 0; i < affectedPuppets.Length; i++)
         {
-            puppetsParenting.Remove(effectedPuppets[i]);
+            puppetsParenting.Remove(affectedPuppets[i]);
         }
     }
 
@@ -1182,10 +1181,10 @@ public class scr_puppetGroupHighlighter : MonoBehaviour
 
 public class scr_puppetHighlight : MonoBehaviour
 {
-    public Color highightColor = Color.green; // POINT
-    public Color highightColorCombine = Color.green; // COMBINE
-    public Color highightColorParent = Color.green; // PARENT
-    public Color highightColorConfirm = Color.green; // CONFIRM
+    public Color highlightColor = Color.green; // POINT
+    public Color highlightColorCombine = Color.green; // COMBINE
+    public Color highlightColorParent = Color.green; // PARENT
+    public Color highlightColorConfirm = Color.green; // CONFIRM
 
     private HighlightingSystem.Highlighter highlighter;
 
@@ -1203,19 +1202,19 @@ public class scr_puppetHighlight : MonoBehaviour
         switch (GetDominantState())
         {
             case HighlightState.POINT:
-                highlighter.On(highightColor);
+                highlighter.On(highlightColor);
                 highlighterOn = true;
                 break;
             case HighlightState.PARENT:
-                highlighter.On(highightColorParent);
+                highlighter.On(highlightColorParent);
                 highlighterOn = true;
                 break;
             case HighlightState.COMBINE:
-                highlighter.On(highightColorCombine);
+                highlighter.On(highlightColorCombine);
                 highlighterOn = true;
                 break;
             case HighlightState.CONFIRM:
-                highlighter.On(highightColorConfirm);
+                highlighter.On(highlightColorConfirm);
                 highlighterOn = true;
                 break;
             case HighlightState.NONE:
