@@ -45,7 +45,7 @@ public class scr_mp_state_postGameGallery : scr_multiplayerState
 
 	private int zoomIndex;
 
-	private bool isChaningPage;
+	private bool isChangingPage;
 
 	private float startZ;
 
@@ -69,7 +69,7 @@ public class scr_mp_state_postGameGallery : scr_multiplayerState
 	public override void Enter()
 	{
 		base.Enter();
-		isChaningPage = false;
+		isChangingPage = false;
 		zoomedPhoto = false;
 		isSharingToTwitter = false;
 		isReturningToMenu = false;
@@ -444,7 +444,7 @@ public class scr_mp_state_postGameGallery : scr_multiplayerState
 
 	private void OnPreviousPressed(scr_button button)
 	{
-		if (!isSharingToTwitter && !isChaningPage)
+		if (!isSharingToTwitter && !isChangingPage)
 		{
 			scr_soundhandlerMP.Instance.sndInterfaceClick.Play();
 			PreviousPage();
@@ -453,7 +453,7 @@ public class scr_mp_state_postGameGallery : scr_multiplayerState
 
 	private void OnButtonNextPressed(scr_button button)
 	{
-		if (!isSharingToTwitter && !isChaningPage)
+		if (!isSharingToTwitter && !isChangingPage)
 		{
 			scr_soundhandlerMP.Instance.sndInterfaceClick.Play();
 			NextPage();
@@ -492,7 +492,7 @@ public class scr_mp_state_postGameGallery : scr_multiplayerState
 
 	private IEnumerator SetUpPage()
 	{
-		isChaningPage = true;
+		isChangingPage = true;
 		controlHandler.DisableControllers(true);
 		buttonNextPage.enabled = false;
 		buttonPreviousPage.enabled = false;
@@ -540,7 +540,7 @@ public class scr_mp_state_postGameGallery : scr_multiplayerState
 		buttonNextPage.enabled = true;
 		buttonPreviousPage.enabled = true;
 		controlHandler.EnableControllers();
-		isChaningPage = false;
+		isChangingPage = false;
 	}
 
 	public override int CheckTransitions()
