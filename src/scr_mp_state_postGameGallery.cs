@@ -113,8 +113,8 @@ public class scr_mp_state_postGameGallery : scr_multiplayerState
 			component.onHoverEnter += OnPhotoHoverEnter;
 		}
 		zoomedInPhoto = (scr_polaroidPhoto)UnityEngine.Object.Instantiate(base.multiplayer.galleryPhotoZoom, new Vector3(999f, 999f, 999f), Quaternion.Euler(0f, 180f, 0f));
-		pages = Mathf.FloorToInt((float)photos.Count / 6f);
-		if (photos.Count % 6 == 0)
+		pages = Mathf.FloorToInt((float)photos.Count / PHOTOS_PER_PAGE);
+		if (photos.Count % PHOTOS_PER_PAGE == 0)
 		{
 			pages--;
 		}
@@ -305,8 +305,8 @@ public class scr_mp_state_postGameGallery : scr_multiplayerState
 		buttonMenu.enabled = false;
 		buttonPlay.enabled = false;
 		yield return null;
-		int start = Mathf.Max(0, currentPage * 6);
-		int end = Mathf.Min(photos.Count, start + 6);
+		int start = Mathf.Max(0, currentPage * PHOTOS_PER_PAGE);
+		int end = Mathf.Min(photos.Count, start + PHOTOS_PER_PAGE);
 		for (int i = start; i < end; i++)
 		{
 			iTween.ScaleTo(photos[i].gameObject, iTween.Hash("scale", new Vector3(0f, 0f, 1f), "time", 0.2f, "delay", UnityEngine.Random.Range(0f, 0.05f)));
@@ -344,8 +344,8 @@ public class scr_mp_state_postGameGallery : scr_multiplayerState
 		iTween.ScaleTo(zoomedInPhoto.gameObject, iTween.Hash("scale", new Vector3(0f, 0f, 1f), "time", 0.3f, "delay", 0.1f, "easetype", iTween.EaseType.easeInBack));
 		yield return new WaitForSeconds(0.45f);
 		zoomedInPhoto.transform.position = new Vector3(999f, 999f, 999f);
-		int start = Mathf.Max(0, currentPage * 6);
-		int end = Mathf.Min(photos.Count, start + 6);
+		int start = Mathf.Max(0, currentPage * PHOTOS_PER_PAGE);
+		int end = Mathf.Min(photos.Count, start + PHOTOS_PER_PAGE);
 		for (int i = start; i < end; i++)
 		{
 			iTween.ScaleTo(photos[i].gameObject, iTween.Hash("scale", new Vector3(1f, 1f, 1f), "time", 0.2f, "delay", UnityEngine.Random.Range(0f, 0.05f)));
@@ -504,8 +504,8 @@ public class scr_mp_state_postGameGallery : scr_multiplayerState
 			photos[k].transform.position = new Vector3(999f, 999f, 999f);
 			photos[k].transform.localScale = Vector3.one;
 		}
-		int start3 = Mathf.Max(0, currentPage * 6);
-		int end3 = Mathf.Min(photos.Count, start3 + 6);
+		int start3 = Mathf.Max(0, currentPage * PHOTOS_PER_PAGE);
+		int end3 = Mathf.Min(photos.Count, start3 + PHOTOS_PER_PAGE);
 		Transform[] photoPositions = base.multiplayer.polaroidPhotoPosition;
 		startZ = photoPositions[0].position.z;
 		int index = 0;
