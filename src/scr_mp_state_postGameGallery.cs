@@ -105,12 +105,12 @@ public class scr_mp_state_postGameGallery : scr_multiplayerState
 		scr_screenshotHandler.Photo[] allPhotos = base.multiplayer.screenshotHandler.GetAllPhotos();
 		for (int i = 0; i < allPhotos.Length; i++)
 		{
-			scr_polaroidPhoto scr_polaroidPhoto = (scr_polaroidPhoto)UnityEngine.Object.Instantiate(base.multiplayer.galleryPhoto, new Vector3(999f, 999f, 999f), Quaternion.Euler(0f, 180f, 0f));
-			scr_polaroidPhoto.SetUp(allPhotos[i].word, allPhotos[i].texture, allPhotos[i].wasCorrect, allPhotos[i].wasDifficult);
-			photos.Add(scr_polaroidPhoto);
-			scr_button component = scr_polaroidPhoto.GetComponent<scr_button>();
-			component.onPressed += OnPhotoPressed;
-			component.onHoverEnter += OnPhotoHoverEnter;
+			scr_polaroidPhoto photo = (scr_polaroidPhoto)UnityEngine.Object.Instantiate(base.multiplayer.galleryPhoto, new Vector3(999f, 999f, 999f), Quaternion.Euler(0f, 180f, 0f));
+			photo.SetUp(allPhotos[i].word, allPhotos[i].texture, allPhotos[i].wasCorrect, allPhotos[i].wasDifficult);
+			photos.Add(photo);
+			scr_button photoButton = photo.GetComponent<scr_button>();
+			photoButton.onPressed += OnPhotoPressed;
+			photoButton.onHoverEnter += OnPhotoHoverEnter;
 		}
 		zoomedInPhoto = (scr_polaroidPhoto)UnityEngine.Object.Instantiate(base.multiplayer.galleryPhotoZoom, new Vector3(999f, 999f, 999f), Quaternion.Euler(0f, 180f, 0f));
 		pages = Mathf.FloorToInt((float)photos.Count / PHOTOS_PER_PAGE);
@@ -121,9 +121,9 @@ public class scr_mp_state_postGameGallery : scr_multiplayerState
 		currentPage = 0;
 		base.multiplayer.controlHandler.SetControllerStateToMisc(true);
 		scr_controller[] controllers = base.multiplayer.controlHandler.controllers;
-		foreach (scr_controller scr_controller in controllers)
+		foreach (scr_controller controller in controllers)
 		{
-			scr_controller.GetWordPickUpState().SetUseOffset(false);
+			controller.GetWordPickUpState().SetUseOffset(false);
 		}
 		buttonNextPage.onPressed += OnButtonNextPressed;
 		buttonPreviousPage.onPressed += OnPreviousPressed;
@@ -175,19 +175,19 @@ public class scr_mp_state_postGameGallery : scr_multiplayerState
 			scr_soundhandlerMP.Instance.sndInterfaceClick.Play();
 			DisableAllButtons();
 			bool wasSuccessful = false;
-			bool flag = false;
-			int num = 0;
-			while (num < saveButtons.Count)
+			bool foundButton = false;
+			int buttonIndex = 0;
+			while (buttonIndex < saveButtons.Count)
 			{
-				if (saveButtons[num].gameObject == button.gameObject)
+				if (saveButtons[buttonIndex].gameObject == button.gameObject)
 				{
-					flag = true;
-					wasSuccessful = SavePhotoLocal(num);
+					foundButton = true;
+					wasSuccessful = SavePhotoLocal(buttonIndex);
 					break;
 				}
-				num++;
+				buttonIndex++;
 			}
-			if (flag)
+			if (foundButton)
 			{
 				StartCoroutine(DoSaveImageFeedback(wasSuccessful));
 			}
@@ -392,12 +392,12 @@ public class scr_mp_state_postGameGallery : scr_multiplayerState
 			base.multiplayer.galleryNotificationPosting.ScaleFrom(Vector3.zero, 0.5f, 0f, iTween.EaseType.easeOutBack);
 			isSharingToTwitter = true;
 			Texture2D tweetPhoto = shareScreenshot.GetTweetPhoto(photos[index].GetWord(), photos[index].GetTexture(), photos[index].IsCorrect(), photos[index].IsDifficult());
-			string text = photos[index].GetWord();
-			text = text.Replace(" ", string.Empty);
-			text = text.ToLower();
-			text = text.Insert(0, "#PF");
-			text = scr_cbUtility.MakeStringHashTagFriendly(text);
-			scr_accounts.Instance.DoPostTweetWithMedia("#PuppetFever " + text, tweetPhoto, TweetCallback);
+			string hashTag = photos[index].GetWord();
+			hashTag = hashTag.Replace(" ", string.Empty);
+			hashTag = hashTag.ToLower();
+			hashTag = hashTag.Insert(0, "#PF");
+			hashTag = scr_cbUtility.MakeStringHashTagFriendly(hashTag);
+			scr_accounts.Instance.DoPostTweetWithMedia("#PuppetFever " + hashTag, tweetPhoto, TweetCallback);
 		}
 	}
 
@@ -504,12 +504,12 @@ public class scr_mp_state_postGameGallery : scr_multiplayerState
 			photos[k].transform.position = new Vector3(999f, 999f, 999f);
 			photos[k].transform.localScale = Vector3.one;
 		}
-		int start3 = Mathf.Max(0, currentPage * PHOTOS_PER_PAGE);
-		int end3 = Mathf.Min(photos.Count, start3 + PHOTOS_PER_PAGE);
+		int start = Mathf.Max(0, currentPage * PHOTOS_PER_PAGE);
+		int end = Mathf.Min(photos.Count, start + PHOTOS_PER_PAGE);
 		Transform[] photoPositions = base.multiplayer.polaroidPhotoPosition;
 		startZ = photoPositions[0].position.z;
 		int index = 0;
-		for (int l = start3; l < end3; l++)
+		for (int l = start; l < end; l++)
 		{
 			photos[l].transform.position = photoPositions[index].position;
 			index++;
@@ -619,14 +619,14 @@ public class scr_mp_state_postGameGallery : scr_multiplayerState
 	{
 		try
 		{
-			string text = SaveGameLocation.getSaveGameDirectory() + "/Puppet Fever/Screenshots/";
+			string directory = SaveGameLocation.getSaveGameDirectory() + "/Puppet Fever/Screenshots/";
 			Texture2D savePhoto = shareScreenshot.GetSavePhoto(photos[index].GetWord(), photos[index].GetTexture(), photos[index].IsCorrect(), photos[index].IsDifficult());
-			string path = photos[index].GetWord() + " " + DateTime.Now.ToString("yyyy-dd-M--HH-mm-ss");
-			if (!System.IO.Directory.Exists(text))
+			string fileName = photos[index].GetWord() + " " + DateTime.Now.ToString("yyyy-dd-M--HH-mm-ss");
+			if (!System.IO.Directory.Exists(directory))
 			{
-				System.IO.Directory.CreateDirectory(text);
+				System.IO.Directory.CreateDirectory(directory);
 			}
-			System.IO.File.WriteAllBytes(text + path + ".jpg", savePhoto.EncodeToJPG());
+			System.IO.File.WriteAllBytes(directory + fileName + ".jpg", savePhoto.EncodeToJPG());
 		}
 		catch
 		{
