@@ -389,7 +389,7 @@ public class scr_mp_state_hangman : scr_multiplayerState
 		{
 			return 0f;
 		}
-		return num / (float)times.Count;
+		return num / times.Count;
 	}
 
 	public HangmanScore GetHangmanScoring()

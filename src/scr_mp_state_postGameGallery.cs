@@ -105,14 +105,14 @@ public class scr_mp_state_postGameGallery : scr_multiplayerState
 		scr_screenshotHandler.Photo[] allPhotos = base.multiplayer.screenshotHandler.GetAllPhotos();
 		for (int i = 0; i < allPhotos.Length; i++)
 		{
-			scr_polaroidPhoto photo = (scr_polaroidPhoto)UnityEngine.Object.Instantiate(base.multiplayer.galleryPhoto, new Vector3(999f, 999f, 999f), Quaternion.Euler(0f, 180f, 0f));
+			scr_polaroidPhoto photo = UnityEngine.Object.Instantiate(base.multiplayer.galleryPhoto, new Vector3(999f, 999f, 999f), Quaternion.Euler(0f, 180f, 0f));
 			photo.SetUp(allPhotos[i].word, allPhotos[i].texture, allPhotos[i].wasCorrect, allPhotos[i].wasDifficult);
 			photos.Add(photo);
 			scr_button photoButton = photo.GetComponent<scr_button>();
 			photoButton.onPressed += OnPhotoPressed;
 			photoButton.onHoverEnter += OnPhotoHoverEnter;
 		}
-		zoomedInPhoto = (scr_polaroidPhoto)UnityEngine.Object.Instantiate(base.multiplayer.galleryPhotoZoom, new Vector3(999f, 999f, 999f), Quaternion.Euler(0f, 180f, 0f));
+		zoomedInPhoto = UnityEngine.Object.Instantiate(base.multiplayer.galleryPhotoZoom, new Vector3(999f, 999f, 999f), Quaternion.Euler(0f, 180f, 0f));
 		pages = Mathf.FloorToInt((float)photos.Count / PHOTOS_PER_PAGE);
 		if (photos.Count % PHOTOS_PER_PAGE == 0)
 		{
