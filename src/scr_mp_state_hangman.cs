@@ -139,7 +139,7 @@ public class scr_mp_state_hangman : scr_multiplayerState
 		if (wordSolved || wordSkipped)
 		{
 			switchDelay += Time.deltaTime;
-			if (!readyToSwitch && switchDelay >= 3f)
+			if (!readyToSwitch && switchDelay >= SWITCH_STATE_DELAY)
 			{
 				readyToSwitch = true;
 				multiplayer.ClearAllPuppets(true);
@@ -154,7 +154,7 @@ public class scr_mp_state_hangman : scr_multiplayerState
 		wordTimer += Time.deltaTime;
 		float new_t = actTimer / multiplayer.wordDuration;
 		lightFrame.UpdateLights(new_t);
-		if (!activatedCorrectButton && wordTimer >= 1f)
+		if (!activatedCorrectButton && wordTimer >= CORRECT_BUTTON_DELAY)
 		{
 			ShowCorrectButton();
 			activatedCorrectButton = true;
@@ -275,8 +275,8 @@ public class scr_mp_state_hangman : scr_multiplayerState
 		if (multiplayer.HangmanHaveTimePenalty())
 		{
 			scr_timePenaltyPromptCanvas scr_timePenaltyPromptCanvas2 = Object.Instantiate(timePenalty, new Vector3(0f, -0.15f, 4f), Quaternion.Euler(0f, 180f, -9f));
-			scr_timePenaltyPromptCanvas2.Init(30f.ToString("00"));
-			actTimer += 30f;
+			scr_timePenaltyPromptCanvas2.Init(SKIP_TIME_PENALTY.ToString("00"));
+			actTimer += SKIP_TIME_PENALTY;
 			float new_t = actTimer / multiplayer.wordDuration;
 			lightFrame.UpdateLights(new_t);
 			if (actTimer >= multiplayer.wordDuration)
