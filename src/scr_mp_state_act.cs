@@ -414,7 +414,7 @@ public class scr_mp_state_act : scr_multiplayerState
     {
         if (actTimer >= multiplayer.wordDuration)
         {
-            return 4;
+            return (int)scr_multiplayer.MultiplayerStates.TIME_OUT;
         }
 
         if (!clientIsReady)
@@ -436,17 +436,17 @@ public class scr_mp_state_act : scr_multiplayerState
                     }
                     else
                     {
-                        return 2;
+                        return (int)scr_multiplayer.MultiplayerStates.PICK_WORD;
                     }
                 }
                 else
                 {
-                    return 2;
+                    return (int)scr_multiplayer.MultiplayerStates.PICK_WORD;
                 }
             }
             else
             {
-                return 8;
+                return (int)scr_multiplayer.MultiplayerStates.SWITCH_STATE;
             }
         }
 

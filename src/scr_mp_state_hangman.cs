@@ -182,11 +182,11 @@ public class scr_mp_state_hangman : scr_multiplayerState
 	{
 		if (timeIsOut)
 		{
-			return 12;
+			return (int)scr_multiplayer.MultiplayerStates.HANGMAN_VICTORY;
 		}
 		if (readyToSwitch)
 		{
-			return 10;
+			return (int)scr_multiplayer.MultiplayerStates.HANGMAN_WORD;
 		}
 		return base.CheckTransitions();
 	}

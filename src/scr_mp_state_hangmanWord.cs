@@ -96,7 +96,7 @@ public class scr_mp_state_hangmanWord : scr_multiplayerState
     {
         if(sequenceFinished == true && gotNetworkResponse == true)
         {
-            return 11;  //Go to hangman open door
+            return (int)scr_multiplayer.MultiplayerStates.HANGMAN_ACT;  //Go to hangman open door
         }
 
         return base.CheckTransitions();
