@@ -103,7 +103,7 @@ public class scr_mp_state_hangman : scr_multiplayerState
 			rerollButton = rerollGameobject.GetComponentInChildren<scr_button>();
 			rerollButton.onPressed += OnRerollPressed;
 			HideRerollButton();
-			if (multiplayer.GetHangmanInputType() == 0)
+			if (multiplayer.GetHangmanInputType() == InputType.VOICE)
 			{
 				GameObject original3 = Resources.Load<GameObject>("HangmanCorrectButton");
 				correctGameobject = Object.Instantiate(original3, new Vector3(0f, -1.37f, 4.2f), Quaternion.Euler(30f, 180f, 0f));
