@@ -86,27 +86,27 @@ public class scr_mp_state_hangman : scr_multiplayerState
 		times = new List<float>();
 		lightFrame = Object.FindObjectOfType<scr_lightFrameMobile>();
 		lightFrame.transform.eulerAngles = new Vector3(0f, 0f, 0f);
-		ParticleSystem[] array = new ParticleSystem[2]
+		ParticleSystem[] confettiCannons = new ParticleSystem[2]
 		{
 			GameObject.Find("ConfettiCannon-01").GetComponent<ParticleSystem>(),
 			GameObject.Find("ConfettiCannon-02").GetComponent<ParticleSystem>()
 		};
 		if (theMultiplayer.IsHangman())
 		{
-			scr_hangmanUiVR original = Resources.Load<scr_hangmanUiVR>("Puppet Master Hangman UI");
-			hangmanUI = Object.Instantiate(original, new Vector3(0f, -1.1f, 4f), Quaternion.identity);
-			hangmanUI.SetCorrectParticles(array);
+			scr_hangmanUiVR hangmanUIPrefab = Resources.Load<scr_hangmanUiVR>("Puppet Master Hangman UI");
+			hangmanUI = Object.Instantiate(hangmanUIPrefab, new Vector3(0f, -1.1f, 4f), Quaternion.identity);
+			hangmanUI.SetCorrectParticles(confettiCannons);
 			timePenalty = Resources.Load<scr_timePenaltyPromptCanvas>("Time Penalty (world)");
-			GameObject original2 = Resources.Load<GameObject>("Hangman-Reroll");
-			rerollGameobject = Object.Instantiate(original2, new Vector3(0f, 0.05f, 4.005f), Quaternion.Euler(-30f, -180f, 0f));
+			GameObject rerollPrefab = Resources.Load<GameObject>("Hangman-Reroll");
+			rerollGameobject = Object.Instantiate(rerollPrefab, new Vector3(0f, 0.05f, 4.005f), Quaternion.Euler(-30f, -180f, 0f));
 			skipStartScale = rerollGameobject.transform.localScale;
 			rerollButton = rerollGameobject.GetComponentInChildren<scr_button>();
 			rerollButton.onPressed += OnRerollPressed;
 			HideRerollButton();
 			if (multiplayer.GetHangmanInputType() == InputType.VOICE)
 			{
-				GameObject original3 = Resources.Load<GameObject>("HangmanCorrectButton");
-				correctGameobject = Object.Instantiate(original3, new Vector3(0f, -1.37f, 4.2f), Quaternion.Euler(30f, 180f, 0f));
+				GameObject correctButtonPrefab = Resources.Load<GameObject>("HangmanCorrectButton");
+				correctGameobject = Object.Instantiate(correctButtonPrefab, new Vector3(0f, -1.37f, 4.2f), Quaternion.Euler(30f, 180f, 0f));
 				correctButton = correctGameobject.GetComponentInChildren<scr_button>();
 				correctButton.onPressed += OnCorrectButtonPressed;
 				HideCorrectButton();
@@ -152,8 +152,8 @@ public class scr_mp_state_hangman : scr_multiplayerState
 		}
 		actTimer += Time.deltaTime;
 		wordTimer += Time.deltaTime;
-		float new_t = actTimer / multiplayer.wordDuration;
-		lightFrame.UpdateLights(new_t);
+		float actProgress = actTimer / multiplayer.wordDuration;
+		lightFrame.UpdateLights(actProgress);
 		if (!activatedCorrectButton && wordTimer >= CORRECT_BUTTON_DELAY)
 		{
 			ShowCorrectButton();
@@ -274,11 +274,11 @@ public class scr_mp_state_hangman : scr_multiplayerState
 		hangmanUI.StartSkipAnimation(currentWord);
 		if (multiplayer.HangmanHaveTimePenalty())
 		{
-			scr_timePenaltyPromptCanvas scr_timePenaltyPromptCanvas2 = Object.Instantiate(timePenalty, new Vector3(0f, -0.15f, 4f), Quaternion.Euler(0f, 180f, -9f));
-			scr_timePenaltyPromptCanvas2.Init(SKIP_TIME_PENALTY.ToString("00"));
+			scr_timePenaltyPromptCanvas penaltyPrompt = Object.Instantiate(timePenalty, new Vector3(0f, -0.15f, 4f), Quaternion.Euler(0f, 180f, -9f));
+			penaltyPrompt.Init(SKIP_TIME_PENALTY.ToString("00"));
 			actTimer += SKIP_TIME_PENALTY;
-			float new_t = actTimer / multiplayer.wordDuration;
-			lightFrame.UpdateLights(new_t);
+			float actProgress = actTimer / multiplayer.wordDuration;
+			lightFrame.UpdateLights(actProgress);
 			if (actTimer >= multiplayer.wordDuration)
 			{
 				timeIsOut = true;
@@ -380,16 +380,16 @@ public class scr_mp_state_hangman : scr_multiplayerState
 
 	public float GetAverageTime()
 	{
-		float num = 0f;
+		float totalTime = 0f;
 		for (int i = 0; i < times.Count; i++)
 		{
-			num += times[i];
+			totalTime += times[i];
 		}
 		if (times.Count == 0)
 		{
 			return 0f;
 		}
-		return num / times.Count;
+		return totalTime / times.Count;
 	}
 
 	public HangmanScore GetHangmanScoring()
