@@ -142,7 +142,7 @@ public class scr_aiBrain : MonoBehaviour
 		GuessData[] guesses = null;
 
 		//The guesses of a category come after the generic ones: category n is entry n + 1 of the category indexes.
-		int category = multiplayer.GetCurretnCategoryID();
+		int category = multiplayer.GetCurrentCategoryID();
 		if (categoryRevealed && category >= 0 && category + 1 < aiGuesses.categoryIndexes.Count)
 			guesses = aiGuesses.GetCategoryGuess(puppets, used, category, word);
 

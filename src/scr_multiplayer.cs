@@ -531,7 +531,7 @@ public class scr_multiplayer : MonoBehaviour
         return currentWordCard.GetCategory();
     }
 
-    public int GetCurretnCategoryID()
+    public int GetCurrentCategoryID()
     {
         return currentWordCard.GetCategoryID();
     }
