@@ -498,7 +498,7 @@ public class scr_mp_state_act : scr_multiplayerState
 
         multiplayer.screenshotHandler.TakePhoto(multiplayer.GetCurrentWords()[0],
             multiplayer.GetPlayerHandler().GetPuppetMaster().index, -1, false,
-            multiplayer.GetCurrenWordDifficulty() >= 2);
+            multiplayer.GetCurrentWordDifficulty() >= 2);
 
 
         multiplayer.CloseCurtains();
@@ -542,7 +542,7 @@ public class scr_mp_state_act : scr_multiplayerState
 
         guessingPlayer.avatar.GuessCorrect();
 
-        var difficulty = multiplayer.GetCurrenWordDifficulty();
+        var difficulty = multiplayer.GetCurrentWordDifficulty();
 
         multiplayer.GetCurrentWordCard().SetActive(false);
 
@@ -582,7 +582,7 @@ public class scr_mp_state_act : scr_multiplayerState
 
         if (!multiplayer.IsDedicatedPuppetMaster())
         {
-            var isGold = multiplayer.GetCurrenWordDifficulty() >= 2;
+            var isGold = multiplayer.GetCurrentWordDifficulty() >= 2;
 
             // Aumenta os pontos do puppeteer
             players.GetPuppetMaster().IncreaseScore(isGold, false);
@@ -592,7 +592,7 @@ public class scr_mp_state_act : scr_multiplayerState
         }
         else
         {
-            var isGold = multiplayer.GetCurrenWordDifficulty() >= 2;
+            var isGold = multiplayer.GetCurrentWordDifficulty() >= 2;
 
             guessingPlayer.IncreaseScore(isGold, true);
             guessingPlayer.IncreaseScore(false, true);

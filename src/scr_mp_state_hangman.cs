@@ -214,7 +214,7 @@ public class scr_mp_state_hangman : scr_multiplayerState
 		wordSolved = true;
 		multiplayer.ClearAllPuppets(true);
 		hangmanUI.StartCorrectAnimation(currentWord);
-		if (multiplayer.GetCurrenWordDifficulty() >= 2)
+		if (multiplayer.GetCurrentWordDifficulty() >= 2)
 		{
 			points += 3;
 			goldWordsCompleted++;
@@ -330,7 +330,7 @@ public class scr_mp_state_hangman : scr_multiplayerState
 			wordSolved = true;
 			multiplayer.ClearAllPuppets(true);
 			hangmanUI.StartCorrectAnimation(currentWord);
-			if (multiplayer.GetCurrenWordDifficulty() >= 2)
+			if (multiplayer.GetCurrentWordDifficulty() >= 2)
 			{
 				points += 3;
 				goldWordsCompleted++;

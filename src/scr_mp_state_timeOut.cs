@@ -58,7 +58,7 @@ public class scr_mp_state_timeOut : scr_multiplayerState
 
         multiplayer.screenshotHandler.TakePhoto(multiplayer.GetCurrentWords()[0],
             multiplayer.GetPlayerHandler().GetPuppetMaster().index, -1, false,
-            multiplayer.GetCurrenWordDifficulty() >= 2);
+            multiplayer.GetCurrentWordDifficulty() >= 2);
 
         yield return new WaitForSeconds(2f);
 

@@ -771,7 +771,7 @@ public class scr_multiplayer : MonoBehaviour
         loadingSphere.Inititalize(scene);
     }
 
-    public int GetCurrenWordDifficulty()
+    public int GetCurrentWordDifficulty()
     {
         if (currentWordCard == null)
             return -1;
