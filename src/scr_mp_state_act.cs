@@ -93,7 +93,7 @@ public class scr_mp_state_act : scr_multiplayerState
 
 
         shouldShowInstructions = multiplayer.GetNameCardRoundsPlayed() <= 2;
-        multiplayer.SetTutoiralToPuppets();
+        multiplayer.SetTutorialToPuppets();
 
         lightFrame.ResetLights();
 

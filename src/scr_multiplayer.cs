@@ -792,7 +792,7 @@ public class scr_multiplayer : MonoBehaviour
         }
     }
 
-    public void SetTutoiralToPuppets()
+    public void SetTutorialToPuppets()
     {
         for (int i = 0; i < tutorial.Length; ++i)
         {
