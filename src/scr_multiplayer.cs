@@ -848,7 +848,7 @@ public class scr_multiplayer : MonoBehaviour
      * Hack method due to the way the tutorial works. During the explanation of the puppet master we want to recenter the user..
      * ..However we don't want to enable the recenter control at this stage as it opens up new ways to progress in the game in ways the game can't handle.
      */
-    public void EnableRecenterControlls()
+    public void EnableRecenterControls()
     {
         recenter.StartQuestRecenter(players.GetNextPuppetMaster());
     }
