@@ -109,7 +109,7 @@ public class scr_mp_state_hangmanWord : scr_multiplayerState
         base.Exit();
     }
 
-    public void RecievedOkFromClient()
+    public void ReceivedOkFromClient()
     {
         gotNetworkResponse = true;
     }

@@ -674,7 +674,7 @@ public partial class scr_mp_state_pickWord : scr_multiplayerState {
         return categories.GetCategoryName(id);
     }
 
-    public void RecievedOkFromClient() {
+    public void ReceivedOkFromClient() {
         waitForNetworkResponse = false;
     }
 }

@@ -153,14 +153,14 @@ public class scr_multiplayerHost : MonoBehaviour
             if (state != scr_multiplayer.MultiplayerStates.PICK_WORD) return;
 
             scr_mp_state_pickWord pickWord = multiplayer.GetCurrentStateMachineState<scr_mp_state_pickWord>();
-            pickWord.RecievedOkFromClient();
+            pickWord.ReceivedOkFromClient();
         }
         else
         {
             if (state != scr_multiplayer.MultiplayerStates.HANGMAN_WORD) return;
 
             scr_mp_state_hangmanWord hangmanWord = multiplayer.GetCurrentStateMachineState<scr_mp_state_hangmanWord>();
-            hangmanWord.RecievedOkFromClient();
+            hangmanWord.ReceivedOkFromClient();
         }
     }
 
