@@ -8,7 +8,7 @@ public class scr_multiplayerHost : MonoBehaviour
 
     scr_multiplayer multiplayer;
     bool haveRegisteredMessages = false;
-    bool recievedLobbyStart = false;
+    bool receivedLobbyStart = false;
     bool haveResetGame = false;
 
     bool waitingForAlive = false;
@@ -138,9 +138,9 @@ public class scr_multiplayerHost : MonoBehaviour
 
     void OnMsgLobbyStartGame(NetworkMessage msg)
     {
-        if (recievedLobbyStart) return;
+        if (receivedLobbyStart) return;
 
-        recievedLobbyStart = true;
+        receivedLobbyStart = true;
         NetworkServer.SendToAll((short)scr_puppetFeverMsgTypes.MsgTypes.LOBBY_START_GAME_MOB, new MsgFlag());
     }
 
@@ -256,6 +256,6 @@ public class scr_multiplayerHost : MonoBehaviour
 
     public bool HaveRecievedLobbyStart()
     {
-        return recievedLobbyStart;
+        return receivedLobbyStart;
     }
 }
