@@ -85,7 +85,7 @@ public class scr_mp_state_lobby : scr_multiplayerState
 
     public override void Update()
     {
-        if (isOpen && !gameStarted && multiplayer.isNetwork && multiplayer.multiplayerHost.HaveRecievedLobbyStart())
+        if (isOpen && !gameStarted && multiplayer.isNetwork && multiplayer.multiplayerHost.HaveReceivedLobbyStart())
         {
             OnStartPressed();
         }

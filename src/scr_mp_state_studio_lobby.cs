@@ -28,7 +28,7 @@ public class scr_mp_state_studio_lobby : scr_multiplayerState
 
     public override void Update()
     {
-        if (multiplayer.isNetwork && multiplayer.multiplayerHost.HaveRecievedLobbyStart())
+        if (multiplayer.isNetwork && multiplayer.multiplayerHost.HaveReceivedLobbyStart())
         {
             startPressed = true;
         }

@@ -254,7 +254,7 @@ public class scr_multiplayerHost : MonoBehaviour
         hangmanState.OnClientSkipped(msg);
     }
 
-    public bool HaveRecievedLobbyStart()
+    public bool HaveReceivedLobbyStart()
     {
         return receivedLobbyStart;
     }
