@@ -28,7 +28,7 @@ public class Scr_mp_state_hangmanVictory : scr_multiplayerState
     scr_button buttonMenu;
     scr_button buttonReplay;
 
-    bool recievedClientOK = false;
+    bool receivedClientOK = false;
     bool isReturningToMenu = false;
 
     scr_loadingSphere sphere;
@@ -71,11 +71,11 @@ public class Scr_mp_state_hangmanVictory : scr_multiplayerState
 
         if (multiplayer.isNetwork)
         {
-            recievedClientOK = false;
+            receivedClientOK = false;
         }
         else
         {
-            recievedClientOK = true;
+            receivedClientOK = true;
         }
 
         sphere = UnityEngine.Object.FindObjectOfType<scr_loadingSphere>();
@@ -273,7 +273,7 @@ public class Scr_mp_state_hangmanVictory : scr_multiplayerState
 
     public override int CheckTransitions()
     {
-        if (fadedOut && recievedClientOK)
+        if (fadedOut && receivedClientOK)
         {
             return 9;   //go to lobby
         }
@@ -299,7 +299,7 @@ public class Scr_mp_state_hangmanVictory : scr_multiplayerState
 
     public void OnVictoryClientOK(NetworkMessage msg)
     {
-        recievedClientOK = true;
+        receivedClientOK = true;
     }
 
 }

@@ -10,7 +10,7 @@ public class scr_mp_state_victory : scr_multiplayerState
     private GameObject winnerParent;
     private OVRScreenFade victoryFade;
 
-    private bool recievedClientOK;
+    private bool receivedClientOK;
     private bool fadedOut;
 
     public scr_mp_state_victory(scr_multiplayer theMultiplayer, int stateID) : base(theMultiplayer, stateID)
@@ -21,7 +21,7 @@ public class scr_mp_state_victory : scr_multiplayerState
 
     public override void Enter()
     {
-        recievedClientOK = !multiplayer.isNetwork;
+        receivedClientOK = !multiplayer.isNetwork;
         fadedOut = false;
 
         multiplayer.CloseCurtains();
@@ -97,7 +97,7 @@ public class scr_mp_state_victory : scr_multiplayerState
             NetworkServer.SendToAll(MSG_VICTORY_FINISHED, new MsgEmpty());
         }
 
-        while (!recievedClientOK)
+        while (!receivedClientOK)
         {
             yield return null;
         }
@@ -113,7 +113,7 @@ public class scr_mp_state_victory : scr_multiplayerState
 
     public override int CheckTransitions()
     {
-        if (fadedOut && recievedClientOK)
+        if (fadedOut && receivedClientOK)
         {
             return (int)scr_multiplayer.MultiplayerStates.GALLERY;
         }
@@ -142,6 +142,6 @@ public class scr_mp_state_victory : scr_multiplayerState
 
     public void OnVictoryClientOK(NetworkMessage msg)
     {
-        recievedClientOK = true;
+        receivedClientOK = true;
     }
 }
