@@ -3,17 +3,17 @@ using UnityEngine;
 public class scr_lightFrameGroup : MonoBehaviour
 {
 	public scr_lightFrame puppetMasterFrame;
-	public scr_lightFrame outisdeFrame;
+	public scr_lightFrame outsideFrame;
 
 	public void SetState(scr_lightFrame.State theState)
 	{
 		puppetMasterFrame.SetState(theState);
-		outisdeFrame.SetState(theState);
+		outsideFrame.SetState(theState);
 	}
 
 	public void SetTime(float timePassed)
 	{
 		puppetMasterFrame.SetTime(timePassed);
-		outisdeFrame.SetTime(timePassed);
+		outsideFrame.SetTime(timePassed);
 	}
 }
