@@ -17,7 +17,7 @@ class scr_categories : MonoBehaviour
     private int currentCategory = -1;
     private Word currentWord;
     private Word[] originalWords;
-    private bool originalyEnglish;
+    private bool originallyEnglish;
     private bool isEnglish = true;
     private bool isExplicit = true;
     private scr_multiplayer multiplayer;
@@ -206,7 +206,7 @@ class scr_categories : MonoBehaviour
 
         words.Shuffle(); 
 
-        originalyEnglish = isEnglish;
+        originallyEnglish = isEnglish;
         originalWords = words;
         return words;
     }
