@@ -15,8 +15,8 @@ public class scr_polaroidPhoto_old : MonoBehaviour {
 	public Text wordText;
 	public Image coinGuess;
 	public Image coinMaster;
-	public Image nameBoarderMaster;
-	public Image nameBoarderGuess;
+	public Image nameBorderMaster;
+	public Image nameBorderGuess;
 	public Text nameMaster;
 	public Text nameGuess;
 	public GameObject masterCoinObject;
@@ -30,9 +30,9 @@ public class scr_polaroidPhoto_old : MonoBehaviour {
 		photoRenderer.texture = photoTexture;
 		wordText.text = word;
 		nameMaster.gameObject.SetActive (false);
-		nameBoarderMaster.gameObject.SetActive (false);
+		nameBorderMaster.gameObject.SetActive (false);
 		nameGuess.gameObject.SetActive (false);
-		nameBoarderGuess.gameObject.SetActive (false);
+		nameBorderGuess.gameObject.SetActive (false);
 		coinGuess.gameObject.SetActive (false);
 		coinMaster.gameObject.SetActive (false);
 	}
@@ -60,7 +60,7 @@ public class scr_polaroidPhoto_old : MonoBehaviour {
 		}
 		else {
 			nameGuess.gameObject.SetActive (false);
-			nameBoarderGuess.gameObject.SetActive (false);
+			nameBorderGuess.gameObject.SetActive (false);
 			coinGuess.gameObject.SetActive (false);
 			isCorrect = false;
 			coinMaster.sprite = transparentTexture;
