@@ -5,7 +5,7 @@ public class scr_judgementButton : MonoBehaviour
 {
 	const float startTime = 0.35f;
 
-	scr_controlHandler controllers;
+	scr_controlHandler controlHandler;
 	Animator animator;
 	bool selectedLeft = false;
 	bool selectedRight = false;
@@ -24,7 +24,7 @@ public class scr_judgementButton : MonoBehaviour
 	
 	void Start()
 	{
-		controllers = FindObjectOfType<scr_controlHandler>();
+		controlHandler = FindObjectOfType<scr_controlHandler>();
 		animator = GetComponentInChildren<Animator>();
 	}
 	
@@ -51,7 +51,7 @@ public class scr_judgementButton : MonoBehaviour
 
 		scr_controller[] controllers;
 		
-		if(this.controllers.IsControllersPointingAt(gameObject, out controllers))
+		if(this.controlHandler.IsControllersPointingAt(gameObject, out controllers))
 		{
 			bool rightIsPointing = false;
 			bool leftIsPointing = false;
