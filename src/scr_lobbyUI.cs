@@ -10,11 +10,11 @@ internal class scr_lobbyUI : MonoBehaviour
     {
         foreach (RectTransform rectTransform in this.playerNames)
             rectTransform.gameObject.SetActive(false);
-        foreach (RectTransform componentsInChild in this.waitingForPlayer)
+        foreach (RectTransform waitingSign in this.waitingForPlayer)
         {
-            float time = UnityEngine.Random.Range(0.0f, 1f);
-            iTween.MoveBy(componentsInChild.gameObject, iTween.Hash("y", 0.015f, "time", 2f, "easeType", iTween.EaseType.easeInOutSine, "loopType", iTween.LoopType.pingPong));
-            iTween.ShakeRotation(componentsInChild.gameObject, iTween.Hash("z", 10f, "time", 0.4f, "delay", time + 2f, "loopType", iTween.LoopType.pingPong));
+            float shakeDelay = UnityEngine.Random.Range(0.0f, 1f);
+            iTween.MoveBy(waitingSign.gameObject, iTween.Hash("y", 0.015f, "time", 2f, "easeType", iTween.EaseType.easeInOutSine, "loopType", iTween.LoopType.pingPong));
+            iTween.ShakeRotation(waitingSign.gameObject, iTween.Hash("z", 10f, "time", 0.4f, "delay", shakeDelay + 2f, "loopType", iTween.LoopType.pingPong));
         }
     }
 
