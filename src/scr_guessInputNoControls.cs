@@ -28,13 +28,13 @@ public class scr_guessInputNoControls : scr_baseGuessInput
 	{
 		multiplayer = theMultiplayer;
 		isHovering = false;
-		GameObject gameObject = multiplayer.cardMachine.gameObject;
-		wordCardCollider = gameObject.AddComponent<BoxCollider>();
-		wordCardButton = gameObject.AddComponent<scr_button>();
+		GameObject cardMachine = multiplayer.cardMachine.gameObject;
+		wordCardCollider = cardMachine.AddComponent<BoxCollider>();
+		wordCardButton = cardMachine.AddComponent<scr_button>();
 		wordCardButton.animatePress = false;
 		wordCardCollider.size = new Vector3(0.56f, 1.24f, 0.33f);
-		GameObject original = Resources.Load<GameObject>("LobbySelection");
-		selectionMarker = UnityEngine.Object.Instantiate(original, new Vector3(9999f, 9999f, 9999f), default(Quaternion));
+		GameObject selectionMarkerPrefab = Resources.Load<GameObject>("LobbySelection");
+		selectionMarker = UnityEngine.Object.Instantiate(selectionMarkerPrefab, new Vector3(9999f, 9999f, 9999f), default(Quaternion));
 		wordCardButton.onPressed += OnStopPressed;
 		wordCardButton.onHoverEnter += OnHover;
 		wordCardButton.onHoverLeave += OnLeave;
