@@ -676,9 +676,9 @@ public class scr_mp_state_act : scr_multiplayerState
 
         guessingPlayer.avatar.GuessInCorrect();
 
-        var puppetHandler = multiplayer.GetPlayerHandler();
-        puppetHandler.SetLookAtTarget(null);
-        puppetHandler.PlayMakeReadyToGuess(guessingPlayer.index, 0.15f);
+        var playerHandler = multiplayer.GetPlayerHandler();
+        playerHandler.SetLookAtTarget(null);
+        playerHandler.PlayMakeReadyToGuess(guessingPlayer.index, 0.15f);
 
         yield return new WaitForSeconds(1f);
 
