@@ -18,7 +18,7 @@ public class scr_guessInputGamepad : scr_baseGuessInput
         multiplayer = theMultiplayer;
         maxGuessingTime = multiplayer.guessDuration;
 
-        players = multiplayer.GetAudiancePlayers();
+        players = multiplayer.GetAudiencePlayers();
         for (int i = 0; i < players.Length; i++)
         {
             players[i].onBuzzes += OnPlayerBuzzes;

@@ -86,7 +86,7 @@ public class scr_guessInputNoControls : scr_baseGuessInput
 	{
 		Transform tableTransform = multiplayer.sofa.transform.Find("actionPointDefault");
 		scr_inventory.Instance.HideAllPuppets();
-		scr_audiencePlayer[] audiencePlayers = multiplayer.GetAudiancePlayers();
+		scr_audiencePlayer[] audiencePlayers = multiplayer.GetAudiencePlayers();
 		scr_controlHandler hudCursor = multiplayer.controlHandler;
 		int selectedPlayer = -1;
 		int lastSelectedPlayer = -1;

@@ -693,7 +693,7 @@ public class scr_multiplayer : MonoBehaviour
         return players;
     }
 
-    public scr_audiencePlayer[] GetAudiancePlayers()
+    public scr_audiencePlayer[] GetAudiencePlayers()
     {
         return players.GetAudiancePlayers();
     }
