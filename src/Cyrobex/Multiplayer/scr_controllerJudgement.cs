@@ -15,7 +15,7 @@ namespace Cyrobex.Multiplayer
 		private float activateTimer;
 		public float activationTime = 1f;
 		private bool isActive;
-		private bool pressingDeactive;
+		private bool pressingDisabled;
 
 		void Start ()
 		{
@@ -26,7 +26,7 @@ namespace Cyrobex.Multiplayer
 		{
 			activateTimer = 0;
 			isActive = true;
-			pressingDeactive = false;
+			pressingDisabled = false;
 			scr_haptics.Instance.Preempt(handIndex, 5);
 		}
 
@@ -38,7 +38,7 @@ namespace Cyrobex.Multiplayer
 
 		void Update ()
 		{
-			if (!isActive || pressingDeactive) return;
+			if (!isActive || pressingDisabled) return;
 
 			activateTimer += Time.deltaTime;
 
@@ -58,7 +58,7 @@ namespace Cyrobex.Multiplayer
 
 		public void DisablePressing()
 		{
-			pressingDeactive = true;
+			pressingDisabled = true;
 		}
 	}
 }
