@@ -212,7 +212,7 @@ public class scr_multiplayer : MonoBehaviour
             scr_mp_state_act stateAct = new scr_mp_state_act(this, (int)MultiplayerStates.ACTING);
             scr_mp_state_timeOut stateTimeOut = new scr_mp_state_timeOut(this, (int)MultiplayerStates.TIME_OUT);
             scr_mp_state_switchStateMobile stateSwitch = new scr_mp_state_switchStateMobile(this, (int)MultiplayerStates.SWITCH_STATE);
-            scr_mp_state_victory stateVictor = new scr_mp_state_victory(this, (int)MultiplayerStates.GAME_OVER);
+            scr_mp_state_victory stateVictory = new scr_mp_state_victory(this, (int)MultiplayerStates.GAME_OVER);
             scr_mp_state_postGameGallery stateGallery = new scr_mp_state_postGameGallery(this, (int)MultiplayerStates.GALLERY);
 
             stateMachine = new scr_finiteStateMachine(
@@ -224,7 +224,7 @@ public class scr_multiplayer : MonoBehaviour
                 stateAct,
                 stateTimeOut,
                 stateIntermission,
-                stateVictor,
+                stateVictory,
                 stateSwitch,
                 stateGallery
              );
