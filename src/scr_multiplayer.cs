@@ -781,7 +781,7 @@ public class scr_multiplayer : MonoBehaviour
 
     public void SpawnEffect(Vector3 pos)
     {
-        ParticleSystem newEffect = Instantiate(pfxSpawnPlayer, pos, Quaternion.Euler(-90, 0, 0));
+        Instantiate(pfxSpawnPlayer, pos, Quaternion.Euler(-90, 0, 0));
     }
 
     public void SetTutorialToTrigger()
