@@ -447,10 +447,10 @@ class scr_categories : MonoBehaviour
         string totalResult = "";
         for (int i = 0; i < categories.Count; i++)
         {
-            string help = categories[i].PrintUsedStandardWords();
-            if (help != "")
+            string categoryWords = categories[i].PrintUsedStandardWords();
+            if (categoryWords != "")
             {
-                totalResult += help + ",";
+                totalResult += categoryWords + ",";
             }
         }
         //done to remove the extra "," at the end.
@@ -466,10 +466,10 @@ class scr_categories : MonoBehaviour
         string totalResult = "";
         for (int i = 0; i < categories.Count; i++)
         {
-            string help = categories[i].PrintUsedGoldWords();
-            if (help != "")
+            string categoryWords = categories[i].PrintUsedGoldWords();
+            if (categoryWords != "")
             {
-                totalResult += help + ",";
+                totalResult += categoryWords + ",";
             }
         }
         //done to remove the extra "," at the end.
