@@ -17,7 +17,7 @@ class scr_categories : MonoBehaviour
     private int currentCategory = -1;
     private Word currentWord;
     private Word[] originalWords;
-    private bool originalyEnglish;
+    private bool originallyEnglish;
     private bool isEnglish = true;
     private bool isExplicit = true;
     private scr_multiplayer multiplayer;
@@ -206,7 +206,7 @@ class scr_categories : MonoBehaviour
 
         words.Shuffle(); 
 
-        originalyEnglish = isEnglish;
+        originallyEnglish = isEnglish;
         originalWords = words;
         return words;
     }
@@ -447,10 +447,10 @@ class scr_categories : MonoBehaviour
         string totalResult = "";
         for (int i = 0; i < categories.Count; i++)
         {
-            string help = categories[i].PrintUsedStandardWords();
-            if (help != "")
+            string categoryWords = categories[i].PrintUsedStandardWords();
+            if (categoryWords != "")
             {
-                totalResult += help + ",";
+                totalResult += categoryWords + ",";
             }
         }
         //done to remove the extra "," at the end.
@@ -466,10 +466,10 @@ class scr_categories : MonoBehaviour
         string totalResult = "";
         for (int i = 0; i < categories.Count; i++)
         {
-            string help = categories[i].PrintUsedGoldWords();
-            if (help != "")
+            string categoryWords = categories[i].PrintUsedGoldWords();
+            if (categoryWords != "")
             {
-                totalResult += help + ",";
+                totalResult += categoryWords + ",";
             }
         }
         //done to remove the extra "," at the end.

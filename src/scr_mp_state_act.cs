@@ -93,7 +93,7 @@ public class scr_mp_state_act : scr_multiplayerState
 
 
         shouldShowInstructions = multiplayer.GetNameCardRoundsPlayed() <= 2;
-        multiplayer.SetTutoiralToPuppets();
+        multiplayer.SetTutorialToPuppets();
 
         lightFrame.ResetLights();
 
@@ -414,7 +414,7 @@ public class scr_mp_state_act : scr_multiplayerState
     {
         if (actTimer >= multiplayer.wordDuration)
         {
-            return 4;
+            return (int)scr_multiplayer.MultiplayerStates.TIME_OUT;
         }
 
         if (!clientIsReady)
@@ -436,17 +436,17 @@ public class scr_mp_state_act : scr_multiplayerState
                     }
                     else
                     {
-                        return 2;
+                        return (int)scr_multiplayer.MultiplayerStates.PICK_WORD;
                     }
                 }
                 else
                 {
-                    return 2;
+                    return (int)scr_multiplayer.MultiplayerStates.PICK_WORD;
                 }
             }
             else
             {
-                return 8;
+                return (int)scr_multiplayer.MultiplayerStates.SWITCH_STATE;
             }
         }
 
@@ -498,7 +498,7 @@ public class scr_mp_state_act : scr_multiplayerState
 
         multiplayer.screenshotHandler.TakePhoto(multiplayer.GetCurrentWords()[0],
             multiplayer.GetPlayerHandler().GetPuppetMaster().index, -1, false,
-            multiplayer.GetCurrenWordDifficulty() >= 2);
+            multiplayer.GetCurrentWordDifficulty() >= 2);
 
 
         multiplayer.CloseCurtains();
@@ -542,7 +542,7 @@ public class scr_mp_state_act : scr_multiplayerState
 
         guessingPlayer.avatar.GuessCorrect();
 
-        var difficulty = multiplayer.GetCurrenWordDifficulty();
+        var difficulty = multiplayer.GetCurrentWordDifficulty();
 
         multiplayer.GetCurrentWordCard().SetActive(false);
 
@@ -582,7 +582,7 @@ public class scr_mp_state_act : scr_multiplayerState
 
         if (!multiplayer.IsDedicatedPuppetMaster())
         {
-            var isGold = multiplayer.GetCurrenWordDifficulty() >= 2;
+            var isGold = multiplayer.GetCurrentWordDifficulty() >= 2;
 
             // Aumenta os pontos do puppeteer
             players.GetPuppetMaster().IncreaseScore(isGold, false);
@@ -592,7 +592,7 @@ public class scr_mp_state_act : scr_multiplayerState
         }
         else
         {
-            var isGold = multiplayer.GetCurrenWordDifficulty() >= 2;
+            var isGold = multiplayer.GetCurrentWordDifficulty() >= 2;
 
             guessingPlayer.IncreaseScore(isGold, true);
             guessingPlayer.IncreaseScore(false, true);
@@ -676,9 +676,9 @@ public class scr_mp_state_act : scr_multiplayerState
 
         guessingPlayer.avatar.GuessInCorrect();
 
-        var puppetHandler = multiplayer.GetPlayerHandler();
-        puppetHandler.SetLookAtTarget(null);
-        puppetHandler.PlayMakeReadyToGuess(guessingPlayer.index, 0.15f);
+        var playerHandler = multiplayer.GetPlayerHandler();
+        playerHandler.SetLookAtTarget(null);
+        playerHandler.PlayMakeReadyToGuess(guessingPlayer.index, 0.15f);
 
         yield return new WaitForSeconds(1f);
 

@@ -212,7 +212,7 @@ public class scr_multiplayer : MonoBehaviour
             scr_mp_state_act stateAct = new scr_mp_state_act(this, (int)MultiplayerStates.ACTING);
             scr_mp_state_timeOut stateTimeOut = new scr_mp_state_timeOut(this, (int)MultiplayerStates.TIME_OUT);
             scr_mp_state_switchStateMobile stateSwitch = new scr_mp_state_switchStateMobile(this, (int)MultiplayerStates.SWITCH_STATE);
-            scr_mp_state_victory stateVictor = new scr_mp_state_victory(this, (int)MultiplayerStates.GAME_OVER);
+            scr_mp_state_victory stateVictory = new scr_mp_state_victory(this, (int)MultiplayerStates.GAME_OVER);
             scr_mp_state_postGameGallery stateGallery = new scr_mp_state_postGameGallery(this, (int)MultiplayerStates.GALLERY);
 
             stateMachine = new scr_finiteStateMachine(
@@ -224,7 +224,7 @@ public class scr_multiplayer : MonoBehaviour
                 stateAct,
                 stateTimeOut,
                 stateIntermission,
-                stateVictor,
+                stateVictory,
                 stateSwitch,
                 stateGallery
              );
@@ -531,7 +531,7 @@ public class scr_multiplayer : MonoBehaviour
         return currentWordCard.GetCategory();
     }
 
-    public int GetCurretnCategoryID()
+    public int GetCurrentCategoryID()
     {
         return currentWordCard.GetCategoryID();
     }
@@ -693,7 +693,7 @@ public class scr_multiplayer : MonoBehaviour
         return players;
     }
 
-    public scr_audiencePlayer[] GetAudiancePlayers()
+    public scr_audiencePlayer[] GetAudiencePlayers()
     {
         return players.GetAudiencePlayers();
     }
@@ -771,7 +771,7 @@ public class scr_multiplayer : MonoBehaviour
         loadingSphere.Initialize(scene);
     }
 
-    public int GetCurrenWordDifficulty()
+    public int GetCurrentWordDifficulty()
     {
         if (currentWordCard == null)
             return -1;
@@ -781,7 +781,7 @@ public class scr_multiplayer : MonoBehaviour
 
     public void SpawnEffect(Vector3 pos)
     {
-        ParticleSystem newEffect = Instantiate(pfxSpawnPlayer, pos, Quaternion.Euler(-90, 0, 0));
+        Instantiate(pfxSpawnPlayer, pos, Quaternion.Euler(-90, 0, 0));
     }
 
     public void SetTutorialToTrigger()
@@ -792,7 +792,7 @@ public class scr_multiplayer : MonoBehaviour
         }
     }
 
-    public void SetTutoiralToPuppets()
+    public void SetTutorialToPuppets()
     {
         for (int i = 0; i < tutorial.Length; ++i)
         {
@@ -848,7 +848,7 @@ public class scr_multiplayer : MonoBehaviour
      * Hack method due to the way the tutorial works. During the explanation of the puppet master we want to recenter the user..
      * ..However we don't want to enable the recenter control at this stage as it opens up new ways to progress in the game in ways the game can't handle.
      */
-    public void EnableRecenterControlls()
+    public void EnableRecenterControls()
     {
         recenter.StartQuestRecenter(players.GetNextPuppetMaster());
     }

@@ -8,7 +8,7 @@ public class scr_multiplayerHost : MonoBehaviour
 
     scr_multiplayer multiplayer;
     bool haveRegisteredMessages = false;
-    bool recievedLobbyStart = false;
+    bool receivedLobbyStart = false;
     bool haveResetGame = false;
 
     bool waitingForAlive = false;
@@ -138,9 +138,9 @@ public class scr_multiplayerHost : MonoBehaviour
 
     void OnMsgLobbyStartGame(NetworkMessage msg)
     {
-        if (recievedLobbyStart) return;
+        if (receivedLobbyStart) return;
 
-        recievedLobbyStart = true;
+        receivedLobbyStart = true;
         NetworkServer.SendToAll((short)scr_puppetFeverMsgTypes.MsgTypes.LOBBY_START_GAME_MOB, new MsgFlag());
     }
 
@@ -153,14 +153,14 @@ public class scr_multiplayerHost : MonoBehaviour
             if (state != scr_multiplayer.MultiplayerStates.PICK_WORD) return;
 
             scr_mp_state_pickWord pickWord = multiplayer.GetCurrentStateMachineState<scr_mp_state_pickWord>();
-            pickWord.RecievedOkFromClient();
+            pickWord.ReceivedOkFromClient();
         }
         else
         {
             if (state != scr_multiplayer.MultiplayerStates.HANGMAN_WORD) return;
 
             scr_mp_state_hangmanWord hangmanWord = multiplayer.GetCurrentStateMachineState<scr_mp_state_hangmanWord>();
-            hangmanWord.RecievedOkFromClient();
+            hangmanWord.ReceivedOkFromClient();
         }
     }
 
@@ -254,8 +254,8 @@ public class scr_multiplayerHost : MonoBehaviour
         hangmanState.OnClientSkipped(msg);
     }
 
-    public bool HaveRecievedLobbyStart()
+    public bool HaveReceivedLobbyStart()
     {
-        return recievedLobbyStart;
+        return receivedLobbyStart;
     }
 }
